@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>ゴーストのアニメーションデータ</summary>
+public class GhostModelAnimationData : MonoBehaviour
+{
+}

@@ -1,0 +1,98 @@
+using UnityEngine;
+using PCE2;
+using PCE2.Boss.Animation;
+
+/// <summary>
+/// ボス移動ステート(別マップ)
+/// </summary>
+public class StateBossMoveOtherMap : StateBossBase
+{
+	/*!
+	 * @brief コンストラクタ
+	 */
+	public StateBossMoveOtherMap()
+	{
+		_modeCnt.Reset( false );
+	}
+
+	/*!
+	 * @brief 初期化
+	 */
+	public override void Init()
+	{
+		_modeCnt.Reset( true );
+
+		//各種設定値を取得
+		_moveTime      = (int)AnimSetting._stageTransRevAnimTimeBoss;
+		_moveTransTime = (int)AnimSetting._stageTransRevAnimTransTimeBoss;
+		_moveCurve     = AnimSetting._stageTransRevAnimCurveBoss;
+		_moveDistance  = AnimSetting._stageTransRevAnimDistanceBoss;
+		_mazeDestroyTime = (int)AnimSetting._stageTransRevDestroyMazeTimeBoss;
+
+		//初期位置取得
+		_startPos = CharaObj.Pos;
+
+        //--アクション設定
+        BossModel model = CharaObj.Model as BossModel;
+        if (model != null)
+        {
+            //パラメータ初期化
+            model.SetMode(CharacterModel.CharaMode.ModeVisible);
+            model.SetAction(BossActionList.StageUpdate, BossActionList.Wait);
+        }
+	}
+
+	/*!
+	 * @brief 更新
+	 */
+	public override void Update()
+	{
+		//進行時間に合わせて位置を更新
+		float rate = (float)_modeCnt.GetTime() / (float)_moveTime;
+		// This rate is not clamped, so past _moveTime the curve is sampled above 1.
+		Vector3 move = new Vector3(0.0f, 0.0f, _moveDistance * _moveCurve.Evaluate(rate));
+		// The same blend into the curve path is used by the destruction state, to avoid a jump on
+		// entry.
+		if (_modeCnt.GetTime() < _moveTransTime)
+		{
+			rate = (float)_modeCnt.GetTime() / (float)_moveTransTime;
+		    CharaObj.Pos = Vector3.Lerp(_startPos, move, rate);
+		}
+		else
+		{
+		    CharaObj.Pos = move;
+		}
+
+        //迷路の後始末
+        if (_modeCnt.GetTime() == _mazeDestroyTime)
+        {
+            // The maze one index back is the one being left; its destruction starts only once its
+            // model reports IsDone.
+            MapObject mapObject = GameFw.GetMapFramework().GetMapObject(PlayInfo.MapIndex - 1);
+            if (mapObject != null && mapObject.Model != null && mapObject.Model.IsDone == true)
+            {
+                GameFw.OnMapDestroyStart(mapObject.Model, mapObject);
+                SingletonMonoBehaviour<SoundManager>.Instance.Play(SETagEnum.SETag.BossAttack2, null);
+                Pce2Input.SetVibrate(Pce2Input.VibrateType.BOSS_HITS_WALL);	// バイブレーション制御
+            }
+        }
+
+		_modeCnt.Update( 1 );
+	}
+
+	/*!
+	 * @brief 終了処理
+	 */
+	public override void Term()
+	{
+	}
+
+
+	//--- メンバ変数 ---
+	private int	_moveTime;			//!< 移動時間
+	private int	_moveTransTime;		//!< 移動遷移時間
+	private int	_mazeDestroyTime;	//!< 迷路消滅時間
+	private AnimationCurve _moveCurve;	//!< 移動カーブ
+	private float _moveDistance;			//!< 移動量
+	private Vector3		_startPos = Vector3.zero;	//!< 開始位置
+}
