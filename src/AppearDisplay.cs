@@ -114,7 +114,7 @@ public class AppearDisplay : IngameGUIDisplay {
         if (IsLoadedCharaAssets) {
             // The fruit index wraps with a modulo, so any FruitNum picks a sprite; an empty
             // _fruitSprites array would make this divide by zero.
-            _imageIcon.sprite = _controll.NextAppearItem == NextAppearItem.NextItem ? (_isScoreAttack ? _fruitSprites[_controll.FruitNum % _fruitSprites.Length] : _timeAttackFruit) : _powerCookieSprite;
+            _imageIcon.sprite = _controll.NextAppearItem == DisplayGame.Controll.NextAppearItemType.Fruit ? (_isScoreAttack ? _fruitSprites[_controll.FruitNum % _fruitSprites.Length] : _timeAttackFruit) : _powerCookieSprite;
         }
         //新しい値で倍率を決定
         _slider.value = _controll.AppearRate;

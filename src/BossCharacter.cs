@@ -179,7 +179,7 @@ public class BossCharacter : BossCharacterBase
     /// <summary>
     /// 通知を受け取る。
     /// </summary>
-    public override int Notify( PCE2.NotifyMessage msg, int param )
+    public override int Notify( PCE2.NotifyMessage msg, int param = 0 )
     {
         int ret = base.Notify( msg, param );
 

@@ -52,7 +52,7 @@ public abstract class BossCharacterBase : CharacterObject
     /// <summary>
     /// 通知を受け取る。
     /// </summary>
-    public override int Notify( PCE2.NotifyMessage msg, int param )
+    public override int Notify( PCE2.NotifyMessage msg, int param = 0 )
     {
         int ret = 0;
 

@@ -127,7 +127,7 @@ public class BossMinionsCharacter : BossCharacterBase
             }
             if (IsShowModel != model.IsVisible)
             {
-                model.SetMode( IsShowModel ? CharaMode.Mode3D : CharaMode.Invisible);
+                model.SetMode( IsShowModel ? CharaMode.Mode3D : CharaMode.ModeHide);
             }
         }
     }
@@ -135,7 +135,7 @@ public class BossMinionsCharacter : BossCharacterBase
     /// <summary>
     /// 通知を受け取る。
     /// </summary>
-    public override int Notify( PCE2.NotifyMessage msg, int param )
+    public override int Notify( PCE2.NotifyMessage msg, int param = 0 )
     {
         int ret = base.Notify( msg, param );
 

@@ -231,6 +231,6 @@ public class CCameraGameDirector : CCameraDirector
 		_camera = camera;
 	    // Activation reads the pose currently shown, and event cameras use it as their blend
 	    // start.
-	    _camera.Activate( CameraManager.Instance.GetPOV().RawPOV, PCE2.BellaZa.CAMERA_LABEL.kNone );
+	    _camera.Activate( CameraManager.Instance.GetPOV().RawPOV, BellaZa.CAMERA_LABEL.kNone );
 	}
 }

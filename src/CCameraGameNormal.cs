@@ -11,7 +11,7 @@ public class CCameraGameNormal : CCamera
         base.Init();
     }
 
-    public override bool Activate(CameraPOV cache, PCE2.BellaZa.CAMERA_LABEL prev)
+    public override bool Activate(CameraPOV cache, BellaZa.CAMERA_LABEL prev)
     {
         return true;
     }

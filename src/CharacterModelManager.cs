@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using PCE2;
 using PCE2.Define;
+using CharacterModel = PCE2.CharacterModel;
 
 /// <summary>
 /// キャラクターの3Dオブジェクトやエフェクトを管理するマネージャー

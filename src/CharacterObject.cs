@@ -90,7 +90,7 @@ public abstract class CharacterObject : GameObjectBase
 
 		public int _checkTime;
 
-		public void GetRangeGhostList(Vector3 pos, GameFramework fw, float range, bool is3D, HitRangeType rangeType = HitRangeType.None )
+		public void GetRangeGhostList(Vector3 pos, GameFramework fw, float range = -1f, bool is3D = false, HitRangeType rangeType = HitRangeType.None )
 		{
 			if (fw == null) return;
 
@@ -192,7 +192,7 @@ public abstract class CharacterObject : GameObjectBase
 	public abstract float GetOffsetMargin();
 
 	//サウンドのNotify
-	public abstract int Notify( NotifyMessage msg, int param );
+	public abstract int Notify( NotifyMessage msg, int param = 0 );
 
 	//We need to have appropriate access accessor
 	protected GameFramework GetGameFramework()

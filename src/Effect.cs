@@ -618,6 +618,11 @@ public class Effect : MonoBehaviour
 
         GHOST_EATEN_EXP,
 
+        // パックマンがトレインに当たった回数表示(1〜3)
+        PacHitCounter_Count1,
+        PacHitCounter_Count2,
+        PacHitCounter_Count3,
+
 
 		/// <summary>
 		/// Count of IDs, which sizes the pool and prefab arrays, so keep it last. Prefabs store

@@ -45,7 +45,7 @@ public class EffectGenerator : Singleton<EffectGenerator>
             if (_bSearchEffectHolder && _effectHolder == null)
             {
 				
-                var trList = FindObjectsOfType<Transform>();
+                var trList = Object.FindObjectsOfType<Transform>();
                 var matchTr = trList.Where(t => t.name == "EffectHolder");
 
                 foreach (var tr in matchTr)
@@ -278,6 +278,42 @@ public class EffectGenerator : Singleton<EffectGenerator>
                 return;
             }
         }
+    }
+
+    public void StopEffectByGenerateID(int generateId, bool bImmediate = false)
+    {
+        Effect effect = FindEffectByGenerateID(generateId);
+        if (effect != null)
+        {
+            effect.Stop(bImmediate);
+        }
+    }
+
+    /// <summary>
+    /// 親への追従をやめ、今の位置に固定する
+    /// </summary>
+    public void FixTranfrom(int generateId)
+    {
+        Effect effect = FindEffectByGenerateID(generateId);
+        if (effect != null)
+        {
+            effect.FixTransform();
+        }
+    }
+
+    private Effect FindEffectByGenerateID(int generateId)
+    {
+        foreach (var effectList in _effectList)
+        {
+            foreach (var effect in effectList)
+            {
+                if (effect.GetInstanceID() == generateId)
+                {
+                    return effect;
+                }
+            }
+        }
+        return null;
     }
 
     public void StopAllEffects(bool bImmediate = false)

@@ -7,6 +7,8 @@ using PCE2.Define;
 using DORLABEX;
 using UI;
 using HumanInput;
+using CharacterModel = PCE2.CharacterModel;
+using Define = PCE2.Define;
 
 public class GameFramework : GameFrameworkBase
 {
@@ -124,7 +126,7 @@ public class GameFramework : GameFrameworkBase
 
     public void PacmanDead()
     {
-        GameTuningParam tuning = SingletonMonoBehaviour<PCE2.Framework>.Instance.GetGameTuningParam();
+        GameTuningParam tuning = SingletonMonoBehaviour<Framework>.Instance.GetGameTuningParam();
         // The 4 is added to the tuned pre-death wait. On the last life, the death animation and
         // game-over wait are added too, so ghosts stay still until the game-over screen.
         int waitTime = tuning._pacmanDeadPreTime + 4; 
@@ -1257,7 +1259,7 @@ public class GameFramework : GameFrameworkBase
         // 同じ面でステージ更新にならないように強制的にテリトリーモードにする
         if (changeMapFlag == ChangeMapFlag.SAME_FLOOR || changeMapFlag == ChangeMapFlag.SAME_FLOOR_REV)
 		{
-            _gamePlayInfo.SetForceTerritoryMode(SingletonMonoBehaviour<PCE2.Framework>.Instance.GetGameTuningParam()._ghostForceTerritoryTimeByStageUpdate);
+            _gamePlayInfo.SetForceTerritoryMode(SingletonMonoBehaviour<Framework>.Instance.GetGameTuningParam()._ghostForceTerritoryTimeByStageUpdate);
         }
     }
 
@@ -1710,7 +1712,7 @@ public class GameFramework : GameFrameworkBase
 
     public GhostItemCharacter CreateItemGhost(GhostItemCharacter.ItemType itemType = GhostItemCharacter.ItemType.kFruit, int fruitIndex = 0,bool spItemGhost = false)
     {
-        GhostItemCharacter chra = _gameObjectFactory.CreateGameObject(spItemGhost ? GameObjectFactory.ObjType.OBJ_TYPE_ITEM_GHOST_SP : GameObjectFactory.ObjType.OBJ_TYPE_ITEM_GHOST) as GhostItemCharacter;
+        GhostItemCharacter chra = _gameObjectFactory.CreateGameObject(spItemGhost ? GameObjectFactory.ObjType.OBJ_TYPE_MOVE_ITEM_SP : GameObjectFactory.ObjType.OBJ_TYPE_MOVE_ITEM) as GhostItemCharacter;
         chra.SetItemType(itemType);
         chra.SetFruitIndex(fruitIndex);
         chra.SetParentFramework(this);
@@ -2011,7 +2013,7 @@ public class GameFramework : GameFrameworkBase
             _moveVec = vec * UnityEngine.Random.Range(SPEED_MIN, SPEED_MAX);
             // Picks one of three sound tags starting at Result_Fireworks. The Range upper bound is
             // exclusive, so this relies on those three tags being consecutive.
-            _seTag = (CommonSETagEnum.CommonSETag)((int)CommonSETagEnum.CommonSETag.Result_Fireworks)+ UnityEngine.Random.Range(0, 3);
+            _seTag = (CommonSETagEnum.CommonSETag)((int)CommonSETagEnum.CommonSETag.Result_Fireworks3)+ UnityEngine.Random.Range(0, 3);
         }
 
         /// <summary>
@@ -2332,7 +2334,7 @@ public class GameFramework : GameFrameworkBase
 
     public void SetSerialEatId(bool isSp)
     {
-        AnimationSettingParam animSetting = SingletonMonoBehaviour<PCE2.Framework>.Instance.GetAnimationSettingParam();
+        AnimationSettingParam animSetting = SingletonMonoBehaviour<Framework>.Instance.GetAnimationSettingParam();
         if (isSp)
         {
             int size = animSetting._serialEatSpecialSetId.Length;
@@ -2670,16 +2672,16 @@ public class GameFramework : GameFrameworkBase
         if (_isPlaying)
         {
             _gamePlayInfo.ScoreMng.NotifyRecordScore(GamePlayScore.ScoreLogType.Interval, _gamePlayInfo.GetProgressTime(false));
-            if(Singleton<PCE2.Mission.QuestController>.Instance.IsWorking())
+            if(Singleton<QuestController>.Instance.IsWorking())
             {
-                Singleton<PCE2.Mission.QuestController>.Instance.Update();
+                Singleton<QuestController>.Instance.Update();
 
-                if (Singleton<PCE2.Mission.QuestController>.Instance.CheckMission() == PCE2.Mission.QuestController.CheckRet.SUCCEED ||
-                    Singleton<PCE2.Mission.QuestController>.Instance.CheckMission() == PCE2.Mission.QuestController.CheckRet.FAILURE)
+                if (Singleton<QuestController>.Instance.CheckMission() == QuestController.CheckRet.SUCCEED ||
+                    Singleton<QuestController>.Instance.CheckMission() == QuestController.CheckRet.FAILURE)
                 {
-                    if (Singleton<PCE2.Mission.QuestController>.Instance.CheckMission() == PCE2.Mission.QuestController.CheckRet.SUCCEED)
+                    if (Singleton<QuestController>.Instance.CheckMission() == QuestController.CheckRet.SUCCEED)
                     {
-                        int cid = Singleton<PCE2.Property>.Instance.GameSetting.GetGameModeSetting().GetCourceId();
+                        int cid = Singleton<Property>.Instance.GameSetting.GetGameModeSetting().GetCourceId();
                         // Finishing a mission on these two final course ids starts the boss exit
                         // instead of ending the mission right away.
                         if(cid!=16007 && cid!=15011)//最終コースか
@@ -3105,14 +3107,14 @@ public class GameFramework : GameFrameworkBase
         _gamePlayInfo.Init(courceId);
 
         GameTuningParam tuning =
-            SingletonMonoBehaviour<PCE2.Framework>.Instance.GetGameTuningParam();
+            SingletonMonoBehaviour<Framework>.Instance.GetGameTuningParam();
         GameTuningParamCource cource = tuning.GetTuningParamCource(courceId);
 
 
         Singleton<Property>.Instance.GameSetting.Rule = cource.GetGameRule();
 
 
-        Singleton<PCE2.Mission.QuestController>.Instance.CancelMission();
+        Singleton<QuestController>.Instance.CancelMission();
 		_isLoading = true;
 		SetPhase(GamePhase.LOADING_COURCE);
 	}
@@ -3128,7 +3130,7 @@ public class GameFramework : GameFrameworkBase
         int courceId = Singleton<Property>.Instance.GameSetting.GetGameModeSetting().GetCourceId();
 
         GameTuningParam g_tuning =
-            SingletonMonoBehaviour<PCE2.Framework>.Instance.GetGameTuningParam();
+            SingletonMonoBehaviour<Framework>.Instance.GetGameTuningParam();
         GameTuningParamCource cource = g_tuning.GetTuningParamCource(courceId);
 	
 
@@ -3156,7 +3158,7 @@ public class GameFramework : GameFrameworkBase
                         {
                             if (cource.GetGameRule() == Property.GameSettingParam.GameRule.TIME)
                             {
-                                time = Singleton<PCE2.Mission.QuestController>.Instance.GetGoalValue(Singleton<PCE2.Property>.Instance.GameSetting.AdventureSetting.GetDifficulty()) * (int)GlobalTimer.GetFramePerSec();
+                                time = Singleton<QuestController>.Instance.GetGoalValue(Singleton<Property>.Instance.GameSetting.AdventureSetting.GetDifficulty()) * (int)GlobalTimer.GetFramePerSec();
                             }
                             else
                             {
@@ -3169,7 +3171,7 @@ public class GameFramework : GameFrameworkBase
                                 if (cource.GetGameRule() != Property.GameSettingParam.GameRule.BOSS)
                                 {
                                     //ボスルール以外で制限時間をマップごとに持ってる場合は、難易度を見る
-                                    difficultId = Singleton<PCE2.Property>.Instance.GameSetting.AdventureSetting.GetDifficulty();
+                                    difficultId = Singleton<Property>.Instance.GameSetting.AdventureSetting.GetDifficulty();
                                 }
 
                                 // With a per-map timer, the time comes from map 0's tuning, by
@@ -3226,14 +3228,14 @@ public class GameFramework : GameFrameworkBase
         {
             CreatePacman();
 
-            int courceId = Singleton<PCE2.Property>.Instance.GameSetting.GetGameModeSetting().GetCourceId();
+            int courceId = Singleton<Property>.Instance.GameSetting.GetGameModeSetting().GetCourceId();
             GameTuningParam g_tuning =
-               SingletonMonoBehaviour<PCE2.Framework>.Instance.GetGameTuningParam();
+               SingletonMonoBehaviour<Framework>.Instance.GetGameTuningParam();
             GameTuningParamCource cource = g_tuning.GetTuningParamCource(courceId);
             //デモのソロ回避
 
             bool isSoloDontAppear = false;
-            if (Singleton<PCE2.Property>.Instance.GameSetting.Mode == Property.GameSettingParam.GameMode.ADVENTURE)
+            if (Singleton<Property>.Instance.GameSetting.Mode == Property.GameSettingParam.GameMode.ADVENTURE)
             {
                 // In adventure areas 0 and 1, and in every replay, ghosts are created from the map
                 // tuning through OnCharacterStartMoveMap(NONE) instead of always as four trains.
@@ -3243,7 +3245,7 @@ public class GameFramework : GameFrameworkBase
                 }
             }
 
-            if (Singleton<PCE2.Property>.Instance.ReplayParam.IsReplayMode())
+            if (Singleton<Property>.Instance.ReplayParam.IsReplayMode())
             {
                 isSoloDontAppear = true;
             }
@@ -3299,12 +3301,12 @@ public class GameFramework : GameFrameworkBase
                     record = UI.ModeScoreBoard.msReplayRecord;
                     break;
                 case Property.ReplayParamData.ReplayType.SCORE_ATTACK:
-                    record = Singleton<Property>.Instance.GetReplayRecord(Singleton<PCE2.Property>.Instance.GameSetting.GetGameModeSetting().GetCourceId());
+                    record = Singleton<Property>.Instance.GetReplayRecord(Singleton<Property>.Instance.GameSetting.GetGameModeSetting().GetCourceId());
                     break;
                 case Property.ReplayParamData.ReplayType.ATRACT_DEMO:
                 case Property.ReplayParamData.ReplayType.SA_DEMO:
 				case Property.ReplayParamData.ReplayType.ADV_DEMO:
-                    record = Singleton<Property>.Instance.GetDemoReplayRecord(Singleton<PCE2.Property>.Instance.GameSetting.GetGameModeSetting().GetCourceId());
+                    record = Singleton<Property>.Instance.GetDemoReplayRecord(Singleton<Property>.Instance.GameSetting.GetGameModeSetting().GetCourceId());
                     break;
             }
 
@@ -3314,14 +3316,14 @@ public class GameFramework : GameFrameworkBase
             int courceId = headerInfo._courceId;
 
             GameTuningParam g_tuning =
-                SingletonMonoBehaviour<PCE2.Framework>.Instance.GetGameTuningParam();
+                SingletonMonoBehaviour<Framework>.Instance.GetGameTuningParam();
             GameTuningParamCource cource = g_tuning.GetTuningParamCource(courceId);
 
             // In a replay, mode, rule, course and skins come from the record header, not from the
             // current settings, so playback matches the recording.
-            Singleton<PCE2.Property>.Instance.GameSetting.Mode = cource.GetGameMode();
-            Singleton<PCE2.Property>.Instance.GameSetting.Rule = cource.GetGameRule();
-            Property.GameModeSettingParamBase mode = Singleton<PCE2.Property>.Instance.GameSetting.GetGameModeSetting();
+            Singleton<Property>.Instance.GameSetting.Mode = cource.GetGameMode();
+            Singleton<Property>.Instance.GameSetting.Rule = cource.GetGameRule();
+            Property.GameModeSettingParamBase mode = Singleton<Property>.Instance.GameSetting.GetGameModeSetting();
 
             mode.SetCourceId(courceId);
             if (cource.IsBossAppear())
@@ -3341,14 +3343,14 @@ public class GameFramework : GameFrameworkBase
         }
         else if (!isSameCource)
         {
-            Property.GameModeSettingParamBase mode = Singleton<PCE2.Property>.Instance.GameSetting.GetGameModeSetting();
+            Property.GameModeSettingParamBase mode = Singleton<Property>.Instance.GameSetting.GetGameModeSetting();
 
             mode.SetBgSkinId(mode.GetBgSkinId());
             mode.SetBgmId(mode.GetBgmId());
             mode.SetSlantTypeId(mode.GetSlantTypeId());
             Instance.SetSlantType(mode.GetSlantTypeId());
 
-            SkyboxController ctrl = SingletonMonoBehaviour<PCE2.Framework>.Instance.GetSkyboxController();
+            SkyboxController ctrl = SingletonMonoBehaviour<Framework>.Instance.GetSkyboxController();
             if (ctrl != null)
             {
                 ctrl.ParameterReset();
@@ -3370,10 +3372,10 @@ public class GameFramework : GameFrameworkBase
             int bgmId = -1;
             int slantId = -1;
 
-            int courceId = Singleton<PCE2.Property>.Instance.GameSetting.GetGameModeSetting().GetCourceId();
-            if(Singleton<PCE2.Property>.Instance.GameSetting.Mode == Property.GameSettingParam.GameMode.SCORE_ATTACK)
+            int courceId = Singleton<Property>.Instance.GameSetting.GetGameModeSetting().GetCourceId();
+            if(Singleton<Property>.Instance.GameSetting.Mode == Property.GameSettingParam.GameMode.SCORE_ATTACK)
             {
-                GameRecords.SAParam param = SingletonMonoBehaviour<PCE2.Framework>.Instance.currentUserProfile.saveProperty.GetGameRecords().GetSaParam(courceId);
+                GameRecords.SAParam param = SingletonMonoBehaviour<Framework>.Instance.currentUserProfile.saveProperty.GetGameRecords().GetSaParam(courceId);
                 if(param != null)
                 {
                     charaSkinTableId = param.CharaSkinTableId;
@@ -3386,7 +3388,7 @@ public class GameFramework : GameFrameworkBase
             }
             else
             {
-                GameRecords.AdvParam param = SingletonMonoBehaviour<PCE2.Framework>.Instance.currentUserProfile.saveProperty.GetGameRecords().GetAdvParam(courceId);
+                GameRecords.AdvParam param = SingletonMonoBehaviour<Framework>.Instance.currentUserProfile.saveProperty.GetGameRecords().GetAdvParam(courceId);
                 if (param != null)
                 {
                     charaSkinTableId = param.CharaSkinTableId;
@@ -3398,9 +3400,9 @@ public class GameFramework : GameFrameworkBase
                 }
             }
 
-            Property.GameModeSettingParamBase mode = Singleton<PCE2.Property>.Instance.GameSetting.GetGameModeSetting();
+            Property.GameModeSettingParamBase mode = Singleton<Property>.Instance.GameSetting.GetGameModeSetting();
             GameTuningParam g_tuning =
-                SingletonMonoBehaviour<PCE2.Framework>.Instance.GetGameTuningParam();
+                SingletonMonoBehaviour<Framework>.Instance.GetGameTuningParam();
             GameTuningParamCource cource = g_tuning.GetTuningParamCource(courceId);
             if (cource.IsBossAppear())
             {
@@ -3514,7 +3516,7 @@ public class GameFramework : GameFrameworkBase
         _parentMode.Notify(ModeGame.NotifyLabel.SKIN_LOAD_END);
         _mapFramework.SetupMapCharacterModel(0);
         // ワープトンネルカメラの設定
-        Singleton<PCE2.Model.MapModelManager>.Instance.SetVisibleTunnel(true);
+        Singleton<MapModelManager>.Instance.SetVisibleTunnel(true);
         _isFirstSetupComplete = true;
     }
 
@@ -3558,7 +3560,7 @@ public class GameFramework : GameFrameworkBase
 			// The boss demo is played only when the course has a boss and does not skip the demo.
 			// Score replays never play it.
 			GameTuningParam g_tuning =
-				SingletonMonoBehaviour<PCE2.Framework>.Instance.GetGameTuningParam();
+				SingletonMonoBehaviour<Framework>.Instance.GetGameTuningParam();
 			GameTuningParamCource cource = g_tuning.GetTuningParamCource(courceId);
 
             if (cource.IsBossAppear())
@@ -3608,7 +3610,7 @@ public class GameFramework : GameFrameworkBase
         {
             if (Singleton<Property>.Instance.GameSetting.Mode == Property.GameSettingParam.GameMode.ADVENTURE)
             {
-                GameRecords.AdvParam param = Singleton<PCE2.Mission.QuestController>.Instance.GetGameRecords().GetAdvParam(courceId);
+                GameRecords.AdvParam param = Singleton<QuestController>.Instance.GetGameRecords().GetAdvParam(courceId);
                 if (param != null)
                 {
                     Singleton<Property>.Instance.MiscData.ClearCount = param.ClearCount;
@@ -3616,7 +3618,7 @@ public class GameFramework : GameFrameworkBase
             }
             else
             {
-                GameRecords.SAParam param = Singleton<PCE2.Mission.QuestController>.Instance.GetGameRecords().GetSaParam(courceId);
+                GameRecords.SAParam param = Singleton<QuestController>.Instance.GetGameRecords().GetSaParam(courceId);
                 if (param != null)
                 {
                     Singleton<Property>.Instance.MiscData.ClearCount = param.ClearCount;
@@ -3673,7 +3675,7 @@ public class GameFramework : GameFrameworkBase
 
         if (IsPressedDemoReplayCancelButton())
         {
-            SingletonMonoBehaviour<SoundManager>.Instance.Play(PCE2.CommonSETagEnum.CommonSETag.menu_ka);
+            SingletonMonoBehaviour<SoundManager>.Instance.Play(CommonSETagEnum.CommonSETag.menu_ka);
             _isDemoPlayEnd = true;
         }
 
@@ -3683,7 +3685,7 @@ public class GameFramework : GameFrameworkBase
 		{
             ModeManager.SEventParam evtParam = new ModeManager.SEventParam();
             evtParam.type = ModeManager.EventType.DemoPlayEnd;
-            SingletonMonoBehaviour<PCE2.ModeManager>.Instance.NotifyEvent(ref evtParam);
+            SingletonMonoBehaviour<ModeManager>.Instance.NotifyEvent(ref evtParam);
         }
     }
 
@@ -3701,7 +3703,7 @@ public class GameFramework : GameFrameworkBase
             _gamePlayInfo.UpdateGameTimer();
             UpdateGhostSound();
 
-            PCE2.Mission.QuestController.NotifySleepingGhostNum(GetSleepGhostNum());
+            QuestController.NotifySleepingGhostNum(GetSleepGhostNum());
         }
     }
 
@@ -3712,10 +3714,10 @@ public class GameFramework : GameFrameworkBase
 
         _isPlaying = true;
 
-        Property.GameModeSettingParamBase mode = Singleton<PCE2.Property>.Instance.GameSetting.GetGameModeSetting();
+        Property.GameModeSettingParamBase mode = Singleton<Property>.Instance.GameSetting.GetGameModeSetting();
         int courceId = mode.GetCourceId();
         GameTuningParam g_tuning =
-            SingletonMonoBehaviour<PCE2.Framework>.Instance.GetGameTuningParam();
+            SingletonMonoBehaviour<Framework>.Instance.GetGameTuningParam();
         GameTuningParamCource cource = g_tuning.GetTuningParamCource(courceId);
         int bgmDelay = cource.GetBgmStartDelay();
 
@@ -3732,11 +3734,11 @@ public class GameFramework : GameFrameworkBase
 			ctrl.MayDrawCountdown = true;
 		}
 
-		if (Singleton<PCE2.Property>.Instance.GameSetting.Mode == Property.GameSettingParam.GameMode.ADVENTURE)
+		if (Singleton<Property>.Instance.GameSetting.Mode == Property.GameSettingParam.GameMode.ADVENTURE)
         {
-            Singleton<PCE2.Mission.QuestController>.Instance.StartCheck();
+            Singleton<QuestController>.Instance.StartCheck();
 
-            GameRecords.AdvParam param = Singleton<PCE2.Mission.QuestController>.Instance.GetGameRecords().GetAdvParam(courceId);
+            GameRecords.AdvParam param = Singleton<QuestController>.Instance.GetGameRecords().GetAdvParam(courceId);
             if (param != null)
             {
                 if (!Singleton<Property>.Instance.ReplayParam.IsReplayMode())
@@ -3745,12 +3747,12 @@ public class GameFramework : GameFrameworkBase
                 }
                 // Difficulty is stored as 0 for practice and as the chosen difficulty plus one
                 // otherwise, so 0 never means a real difficulty.
-                param.Difficulty = (mode.IsPractice() ? 0 : Singleton<PCE2.Property>.Instance.GameSetting.AdventureSetting.GetDifficulty() + 1);
+                param.Difficulty = (mode.IsPractice() ? 0 : Singleton<Property>.Instance.GameSetting.AdventureSetting.GetDifficulty() + 1);
             }
         }
         else
         {
-            GameRecords.SAParam param = Singleton<PCE2.Mission.QuestController>.Instance.GetGameRecords().GetSaParam(courceId);
+            GameRecords.SAParam param = Singleton<QuestController>.Instance.GetGameRecords().GetSaParam(courceId);
             if (param != null)
             {
                 if (!Singleton<Property>.Instance.ReplayParam.IsReplayMode())
@@ -3776,7 +3778,7 @@ public class GameFramework : GameFrameworkBase
             if (ruleTuning != null)
             {
                 //最後のフルーツを食べると終了するルール
-                if (!Singleton<PCE2.Mission.QuestController>.Instance.IsMission() 
+                if (!Singleton<QuestController>.Instance.IsMission() 
                         && ruleTuning.isClearByEatLastFruit && (mapIndex + diff) >= _mapFramework.GetMapObjectNum())
                 {
                     Notify(NotifyLabel.MISSION_ACCOMPLISHED);
@@ -3805,10 +3807,10 @@ public class GameFramework : GameFrameworkBase
             {
                 mapIndex += diff;
 
-                if (Singleton<PCE2.Property>.Instance.GameSetting.Mode == Property.GameSettingParam.GameMode.ADVENTURE)
+                if (Singleton<Property>.Instance.GameSetting.Mode == Property.GameSettingParam.GameMode.ADVENTURE)
                 {
-                    if (!Singleton<PCE2.Mission.QuestController>.Instance.IsMission()
-                            && Singleton<PCE2.Mission.QuestController>.Instance.GetRuleId() == PCE2.Mission.QuestController.ReceivedRule.TIME
+                    if (!Singleton<QuestController>.Instance.IsMission()
+                            && Singleton<QuestController>.Instance.GetRuleId() == QuestController.ReceivedRule.TIME
                             && mapIndex >= _mapFramework.GetMapObjectNum())
                     {
                         Notify(NotifyLabel.MISSION_ACCOMPLISHED);
@@ -3847,10 +3849,10 @@ public class GameFramework : GameFrameworkBase
         _mapFramework.SetMapIndex(mapIndex);
         _mapFramework.SetMapChangeFlag(flag);
 
-        if (Singleton<PCE2.Mission.QuestController>.Instance.GetRuleId() == PCE2.Mission.QuestController.ReceivedRule.BOSS)
+        if (Singleton<QuestController>.Instance.GetRuleId() == QuestController.ReceivedRule.BOSS)
         {
             // Passes the remaining map count minus one, as computed after the index was set.
-            PCE2.Mission.QuestController.NotifyBossMazeRest(GetMapFramework().GetRestMapNum() - 1);
+            QuestController.NotifyBossMazeRest(GetMapFramework().GetRestMapNum() - 1);
         }
 
         // 場面変更効果音
@@ -3864,7 +3866,7 @@ public class GameFramework : GameFrameworkBase
             }
 
             // スカイボックス
-            SkyboxController ctrl = SingletonMonoBehaviour<PCE2.Framework>.Instance.GetSkyboxController();
+            SkyboxController ctrl = SingletonMonoBehaviour<Framework>.Instance.GetSkyboxController();
             if (ctrl != null)
             {
                 ctrl.MazeUpdate();
@@ -3995,7 +3997,7 @@ public class GameFramework : GameFrameworkBase
         _requestChangeMapDiff = 0;
 
 		// ボス迷路通過数増加
-		PCE2.Mission.QuestController.NotifyMoveMap();
+		QuestController.NotifyMoveMap();
     }
 
     #region パワーアップ
@@ -4015,7 +4017,7 @@ public class GameFramework : GameFrameworkBase
         
         SingletonMonoBehaviour<SoundManager>.Instance.StartEffect(SoundEffectEnum.SoundEffect.IzikeStart);
         // 遷移したのでスカイボックス更新
-        SkyboxController ctrl = SingletonMonoBehaviour<PCE2.Framework>.Instance.GetSkyboxController();
+        SkyboxController ctrl = SingletonMonoBehaviour<Framework>.Instance.GetSkyboxController();
         if (ctrl != null)
         {
             ctrl.SetIsPowerup(true);
@@ -4042,7 +4044,7 @@ public class GameFramework : GameFrameworkBase
         SingletonMonoBehaviour<SoundManager>.Instance.StartEffect(SoundEffectEnum.SoundEffect.IzikeEnd);
         
         // 遷移したのでスカイボックス更新
-        SkyboxController ctrl = SingletonMonoBehaviour<PCE2.Framework>.Instance.GetSkyboxController();
+        SkyboxController ctrl = SingletonMonoBehaviour<Framework>.Instance.GetSkyboxController();
         if (ctrl != null)
         {
             ctrl.SetIsPowerup(false);
@@ -4084,15 +4086,15 @@ public class GameFramework : GameFrameworkBase
     {
         if (isSp)
         {
-            SingletonMonoBehaviour<CameraManager>.Instance.GameDirector.SetMode(PCE2.CCameraGameDirector.MODE.kAutoEatSpecial);
+            SingletonMonoBehaviour<CameraManager>.Instance.GameDirector.SetMode(CCameraGameDirector.MODE.kAutoEatSpecial);
 			SingletonMonoBehaviour<SoundManager>.Instance.Play(SETagEnum.SETag.cheer2);
 			SingletonMonoBehaviour<SoundManager>.Instance.Play(SETagEnum.SETag.Jump_Air);
 			// ワープトンネルカメラの設定
-            Singleton<PCE2.Model.MapModelManager>.Instance.SetVisibleTunnel(false);
+            Singleton<MapModelManager>.Instance.SetVisibleTunnel(false);
         }
         else
         {
-            SingletonMonoBehaviour<CameraManager>.Instance.GameDirector.SetMode(PCE2.CCameraGameDirector.MODE.kAutoEatNormal);
+            SingletonMonoBehaviour<CameraManager>.Instance.GameDirector.SetMode(CCameraGameDirector.MODE.kAutoEatNormal);
 
             SETagEnum.SETag[] tbl = { SETagEnum.SETag.cheer1, SETagEnum.SETag.cheer1_v2, SETagEnum.SETag.cheer1_v3 };
             int[,] map = { { 0, 0, 1, 2 }, { 0, 1, 2, 2 } };
@@ -4112,7 +4114,7 @@ public class GameFramework : GameFrameworkBase
     private void OnSerialEatEnd()
     {
         // ワープトンネルカメラの設定
-        Singleton<PCE2.Model.MapModelManager>.Instance.SetVisibleTunnel(true);
+        Singleton<MapModelManager>.Instance.SetVisibleTunnel(true);
     }
 
     private void OnExtendPaman(bool isBoss)
@@ -4180,17 +4182,17 @@ public class GameFramework : GameFrameworkBase
 		{
 				case NotifyLabel.TIME_OVER:
 					SingletonMonoBehaviour<SoundManager>.Instance.Play(SETagEnum.SETag.Finish);
-					if (Singleton<PCE2.Property>.Instance.GameSetting.Mode == Property.GameSettingParam.GameMode.SCORE_ATTACK)
+					if (Singleton<Property>.Instance.GameSetting.Mode == Property.GameSettingParam.GameMode.SCORE_ATTACK)
 					{
 						// In score attack, running out of time counts as a clear.
 						_gameResult = GameResult.CLEARED;
 						if (hudControll != null)
 						{
-							hudControll.CallEndNotify(EndNotifyCallBack, PCE2.DisplayGame.Controll.EndType.Finish);
+							hudControll.CallEndNotify(EndNotifyCallBack, DisplayGame.Controll.EndType.Finish);
 						}
 
 						_gamePlayInfo.NotifyClear();
-                        GameRecords.SAParam SAparam = Singleton<PCE2.Mission.QuestController>.Instance.GetGameRecords().GetSaParam(courceId);
+                        GameRecords.SAParam SAparam = Singleton<QuestController>.Instance.GetGameRecords().GetSaParam(courceId);
                         if (SAparam != null && !Singleton<Property>.Instance.ReplayParam.IsReplayMode())
                         {
                             SAparam.ClearCount += 1;
@@ -4199,58 +4201,58 @@ public class GameFramework : GameFrameworkBase
 					else
 					{
 						// During a mission, a time-over always fails and allows a retry.
-						if (Singleton<PCE2.Mission.QuestController>.Instance.IsMission() == true)
+						if (Singleton<QuestController>.Instance.IsMission() == true)
 						{
 							_gameResult = GameResult.FAILED;
 							_retryPhaseAfterGameEnd = RetryPhase.ENABLE_RETRY;
 							if (hudControll != null)
 							{
-								hudControll.CallEndNotify(EndNotifyCallBack, PCE2.DisplayGame.Controll.EndType.Failed);
+								hudControll.CallEndNotify(EndNotifyCallBack, DisplayGame.Controll.EndType.Failed);
 							}
 
-							SingletonMonoBehaviour<PCE2.SoundManager>.Instance.FadeOut(180);	//音量フェードアウト
+							SingletonMonoBehaviour<SoundManager>.Instance.FadeOut(180);	//音量フェードアウト
 						}
 						else
 						{
-							switch(Singleton<PCE2.Mission.QuestController>.Instance.GetRuleId())
+							switch(Singleton<QuestController>.Instance.GetRuleId())
 							{
-							case PCE2.Mission.QuestController.ReceivedRule.SCORE:
+							case QuestController.ReceivedRule.SCORE:
 								_gameResult = GameResult.CLEARED;
 								if (hudControll != null)
 								{
-									hudControll.CallEndNotify(EndNotifyCallBack, PCE2.DisplayGame.Controll.EndType.Clear);
+									hudControll.CallEndNotify(EndNotifyCallBack, DisplayGame.Controll.EndType.Clear);
 								}
-								SingletonMonoBehaviour<PCE2.SoundManager>.Instance.Play(SETagEnum.SETag.Clear);
+								SingletonMonoBehaviour<SoundManager>.Instance.Play(SETagEnum.SETag.Clear);
 
 								_gamePlayInfo.NotifyClear();
-                                GameRecords.AdvParam ADVparam = Singleton<PCE2.Mission.QuestController>.Instance.GetGameRecords().GetAdvParam(courceId);
+                                GameRecords.AdvParam ADVparam = Singleton<QuestController>.Instance.GetGameRecords().GetAdvParam(courceId);
                                 if (ADVparam != null && !Singleton<Property>.Instance.ReplayParam.IsReplayMode())
                                 {
                                     ADVparam.ClearCount += 1;
                                 }
 								break;
-							case PCE2.Mission.QuestController.ReceivedRule.TIME:
+							case QuestController.ReceivedRule.TIME:
 								_gameResult = GameResult.FAILED;
 								if (hudControll != null)
 								{
-									hudControll.CallEndNotify(EndNotifyCallBack, PCE2.DisplayGame.Controll.EndType.Failed);
+									hudControll.CallEndNotify(EndNotifyCallBack, DisplayGame.Controll.EndType.Failed);
 								}
 								_retryPhaseAfterGameEnd = RetryPhase.ENABLE_RETRY;
-								SingletonMonoBehaviour<PCE2.SoundManager>.Instance.FadeOut(180);	//音量フェードアウト
+								SingletonMonoBehaviour<SoundManager>.Instance.FadeOut(180);	//音量フェードアウト
 								break;
-							case PCE2.Mission.QuestController.ReceivedRule.BOSS:
+							case QuestController.ReceivedRule.BOSS:
 								_gameResult = GameResult.FAILED;
 								if (hudControll != null)
 								{
-									hudControll.CallEndNotify(EndNotifyCallBack, PCE2.DisplayGame.Controll.EndType.Failed);
+									hudControll.CallEndNotify(EndNotifyCallBack, DisplayGame.Controll.EndType.Failed);
 								}
-								SingletonMonoBehaviour<PCE2.SoundManager>.Instance.FadeOut(180);	//音量フェードアウト
+								SingletonMonoBehaviour<SoundManager>.Instance.FadeOut(180);	//音量フェードアウト
 								break;
-							case PCE2.Mission.QuestController.ReceivedRule.NONE:
+							case QuestController.ReceivedRule.NONE:
 								_gameResult = GameResult.FAILED;
 								if (hudControll != null)
 								{
-									hudControll.CallEndNotify(EndNotifyCallBack, PCE2.DisplayGame.Controll.EndType.Failed);
+									hudControll.CallEndNotify(EndNotifyCallBack, DisplayGame.Controll.EndType.Failed);
 								}
 								break;
 							}	
@@ -4259,17 +4261,17 @@ public class GameFramework : GameFrameworkBase
                 
                     break;
 			case NotifyLabel.NO_PACMAN:
-                if (Singleton<PCE2.Property>.Instance.GameSetting.Mode == Property.GameSettingParam.GameMode.ADVENTURE)
+                if (Singleton<Property>.Instance.GameSetting.Mode == Property.GameSettingParam.GameMode.ADVENTURE)
                 {
-                    if (Singleton<PCE2.Mission.QuestController>.Instance.IsMission() == false &&
-                        (Singleton<PCE2.Mission.QuestController>.Instance.GetRuleId() == PCE2.Mission.QuestController.ReceivedRule.TIME ||
-                         Singleton<PCE2.Mission.QuestController>.Instance.GetRuleId() == PCE2.Mission.QuestController.ReceivedRule.BOSS))
+                    if (Singleton<QuestController>.Instance.IsMission() == false &&
+                        (Singleton<QuestController>.Instance.GetRuleId() == QuestController.ReceivedRule.TIME ||
+                         Singleton<QuestController>.Instance.GetRuleId() == QuestController.ReceivedRule.BOSS))
                     {
                         _retryPhaseAfterGameEnd = RetryPhase.ENABLE_RETRY;
                     }
                     else
                     {
-                        GameTuningParam g_tuning = SingletonMonoBehaviour<PCE2.Framework>.Instance.GetGameTuningParam();
+                        GameTuningParam g_tuning = SingletonMonoBehaviour<Framework>.Instance.GetGameTuningParam();
                         GameTuningParamCource g_cource = g_tuning.GetTuningParamCource(courceId);
                         if (g_cource.advAreaId == 0 || g_cource.advAreaId == 1 )//メインエリアだけOK
                         {
@@ -4280,36 +4282,36 @@ public class GameFramework : GameFrameworkBase
 				_gameResult = GameResult.FAILED;
 				if (hudControll != null)
 				{
-					hudControll.CallEndNotify(EndNotifyCallBack, PCE2.DisplayGame.Controll.EndType.Failed);
+					hudControll.CallEndNotify(EndNotifyCallBack, DisplayGame.Controll.EndType.Failed);
 				}
-				SingletonMonoBehaviour<PCE2.SoundManager>.Instance.FadeOut(180);	//音量フェードアウト
+				SingletonMonoBehaviour<SoundManager>.Instance.FadeOut(180);	//音量フェードアウト
 				break;
 			case NotifyLabel.DESTRUCTION_BY_BOSS:
 				_gameResult = GameResult.FAILED;
 				_retryPhaseAfterGameEnd = RetryPhase.ENABLE_RETRY;
 				if (hudControll != null)
 				{
-					hudControll.CallEndNotify(EndNotifyCallBack, PCE2.DisplayGame.Controll.EndType.BossFailed);
+					hudControll.CallEndNotify(EndNotifyCallBack, DisplayGame.Controll.EndType.BossFailed);
 				}
-				SingletonMonoBehaviour<PCE2.SoundManager>.Instance.FadeOut(180);	//音量フェードアウト
+				SingletonMonoBehaviour<SoundManager>.Instance.FadeOut(180);	//音量フェードアウト
 				break;
 			case NotifyLabel.MISSION_ACCOMPLISHED:
 				GameTuningParam tuning =
-					SingletonMonoBehaviour<PCE2.Framework>.Instance.GetGameTuningParam();
+					SingletonMonoBehaviour<Framework>.Instance.GetGameTuningParam();
 				GameTuningParamCource cource = tuning.GetTuningParamCource(courceId);
 
 				// Stops all sound before the clear jingle plays.
-				SingletonMonoBehaviour<PCE2.SoundManager>.Instance.Stop();
+				SingletonMonoBehaviour<SoundManager>.Instance.Stop();
 				_gameResult = GameResult.CLEARED;
 
-				if (Singleton<PCE2.Mission.QuestController>.Instance.IsMission() == true)
+				if (Singleton<QuestController>.Instance.IsMission() == true)
 				{
 					_gameResult = GameResult.CLEARED;
 					if (hudControll != null)
 					{
-						hudControll.CallEndNotify(EndNotifyCallBack, PCE2.DisplayGame.Controll.EndType.Clear);
+						hudControll.CallEndNotify(EndNotifyCallBack, DisplayGame.Controll.EndType.Clear);
 					}
-					SingletonMonoBehaviour<PCE2.SoundManager>.Instance.Play(SETagEnum.SETag.Clear);
+					SingletonMonoBehaviour<SoundManager>.Instance.Play(SETagEnum.SETag.Clear);
 					StartAdvClearFireworks();
 				}
 				else
@@ -4319,23 +4321,23 @@ public class GameFramework : GameFrameworkBase
 						case Property.GameSettingParam.GameRule.SCORE:
 							if (hudControll != null)
 							{
-								hudControll.CallEndNotify(EndNotifyCallBack, PCE2.DisplayGame.Controll.EndType.Clear);
+								hudControll.CallEndNotify(EndNotifyCallBack, DisplayGame.Controll.EndType.Clear);
 							}
-							SingletonMonoBehaviour<PCE2.SoundManager>.Instance.Play(SETagEnum.SETag.Clear);
+							SingletonMonoBehaviour<SoundManager>.Instance.Play(SETagEnum.SETag.Clear);
 							break;
 						case Property.GameSettingParam.GameRule.TIME:
 							if (hudControll != null)
 							{
-								hudControll.CallEndNotify(EndNotifyCallBack, PCE2.DisplayGame.Controll.EndType.Clear);
+								hudControll.CallEndNotify(EndNotifyCallBack, DisplayGame.Controll.EndType.Clear);
 							}
-							SingletonMonoBehaviour<PCE2.SoundManager>.Instance.Play(SETagEnum.SETag.Clear);
+							SingletonMonoBehaviour<SoundManager>.Instance.Play(SETagEnum.SETag.Clear);
 							break;
 						case Property.GameSettingParam.GameRule.BOSS:
 							if (hudControll != null)
 							{
-								hudControll.CallEndNotify(EndNotifyCallBack, PCE2.DisplayGame.Controll.EndType.Clear);
+								hudControll.CallEndNotify(EndNotifyCallBack, DisplayGame.Controll.EndType.Clear);
 							}
-							SingletonMonoBehaviour<PCE2.SoundManager>.Instance.Play(SETagEnum.SETag.Clear);
+							SingletonMonoBehaviour<SoundManager>.Instance.Play(SETagEnum.SETag.Clear);
 							break;
 					}
 
@@ -4357,7 +4359,7 @@ public class GameFramework : GameFrameworkBase
 				}
 				_gamePlayInfo.NotifyClear();
 
-                GameRecords.AdvParam param = Singleton<PCE2.Mission.QuestController>.Instance.GetGameRecords().GetAdvParam(courceId);
+                GameRecords.AdvParam param = Singleton<QuestController>.Instance.GetGameRecords().GetAdvParam(courceId);
                 if (param != null && !Singleton<Property>.Instance.ReplayParam.IsReplayMode())
                 {
                     param.ClearCount += 1;
@@ -4368,9 +4370,9 @@ public class GameFramework : GameFrameworkBase
 				_retryPhaseAfterGameEnd = RetryPhase.ENABLE_RETRY;
 				if (hudControll != null)
 				{
-					hudControll.CallEndNotify(EndNotifyCallBack, PCE2.DisplayGame.Controll.EndType.Failed);
+					hudControll.CallEndNotify(EndNotifyCallBack, DisplayGame.Controll.EndType.Failed);
 				}
-				SingletonMonoBehaviour<PCE2.SoundManager>.Instance.FadeOut(180);	//音量フェードアウト
+				SingletonMonoBehaviour<SoundManager>.Instance.FadeOut(180);	//音量フェードアウト
 				break;
 			case NotifyLabel.BOSS_EXIT_END:
 				_gameResult = GameResult.CLEARED;
@@ -4380,7 +4382,7 @@ public class GameFramework : GameFrameworkBase
                 this.EndNotifyCallBack();
 
 
-                GameRecords.AdvParam bossparam = Singleton<PCE2.Mission.QuestController>.Instance.GetGameRecords().GetAdvParam(courceId);
+                GameRecords.AdvParam bossparam = Singleton<QuestController>.Instance.GetGameRecords().GetAdvParam(courceId);
                 if (bossparam != null && !Singleton<Property>.Instance.ReplayParam.IsReplayMode())
                 {
                     bossparam.ClearCount += 1;
@@ -4415,14 +4417,14 @@ public class GameFramework : GameFrameworkBase
 
 	private void OnGameOverEnd()
 	{
-        SingletonMonoBehaviour<PCE2.SoundManager>.Instance.StartEffect(SoundEffectEnum.SoundEffect.Reset);
+        SingletonMonoBehaviour<SoundManager>.Instance.StartEffect(SoundEffectEnum.SoundEffect.Reset);
 
 		DisplayGame.Controll hudControll = GetHudControll();
 		if (hudControll != null)
 		{
 			hudControll.HideEndNotify();
 		}
-        if (Singleton<PCE2.Property>.Instance.GameSetting.Mode == Property.GameSettingParam.GameMode.SCORE_ATTACK)
+        if (Singleton<Property>.Instance.GameSetting.Mode == Property.GameSettingParam.GameMode.SCORE_ATTACK)
         {
             if (hudControll != null)
             {
@@ -4443,13 +4445,13 @@ public class GameFramework : GameFrameworkBase
                 return;
             }
 
-            if (Singleton<PCE2.Property>.Instance.GameSetting.Mode == Property.GameSettingParam.GameMode.SCORE_ATTACK)
+            if (Singleton<Property>.Instance.GameSetting.Mode == Property.GameSettingParam.GameMode.SCORE_ATTACK)
             {
-                Singleton<PCE2.Mission.QuestController>.Instance.StoreScoreAttackResult();
+                Singleton<QuestController>.Instance.StoreScoreAttackResult();
             }
             else
             {
-                Singleton<PCE2.Mission.QuestController>.Instance.StoreAdventureResult();
+                Singleton<QuestController>.Instance.StoreAdventureResult();
             }
 
             GetGamePlayInfo().CheckResultAchievement(GamePlayInfo.CheckPhase.GameEnd);
@@ -4463,7 +4465,7 @@ public class GameFramework : GameFrameworkBase
                 ModeManager.SEventParam evtParam;
                 evtParam = new ModeManager.SEventParam();
                 evtParam.type = ModeManager.EventType.DemoPlayEnd;
-                SingletonMonoBehaviour<PCE2.ModeManager>.Instance.NotifyEvent(ref evtParam);
+                SingletonMonoBehaviour<ModeManager>.Instance.NotifyEvent(ref evtParam);
                 break;
             default:
                 _parentMode.Notify(ModeGame.NotifyLabel.GAME_END);

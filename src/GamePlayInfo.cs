@@ -291,7 +291,7 @@ public class GamePlayInfo
     /**
      *  進行度計測タイマー初期化
      */
-    public void InitProgressTimer( bool start )
+    public void InitProgressTimer( bool start = true )
     {
         _progressTimer.InitCountUp( start );
         _progressTimerReal.InitCountUp( start );
@@ -1059,7 +1059,7 @@ public class GamePlayInfo
     /// ボムストック数を変化させる。
     /// プラス値の場合はストック上限数までしか増えない。マイナス値の場合は0までしか減らない。
     /// </summary>
-    public bool AddBombStock( int num )
+    public bool AddBombStock( int num = 1 )
     {
         if (_tuCource != null)
         {
@@ -1091,7 +1091,7 @@ public class GamePlayInfo
     /**
      *  フルーツ獲得数を増加
      */
-    public void AddFruitNum( int num )
+    public void AddFruitNum( int num = 1 )
     {
         _fruitNum += num;
     }

@@ -3,7 +3,7 @@ using UnityEngine;
 using Ionic.Zlib;
 using PCE2.Define;
 
-using Property;
+using static Property;
 
 
 /// <summary>

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Tag;
-using Property;
+using static Property;
 using Rule;
 using Represent;
 

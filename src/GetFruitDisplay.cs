@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using DisplayGame;
+using static DisplayGame;
 using PCE2;
 
 /// <summary>

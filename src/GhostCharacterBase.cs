@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using PCE2;
+using CharacterModel = PCE2.CharacterModel;
 
 
 /// <summary>

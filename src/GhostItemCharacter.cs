@@ -1,6 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 using PCE2;
+using CharacterModel = PCE2.CharacterModel;
+using Define = PCE2.Define;
 
 
 /// <summary>

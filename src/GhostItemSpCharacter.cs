@@ -1,5 +1,6 @@
 using UnityEngine;
 using PCE2;
+using CharacterModel = PCE2.CharacterModel;
 
 
 /// <summary>

@@ -1,9 +1,11 @@
 using System.Collections.Generic;
-using Effect;
+using static Effect;
 using UnityEngine;
 using PCE2;
 using Tuning = PCE2.TuningPacman;
 using TuningGhost = PCE2.TuningGhost;
+using CharacterModel = PCE2.CharacterModel;
+using Define = PCE2.Define;
 
 public class GhostLeaderCharacter : GhostTrainCharacterBase
 {
@@ -492,31 +494,31 @@ public class GhostLeaderCharacter : GhostTrainCharacterBase
 			// also used when the train has eaten the player, and it is drawn at 1.2 times size.
 			if (StateCtrl.CheckStateAttr(GSAtr.Medama))
 			{
-				if (model.State != GhostModel.ModelState.Medama)
+				if (model.State != PCE2.GhostModel.ModelState.Medama)
                 {
-                    model.SetState(GhostModel.ModelState.Medama);     // モデルの状態設定
+                    model.SetState(PCE2.GhostModel.ModelState.Medama);     // モデルの状態設定
 				}
 			}
             else if (IsIjike())
 			{
-                if (model.State != GhostModel.ModelState.Ijike)
+                if (model.State != PCE2.GhostModel.ModelState.Ijike)
                 {
-                    model.SetState(GhostModel.ModelState.Ijike);    // モデルの状態設定
+                    model.SetState(PCE2.GhostModel.ModelState.Ijike);    // モデルの状態設定
 				}
 			}
             else if(IsAngry(false) || (GetParentTrainObject() != null && GetParentTrainObject().IsEatedPacman))
 			{
-                if (model.State != GhostModel.ModelState.Angry)
+                if (model.State != PCE2.GhostModel.ModelState.Angry)
                 {
-                    model.SetState(GhostModel.ModelState.Angry);    // モデルの状態設定
+                    model.SetState(PCE2.GhostModel.ModelState.Angry);    // モデルの状態設定
                 }
                 modelScale = 1.2f;
             }
 			else
 			{
-                if (model.State != GhostModel.ModelState.Normal)
+                if (model.State != PCE2.GhostModel.ModelState.Normal)
                 {
-                    model.SetState(GhostModel.ModelState.Normal);    // モデルの状態設定
+                    model.SetState(PCE2.GhostModel.ModelState.Normal);    // モデルの状態設定
 				}
 			}
             // In 2D mode depth is kept at 1 so the scale only changes the visible size.

@@ -1,5 +1,8 @@
 using PCE2;
 using UnityEngine;
+using CharacterModel = PCE2.CharacterModel;
+using Define = PCE2.Define;
+using Ghost = PCE2.Ghost;
 
 /// <summary>
 /// ゴーストキャラクタークラス(寝てるゴースト)
@@ -185,7 +188,7 @@ public class GhostSleepCharacter : GhostCharacterBase
     /// <summary>
     /// 通知
     /// </summary>
-    public override int Notify(NotifyMessage msg, int param)
+    public override int Notify(NotifyMessage msg, int param = 0)
     {
         int notify_ret = 0;
         switch (msg)
@@ -318,9 +321,9 @@ public class GhostSleepCharacter : GhostCharacterBase
             {
                 // The state checks guard each SetState call because SetState re-activates roots
                 // and restarts the animator.
-                if (ghostmodel.State != GhostModel.ModelState.Medama)
+                if (ghostmodel.State != PCE2.GhostModel.ModelState.Medama)
                 {
-                    ghostmodel.SetState(GhostModel.ModelState.Medama);
+                    ghostmodel.SetState(PCE2.GhostModel.ModelState.Medama);
                 }
                 if (_spotLightGenId.HasValue)
                 {
@@ -330,9 +333,9 @@ public class GhostSleepCharacter : GhostCharacterBase
             }
             else if (IsIjike())
             {
-                if (ghostmodel.State != GhostModel.ModelState.Ijike)
+                if (ghostmodel.State != PCE2.GhostModel.ModelState.Ijike)
                 {
-                    ghostmodel.SetState(GhostModel.ModelState.Ijike);
+                    ghostmodel.SetState(PCE2.GhostModel.ModelState.Ijike);
                     // NOTHING is shifted by one inside SetWalkDir, which selects WalkStop,
                     // assuming NOTHING sits just before the first direction.
                     ghostmodel.SetWalkDir(Direction.DIR.NOTHING);
@@ -345,9 +348,9 @@ public class GhostSleepCharacter : GhostCharacterBase
             }
             else
             {
-                if (ghostmodel.State != GhostModel.ModelState.Normal)
+                if (ghostmodel.State != PCE2.GhostModel.ModelState.Normal)
                 {
-                    ghostmodel.SetState(GhostModel.ModelState.Normal);
+                    ghostmodel.SetState(PCE2.GhostModel.ModelState.Normal);
                 }
                 // The spotlight is only created for a sleeping ghost in 2D and only once; it
                 // reuses the pivot of the current mood object, so it follows that mood's effect

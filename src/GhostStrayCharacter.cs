@@ -1,6 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 using PCE2;
+using CharacterModel = PCE2.CharacterModel;
+using Define = PCE2.Define;
 
 
 
@@ -297,17 +299,17 @@ public class GhostStrayCharacter : GhostCharacterBase {
             // Eyes override frightened, frightened overrides normal; SetState is called only on
             // change so an animation is not restarted every frame.
             if(StateCtrl.CheckStateAttr(GSAtr.Medama)) {
-                if(ghostModel.State != GhostModel.ModelState.Medama) {
-                    ghostModel.SetState(GhostModel.ModelState.Medama);
+                if(ghostModel.State != PCE2.GhostModel.ModelState.Medama) {
+                    ghostModel.SetState(PCE2.GhostModel.ModelState.Medama);
                 }
             }
             else if(IsIjike()) {
-                if(ghostModel.State != GhostModel.ModelState.Ijike) {
-                    ghostModel.SetState(GhostModel.ModelState.Ijike);
+                if(ghostModel.State != PCE2.GhostModel.ModelState.Ijike) {
+                    ghostModel.SetState(PCE2.GhostModel.ModelState.Ijike);
                 }
             }
-            else if(ghostModel.State != GhostModel.ModelState.Normal) {
-                ghostModel.SetState(GhostModel.ModelState.Normal);
+            else if(ghostModel.State != PCE2.GhostModel.ModelState.Normal) {
+                ghostModel.SetState(PCE2.GhostModel.ModelState.Normal);
             }
             // Z scale stays 1 in 2D mode so the flat sprite is not stretched in depth.
             ModelScale = new Vector3(1.23f, 1.23f, ghostModel.Mode == CharacterModel.CharaMode.Mode3D ? 1.23f : 1.0f);

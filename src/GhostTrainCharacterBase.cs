@@ -4,6 +4,7 @@ using PCE2;
 using PCE2.Define;
 using PCE2.CharacterModel;
 using XInputDotNetPure;
+using CharacterModel = PCE2.CharacterModel;
 
 // ゴーストキャラクタ(列車)基底クラス
 public abstract class GhostTrainCharacterBase : GhostCharacterBase
@@ -159,7 +160,7 @@ public abstract class GhostTrainCharacterBase : GhostCharacterBase
 		base.UpdateMental();
 
 		if( !IsIjike() && _trainObj != null && _trainObj.IsAngry(false) ) {
-			AddMental( _trainObj.IsAngry(true) ? Mental.Angry2Pac : Mental.Angry1Pac );
+			AddMental( _trainObj.IsAngry(true) ? Mental.ANGRY : Mental.TOANGRY );
 		}
 	}
 

@@ -201,7 +201,7 @@ public class HiScoreDisplay : IngameGUIDisplay
         if (framework == null)
             return;
 
-        PCE2.TuningParam.CourceParamAsset cource = framework.GetGamePlayInfo().GetTuningParamCource();
+        GameTuningParamCource cource = framework.GetGamePlayInfo().GetTuningParamCource();
 
         //チュートリアル中なら消える
         if (cource.IsTutorial())

@@ -148,7 +148,7 @@ public class ItemOneUpCharacter : ItemCharacterBase
 		PlayInfo.AddZanki(1);
 
 		//サウンドを鳴らす
-		SingletonMonoBehaviour<SoundManager>.Instance.Play((IsBoss) ? SETagEnum.SETag.SE_019 : SETagEnum.SETag.SE_009);
+		SingletonMonoBehaviour<SoundManager>.Instance.Play((IsBoss) ? SETagEnum.SETag.Extend2 : SETagEnum.SETag.Extend);
 
 		// エフェクトを表示する
 		var effectPivot = Model != null ? Model.GetEffectPivot() : null;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using Define;
+using PCE2.Define;
 
 [RequireComponent (typeof(LineRenderer))]
 public class LineGraphics : MonoBehaviour {

@@ -224,7 +224,7 @@ public class MapBlockParam {
   }
 
   //! パックマンが移動時に食べたえさを調べる
-  public MapParam.EatEsaKind CheckEatEsa( MapParam.EatEsaKind filter, bool eatItemGhost=false ) {
+  public MapParam.EatEsaKind CheckEatEsa( MapParam.EatEsaKind filter = MapParam.EatEsaKind.kAll, bool eatItemGhost=false ) {
     MapParam.EatEsaKind ret_kind = MapParam.EatEsaKind.kNothing;
 
     // Eating as an item ghost clears the flag first, so the item stored on this block becomes

@@ -13,7 +13,7 @@ public class MapFramework : GameFrameworkBase
     private MapTransEffect _mapTransEffect;
     private int _selectedCourceId = 0;
     private int _curMapIndex = 0;
-    private GameFramework.ChangeMapFlag _changeMapFlag = GameFramework.ChangeMapFlag.None;
+    private GameFramework.ChangeMapFlag _changeMapFlag = GameFramework.ChangeMapFlag.NONE;
 
     private LoadAssetData _loadAssetData = null;
 

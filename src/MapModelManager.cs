@@ -5,6 +5,7 @@ using UnityEngine;
 using PCE2;
 using PCE2.Define;
 using PCE2.Pattern;
+using RALDEDOR.Pattern;
 
 /// <summary>
 /// Owns the map-skin and tunnel-skin asset bundles, the maze asset and the map models built from
@@ -12,6 +13,30 @@ using PCE2.Pattern;
 /// </summary>
 public class MapModelManager : Singleton<MapModelManager>
 {
+    /// マップパーツ(GetParsList)の用途別の添字
+    public enum MapPartsWallList
+    {
+        YellowCorner = (int)PCE2.MapModel.ParsList.Corner_in,    // 通路を内に囲む角
+        RedCorner    = (int)PCE2.MapModel.ParsList.Corner_out_a, // それ以外の角
+        Normal       = (int)PCE2.MapModel.ParsList.Horizon_a,    // 横の壁
+        Breakble     = (int)PCE2.MapModel.ParsList.Vertical_a,   // 縦の壁
+        Term         = (int)PCE2.MapModel.ParsList.Terminate_a,  // 終端
+        Term2        = (int)PCE2.MapModel.ParsList.Terminate_b,  // 終端(反対側)
+    }
+
+    /// 崩壊マップパーツ(GetBreakParsList)の用途別の添字
+    public enum MapBreakPartsWallList
+    {
+        Breakble = (int)PCE2.MapModel.BreakList.LShape,   // 角
+        Normal   = (int)PCE2.MapModel.BreakList.Straight, // 直線
+    }
+
+    /// マスク(GetMaskList)の添字
+    public enum MaskList
+    {
+        Floor = (int)PCE2.MapModel.MaskList.Corner,
+    }
+
     /// アセットバンドルの定義(マップ用)
     LoadAssetBundleDefine[]         m_MapDefine     = null;
 

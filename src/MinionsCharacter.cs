@@ -1,5 +1,7 @@
 using UnityEngine;
 using PCE2;
+using CharacterModel = PCE2.CharacterModel;
+using Define = PCE2.Define;
 
 //********************************************************************************
 /// <summary>
@@ -454,23 +456,23 @@ public class MinionsCharacter : GhostTrainCharacterBase {
       // only when the look changes.
       if( StateCtrl.CheckStateAttr( GSAtr.Medama ) )
       {
-        if( ghost.State != GhostModel.ModelState.Medama )
+        if( ghost.State != PCE2.GhostModel.ModelState.Medama )
         {
-          ghost.SetState( GhostModel.ModelState.Medama );
+          ghost.SetState( PCE2.GhostModel.ModelState.Medama );
         }
       }
       else if( IsIjike() )
       {
-        if( ghost.State != GhostModel.ModelState.Ijike )
+        if( ghost.State != PCE2.GhostModel.ModelState.Ijike )
         {
-          ghost.SetState( GhostModel.ModelState.Ijike );
+          ghost.SetState( PCE2.GhostModel.ModelState.Ijike );
         }
       }
       else
       {
-        if( ghost.State != GhostModel.ModelState.Normal )
+        if( ghost.State != PCE2.GhostModel.ModelState.Normal )
         {
-          ghost.SetState( GhostModel.ModelState.Normal );
+          ghost.SetState( PCE2.GhostModel.ModelState.Normal );
         }
       }
       ghost.SetWalkDir( _currDir );

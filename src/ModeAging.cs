@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using PCE2.Define;
 using DORLABEX;
 using HumanInput;
-using GamePlayInput;
+using static GamePlayInput;
 
 
 /// <summary>
@@ -67,7 +67,7 @@ public class ModeAging : global::UI.ModeDLBase
 	{
 		AgingMode = AgingModeType.Normal;
 
-		_input = new bool[(int)SystemInputLabel.LABEL_NUM];
+		_input = new bool[(int)SystemInputLabel.SYSTEM_INPUT_LABEL_NUM];
 		_inputGame = new bool[(int)GameInputLabel.LABEL_NUM];
 
 		DateTime now = DateTime.UtcNow;
@@ -248,7 +248,7 @@ public class ModeAging : global::UI.ModeDLBase
 
 			if (AgingMode == AgingModeType.Retry)
 			{
-				_input[(int)SystemInputLabel.RETRY] = true;
+				_input[(int)SystemInputLabel.RU] = true;
 			}
 			else
 			{
@@ -302,7 +302,7 @@ public class ModeAging : global::UI.ModeDLBase
 			if (Singleton<Property>.Instance.GameSetting.Mode == Property.GameSettingParam.GameMode.SCORE_ATTACK
 				 && AgingMode == ModeAging.AgingModeType.Retry)
 			{
-				_input[(int)SystemInputLabel.START] = true;
+				_input[(int)SystemInputLabel.PAUSE] = true;
 			}
 			else
 			{
@@ -311,7 +311,7 @@ public class ModeAging : global::UI.ModeDLBase
 				rndB -= 10;	// 一時停止
 				if (rndB <= 0)
 				{
-					_input[(int)SystemInputLabel.START] = true;
+					_input[(int)SystemInputLabel.PAUSE] = true;
 					return;
 				}
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using DORLABEX;
 using HumanInput;
-using Pce2Input;
+using static Pce2Input;
 
 
 /// <summary>

@@ -326,7 +326,7 @@ public class ModeGame : ModeBase {
 		case StateType.InitBegin:
 			// Subscribing here in InitBegin is paired with the unsubscribe in TermBegin. Adding a
 			// path that skips TermBegin would leave this handler attached to the system event.
-			SingletonMonoBehaviour<GaltaRio.Framework>.Instance.GetSystemEvent().OnSystemEvent += this.OnSystemEvent;
+			SingletonMonoBehaviour<Framework>.Instance.GetSystemEvent().OnSystemEvent += this.OnSystemEvent;
 			// アイテムシンボルUIが表示されないようにする.
 			SingletonMonoBehaviour<BellaZaSet>.Instance.SetCameraActive(BellaZaSet.CameraLabel.UI_EFFECT, false);
 			_state = (StateType)_state + 1;
@@ -348,7 +348,7 @@ public class ModeGame : ModeBase {
 			if (_bTermingGameFW) {
 				break;
 			}
-			SingletonMonoBehaviour<GaltaRio.Framework>.Instance.GetSystemEvent().OnSystemEvent -= this.OnSystemEvent;
+			SingletonMonoBehaviour<Framework>.Instance.GetSystemEvent().OnSystemEvent -= this.OnSystemEvent;
 			SingletonMonoBehaviour<SoundManager>.Instance.Stop();
 			SingletonMonoBehaviour<SoundManager>.Instance.AllStop();
 			SingletonMonoBehaviour<SoundManager>.Instance.ResumeUpdateEffect();
@@ -471,7 +471,7 @@ public class ModeGame : ModeBase {
 
 					// 練習の場合にリプレイデータを保存するかどうかのフラグを立てる.
 					Framework frame = SingletonMonoBehaviour<Framework>.Instance;
-					SaveReplayRecords replayRecord = frame.currentUserProfile.saveReplay;
+					SaveReplay replayRecord = frame.currentUserProfile.saveReplay;
 					replayRecord.IsRequestSave = true;
 				}
 
@@ -529,7 +529,7 @@ public class ModeGame : ModeBase {
 					&& GameFramework.Instance.GetGameResult() == GameFramework.GameResult.FAILED)
 				{
 					int courceId = Singleton<Property>.Instance.GameSetting.GetGameModeSetting().GetCourceId();
-					GameTuningParam tp = SingletonMonoBehaviour<GaltaRio.Framework>.Instance.GetGameTuningParam();
+					GameTuningParam tp = SingletonMonoBehaviour<Framework>.Instance.GetGameTuningParam();
 					GameTuningParamCource tpc = tp.GetTuningParamCource(courceId);
 					// Adventure failures skip the result screen except in areas 0 and 1 and except
 					// on boss courses. The area ids 0 and 1 are the tutorial ids that
@@ -1045,7 +1045,7 @@ public class ModeGame : ModeBase {
 			// アドベンチャーモードかつ、再挑戦(コース初めから)のときは、
 			// ゲームの続きからリトライさせる.
 			if (Singleton<Property>.Instance.GameSetting.RestartPoint == Property.GameSettingParam.RestartType.COURCE_START) {
-				GameTuningParam tuningParam = SingletonMonoBehaviour<GaltaRio.Framework>.Instance.GetGameTuningParam();
+				GameTuningParam tuningParam = SingletonMonoBehaviour<Framework>.Instance.GetGameTuningParam();
 				
 				// アドベンチャー中はselectCourceにセットしてあるcourceIdを使う.
 				// 現在セットされているIDがエリア終了のあるコースならエリア選択へ.

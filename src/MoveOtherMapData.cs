@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using GameFramework;
+using static GameFramework;
 
 /// <summary>
 /// マップ移動テーブルデータ

@@ -601,6 +601,15 @@ public class MultiLanguageTextManager : SingletonMonoBehaviour<MultiLanguageText
     HTP_05Tips_Index17Text1,
     HTP_05Tips_Index18Label,
     HTP_05Tips_Index18Text1,
+    // 以下は表の末尾に追加した行(既存の行位置は変えない)
+    Common_Error03_DamageD,
+    Common_Error03_DamageDRP,
+    System_Error31_ConnectFailedS,
+    System_Error32_ConnectFailedRP,
+    System_Error34_RereadS,
+    System_Error35_RereadRP,
+    System_Error36_UploadCancelS,
+    System_Error39_UploadCancelRP,
   };
 
   private CultureInfo _cultureInfo;                                         // カルチャ情報(数字のセパレータ用)
@@ -829,7 +838,7 @@ public class MultiLanguageTextManager : SingletonMonoBehaviour<MultiLanguageText
         // For an unmapped system language, Japan gives Japanese and every other region gives
         // English.
         Property.SystemSettingParamBase.Region nowRegion = Singleton<Property>.Instance.SystemSetting.GetRegion();
-        if (nowRegion == Property.SystemSettingParamBase.Region.Japan)
+        if (nowRegion == Property.SystemSettingParamBase.Region.JP)
         {
           _language = LanguageEnums.LanguageID.Japanese;
         }

@@ -199,7 +199,7 @@ public class PacmanCharacter : PacmanCharacterBase
 	//-------------------------------------------------------
 	//通知を受ける
 	//-------------------------------------------------------
-	public override int Notify( NotifyMessage msg, int param )
+	public override int Notify( NotifyMessage msg, int param = 0 )
 	{
 		int retVal = 0;
 
@@ -659,7 +659,7 @@ public class PacmanCharacter : PacmanCharacterBase
 		}
 
 		// 入力の方向が有効かどうかチェック
-		if( inputDir < Direction.DIR.RIGHT || inputDir >= Direction.DIR.UNKNOWN
+		if( inputDir < Direction.DIR.RIGHT || inputDir >= Direction.DIR.MAX
 		||	_hitParam._HitDir != Direction.DIR.NOTHING )
 		{
 			if( Tuning._pacmanStopInNoEntryArea )
@@ -1153,7 +1153,7 @@ public class PacmanCharacter : PacmanCharacterBase
 				// 次に餌を食べたときのSEを餌も箱も同じものを鳴らす。
 				
 				// 復活したかチェック
-				if( eatEsa != MapParam.EatEsaKind.kNone )
+				if( eatEsa != MapParam.EatEsaKind.kNothing )
 				{
 					if( _enableSoundEffectEatAfterResurrect == true )
 					{
@@ -1163,7 +1163,7 @@ public class PacmanCharacter : PacmanCharacterBase
 				//-----------------
 
 				// ひとつ食べたら終了
-				if( eatEsa != MapParam.EatEsaKind.kNone )
+				if( eatEsa != MapParam.EatEsaKind.kNothing )
 				{
 					break;
 				}
@@ -1201,7 +1201,7 @@ public class PacmanCharacter : PacmanCharacterBase
 		gameMap.Model.DestroyCookie( eatPos );
 
 		// Alternates between two eat sounds so that repeated pellets do not play the same clip.
-		SETagEnum.SETag EatSESelect = _eatEsaToggle ? SETagEnum.SETag.EatEsaChange : SETagEnum.SETag.EatEsa;
+		SETagEnum.SETag EatSESelect = _eatEsaToggle ? SETagEnum.SETag.Ka : SETagEnum.SETag.Wa;
 		_eatEsaToggle = !_eatEsaToggle;
 		SingletonMonoBehaviour<SoundManager>.Instance.Play( EatSESelect, _model.Model );
 	}
@@ -1224,7 +1224,7 @@ public class PacmanCharacter : PacmanCharacterBase
 
 		GameFw.Notify( GameFramework.NotifyLabel.POWERUP_START );
 
-		SETagEnum.SETag EatSESelect = _eatEsaToggle ? SETagEnum.SETag.EatEsaChange : SETagEnum.SETag.EatEsa;
+		SETagEnum.SETag EatSESelect = _eatEsaToggle ? SETagEnum.SETag.Ka : SETagEnum.SETag.Wa;
 		_eatEsaToggle = !_eatEsaToggle;
 		SingletonMonoBehaviour<SoundManager>.Instance.Play( EatSESelect, null );
 		SingletonMonoBehaviour<SoundManager>.Instance.Play( SETagEnum.SETag.PowerCookieEat, _model.Model );

@@ -103,6 +103,11 @@ public class Property : Singleton<Property> {
             /// READY GO から
             /// </summary>
             READY_GO,
+
+            /// <summary>
+            /// コースの初めから
+            /// </summary>
+            COURCE_START,
         }
 
         /// <summary>

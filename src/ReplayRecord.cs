@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using UnityEngine;
-using GameFramework;
+using static GameFramework;
 
 [System.Serializable]
 public class ReplayRecord

@@ -1,5 +1,5 @@
 using DORLABEX;
-using Pce2Input;
+using static Pce2Input;
 using System;
 using System.Linq;
 using System.Collections;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Pce2Input;
+using static Pce2Input;
 
 public class StateAdventurePlaying : StateGamePlaying
 {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using PCE2;
+using Boss = PCE2.Boss;
 
 /// <summary>
 /// アピアランス

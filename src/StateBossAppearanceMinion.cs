@@ -1,6 +1,8 @@
 using UnityEngine;
 using PCE2;
 using PCE2_Const;
+using CharacterModel = PCE2.CharacterModel;
+using Model = PCE2.Model;
 
 /// <summary>
 /// アピアランス

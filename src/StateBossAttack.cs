@@ -1,6 +1,7 @@
 using UnityEngine;
 using PCE2;
 using PCE2_Const;
+using Boss = PCE2.Boss;
 
 /// <summary>
 /// アタック
@@ -43,7 +44,7 @@ public class StateBossAttack : StateBossBase
             //攻撃中は表示.
             bossModel.VisibleBody(true);
             bossModel.SetAction(((CharaObj.AttackCount > 1) ?
-                                       Boss.Animation.BossActionList.Attack :
+                                       Boss.Animation.BossActionList.Attack2st :
                                        Boss.Animation.BossActionList.Default),
                                        Boss.Animation.BossActionList.Wait);
         }
@@ -100,7 +101,7 @@ public class StateBossAttack : StateBossBase
                         }
                         if (mapObject != null)
                         {
-                            mapObject.Model.SetFloorAttack(MapModel.DmgFxPattern.Attack1st);
+                            mapObject.Model.SetFloorAttack(PCE2.MapModel.DmgFxPattern.Attack1st);
                         }
 
                         //SE 1回目壊す音.
@@ -121,7 +122,7 @@ public class StateBossAttack : StateBossBase
                         }
                         if (mapObject != null)
                         {
-                            mapObject.Model.SetFloorAttack(MapModel.DmgFxPattern.Attack2nd);
+                            mapObject.Model.SetFloorAttack(PCE2.MapModel.DmgFxPattern.Attack2nd);
                         }
 
                         //SE 2回目壊す音.

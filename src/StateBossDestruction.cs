@@ -1,6 +1,7 @@
 using UnityEngine;
 using PCE2;
 using PCE2.Boss.Animation;
+using CharacterModel = PCE2.CharacterModel;
 
 //! ボス破壊演出ステート
 public class StateBossDestruction : StateBossBase

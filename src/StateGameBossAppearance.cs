@@ -1,5 +1,5 @@
 using UnityEngine;
-using Pce2Input;
+using static Pce2Input;
 using PCE2;
 
 /// <summary>

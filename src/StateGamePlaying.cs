@@ -1019,7 +1019,7 @@ public class StateGamePlaying : StateGameBase
 		else
 		{
             // The OK button guide is shown only outside replay, or in the adventure demo replay.
-            if (Singleton<Property>.Instance.ReplayParam.ReplayModeType == PCE2.Property.ReplayParamData.ReplayType.NONE || Singleton<Property>.Instance.ReplayParam.ReplayModeType == PCE2.Property.ReplayParamData.ReplayType.ADV_DEMO)
+            if (Singleton<Property>.Instance.ReplayParam.ReplayModeType == Property.ReplayParamData.ReplayType.NONE || Singleton<Property>.Instance.ReplayParam.ReplayModeType == Property.ReplayParamData.ReplayType.ADV_DEMO)
             {
                 GameFramework.Instance.DisplayButtonGuideOK();
             }

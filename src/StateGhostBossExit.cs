@@ -2,7 +2,7 @@
  *	状態クラス: ゴーストの退場.
  */
 using UnityEngine;
-using Effect;
+using static Effect;
 using PCE2;
 using PCE2.Define;
 

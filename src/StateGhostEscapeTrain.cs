@@ -2,7 +2,7 @@
  *	状態クラス: 逃げトレインのゴースト.
  */
 using UnityEngine;
-using Effect;
+using static Effect;
 using PCE2;
 using PCE2.Define;
 

@@ -2,7 +2,7 @@
  *	状態クラス: トレインに加わるゴーストの壁抜け.
  */
 using UnityEngine;
-using Effect;
+using static Effect;
 using PCE2;
 using PCE2.Define;
 

@@ -3,7 +3,7 @@
  */
 using UnityEngine;
 using System.Collections.Generic;
-using Effect;
+using static Effect;
 using PCE2;
 using PCE2.Define;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using UI;
-using Effect;
+using static Effect;
 using GameData;
 using DebugData;
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using PCE2;
+using CharacterModel = PCE2.CharacterModel;
 
 
 /// <summary>
@@ -183,11 +184,11 @@ public class StatePacmanGimmickJump : StatePacmanBase
     /// <param name="distance"></param>
     private void SetJumpAction(float distance)
     {
-        Pacman.Animation.PacmanCommonActionList[,] actionListSize =
-            new Pacman.Animation.PacmanCommonActionList[,]{
-                { Pacman.Animation.PacmanCommonActionList.SmallGimmickJump_01, Pacman.Animation.PacmanCommonActionList.SmallGimmickJump_02 },
-			    { Pacman.Animation.PacmanCommonActionList.MiddleGimmickJump_01, Pacman.Animation.PacmanCommonActionList.MiddleGimmickJump_02 },
-			    { Pacman.Animation.PacmanCommonActionList.LargeGimmickJump_01, Pacman.Animation.PacmanCommonActionList.LargeGimmickJump_02 }
+        PCE2.Pacman.Animation.PacmanCommonActionList[,] actionListSize =
+            new PCE2.Pacman.Animation.PacmanCommonActionList[,]{
+                { PCE2.Pacman.Animation.PacmanCommonActionList.SmallGimmickJump_01, PCE2.Pacman.Animation.PacmanCommonActionList.SmallGimmickJump_02 },
+			    { PCE2.Pacman.Animation.PacmanCommonActionList.MiddleGimmickJump_01, PCE2.Pacman.Animation.PacmanCommonActionList.MiddleGimmickJump_02 },
+			    { PCE2.Pacman.Animation.PacmanCommonActionList.LargeGimmickJump_01, PCE2.Pacman.Animation.PacmanCommonActionList.LargeGimmickJump_02 }
             };
         // Progress time alternates between the two variants of each size, so repeated jumps do not
         // look identical.

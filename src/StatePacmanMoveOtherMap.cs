@@ -1,6 +1,7 @@
 using UnityEngine;
 using PCE2;
 using PCE2.Common;
+using CharacterModel = PCE2.CharacterModel;
 
 
 /// <summary>
@@ -211,7 +212,7 @@ public class StatePacmanMoveOtherMap : StatePacmanBase
     {
     	if(rev)
     	{
-	        CharacterModel.Animation.MoveMapActionList actionTgt = Pacman.GetMoveMapActionPattern(true);
+	        PCE2.Model.Animation.MoveMapActionList actionTgt = Pacman.GetMoveMapActionPattern(true);
     		Pacman.Model.SetMoveMapAction(actionTgt);
     		return;
     	}
@@ -222,15 +223,15 @@ public class StatePacmanMoveOtherMap : StatePacmanBase
     	// Skin ids 7 and 8 use their own skin-specific action lists instead of the common move-map
     	// action.
     	case 7:
-    		Pacman.Animation.PacmanActionList jumpCharaIDList = Pacman.GetDigDugMoveMapActionPattern();
+    		PCE2.Pacman.Animation.PacmanActionList jumpCharaIDList = Pacman.GetDigDugMoveMapActionPattern();
     		Pacman.Model.SetAction(jumpCharaIDList);
     		break;
     	case 8:
-    		Pacman.Animation.PacmanActionList jumpCharaIDList2 = Pacman.GetGalagaMoveMapActionPattern();
+    		PCE2.Pacman.Animation.PacmanActionList jumpCharaIDList2 = Pacman.GetGalagaMoveMapActionPattern();
     		Pacman.Model.SetAction(jumpCharaIDList2);
     		break;
     	default:
-	        CharacterModel.Animation.MoveMapActionList actionTgt = Pacman.GetMoveMapActionPattern(false);
+	        PCE2.Model.Animation.MoveMapActionList actionTgt = Pacman.GetMoveMapActionPattern(false);
     		Pacman.Model.SetMoveMapAction(actionTgt);
     		break;
     	}

@@ -1,5 +1,6 @@
 using UnityEngine;
 using PCE2;
+using CharacterModel = PCE2.CharacterModel;
 
 
 /// <summary>
@@ -157,10 +158,10 @@ public class StatePacmanMoveSameMap : StatePacmanBase
     /// </summary>
     private void SetJumpAction()
     {
-        CharacterModel.Animation.MoveMapActionList[] actionListSize =
-            new CharacterModel.Animation.MoveMapActionList[]{
-                CharacterModel.Animation.MoveMapActionList.SmallMoveMap_01, CharacterModel.Animation.MoveMapActionList.SmallMoveMap_02,
-                CharacterModel.Animation.MoveMapActionList.SmallMoveMap_03, CharacterModel.Animation.MoveMapActionList.SmallMoveMap_04
+        PCE2.Model.Animation.MoveMapActionList[] actionListSize =
+            new PCE2.Model.Animation.MoveMapActionList[]{
+                PCE2.Model.Animation.MoveMapActionList.SmallMoveMap_01, PCE2.Model.Animation.MoveMapActionList.SmallMoveMap_02,
+                PCE2.Model.Animation.MoveMapActionList.SmallMoveMap_03, PCE2.Model.Animation.MoveMapActionList.SmallMoveMap_04
             };
         // The progress time picks one of four actions, so the choice rotates through them.
         int playTime = PlayInfo.GetProgressTime(true) % actionListSize.Length;

@@ -1191,7 +1191,7 @@ public class StatePacmanSerialEat3DSp : StatePacmanBase
 
                             SerialEatUtil util = GameFramework.Instance.GetSerialEatUtil();
                             SerialEatUtil.GhostPos pos = util.GetGhostPosParam(tgtGhost.GetTrainIndex());
-                            if (pos != null && pos._warpType != SerialEatUtil.MOVE_WARP.NONE)
+                            if (pos != null && pos._warpType != SerialEatUtil.GhostPos.WarpType.NONE)
                             {
                                 Pacman.Pos = tgtGhost.Pos;
                                 speed = 0.0f;

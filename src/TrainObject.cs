@@ -485,7 +485,22 @@ public partial class TrainObject : GameObjectBase
 		return false;
 	}
 
-	public int Notify(PCE2.NotifyMessage msg, int param)
+	// 位置からミニオンのカリングを決める: 前に見えている車両と半分以上重なるミニオンは描画しない
+	private void UpdateMinionModelCull()
+	{
+		GhostTrainCharacterBase shown = null;
+		foreach (GameObjectBase obj in _trainController.GetGameObjectList())
+		{
+			GhostTrainCharacterBase element = obj as GhostTrainCharacterBase;
+			if (element == null) { continue; }
+			bool cull = shown != null && element is MinionsCharacter
+				&& (element.Pos - shown.Pos).magnitude < element.GetBetweenGhostDist() * 0.5f;
+			element.SetCullModel(cull);
+			if (!cull) { shown = element; }
+		}
+	}
+
+	public int Notify(PCE2.NotifyMessage msg, int param = 0)
 	{
 		foreach (GameObjectBase element in _trainController.GetGameObjectList())
 		{

@@ -904,6 +904,12 @@ namespace DORLABEX
 			return this._AnimationTo<float,DLFadeAnimation>(iTo,iAnimationInfoArg);
 		}
 		
+		// public : ラップしているGameObjectのコンポーネント取得
+		public T GetComponent<T>()
+		{
+			return GameObject.GetComponent<T>();
+		}
+
 		/////////////////////////////////////////////////
 		//	Anim Util
 		/////////////////////////////////////////////////	

@@ -18,6 +18,7 @@ namespace DORLABEX
 			public string TagName;							// タグ名
 			public string Value;							// 値
 			public Dictionary<string, string> AttributeMap;	// 属性情報
+			public int ChildNodeIndex;						// 親ノードの子リスト内での位置
 			
 			// 要素を空にしてインスタンス生成
 			public DLXmlNodeInfo(string iTagName)
@@ -272,6 +273,7 @@ namespace DORLABEX
 			{
 				return;
 			}
+			iChildNode.NodeInfo.ChildNodeIndex = this.mChildNodeList.Count;
 			this.mChildNodeList.Add(iChildNode);
 		}
 

@@ -45,6 +45,9 @@ public class ErrorService
 		FileNotFound = -2147483645,
 		UGCRestriced = -2147483644,
 		CloudServiceDisabled = -2147483643,
+		CreateFailed = -2147483642,	//!< セーブデータ作成失敗
+		WriteFailed = -2147483641,	//!< 書き込み失敗
+		DataBroken = -2147483640,	//!< データ破損
 	}
 
 	/// <summary>

@@ -7,6 +7,8 @@ namespace GaltaRio
 	public enum SystemEventType
 	{
 		Suspend,
-		Resume
+		Resume,
+		ENTER,	// アプリのフォーカス取得
+		EXIT	// アプリのフォーカス喪失
 	}
 }

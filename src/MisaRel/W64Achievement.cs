@@ -25,7 +25,7 @@ namespace MisaRel
                 return false;
             }
 
-            if (eventID == EventID.Nothing)
+            if (eventID == EventID.Dummy)
             {
                 return false;
             }

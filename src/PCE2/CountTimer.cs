@@ -10,11 +10,12 @@ public class CountTimer
 	private int m_timeCur;
 	private int m_time;
 	private uint m_flag;
+	private float m_scaledFrame;
 
 	#endregion
 	#region [public]
 
-	public CountTimer(bool cntDown)
+	public CountTimer(bool cntDown = false)
 	{
 		m_timeCur = 0;
 		m_time = 0;
@@ -36,6 +37,7 @@ public class CountTimer
 	private uint FLAG_START { get { return 0x01; } }
 	private uint FLAG_COUNTUP { get { return 0x02; } }
 	private uint FLAG_SUSPEND { get { return 0x04; } }
+	private uint FLAG_TIMESCALE { get { return 0x08; } }
 
 	#endregion
 
@@ -111,6 +113,14 @@ public class CountTimer
 		if (IsStop() || IsSuspend()) {
 			return;
 		}
+		// A timer reset with TimeScaleMove advances by the stretched game time (slow motion, time stop).
+		if ((m_flag & FLAG_TIMESCALE) != 0) {
+			GlobalTimer gt = Singleton<GlobalTimer>.Instance;
+			float dt = gt.GetDeltaTimeSec();
+			m_scaledFrame += dt > 0 ? timeFrame * gt.GetStretchedDeltaTimeSec() / dt : timeFrame;
+			timeFrame = (int)m_scaledFrame;
+			m_scaledFrame -= timeFrame;
+		}
 
 		if (IsCountUp()) {
 			m_timeCur += timeFrame;
@@ -152,9 +162,11 @@ public class CountTimer
 		m_flag &= ~FLAG_SUSPEND;
 	}
 
-	public void Reset(bool isStart=true)
+	public void Reset(bool isStart=true, bool TimeScaleMove=false)
 	{
 		m_flag &= ~FLAG_SUSPEND;
+		m_flag = TimeScaleMove ? (m_flag | FLAG_TIMESCALE) : (m_flag & ~FLAG_TIMESCALE);
+		m_scaledFrame = 0;
 		// Count-up restarts at zero, countdown at the target time, so set the mode and time before
 		// calling.
 		m_timeCur = IsCountUp() ? 0 : m_time;

@@ -255,5 +255,30 @@ namespace UI
                 yield return this.StartCoroutine(this.mButtonInfoList[this.mDecideIndex].DisplayGUI.WaitAnim());
             }
         }
+
+        // 位置とテキストIDの組
+        public class ButtonName
+        {
+            public ButtonDisplayPosition pos;
+            public string name;
+
+            public ButtonName(ButtonDisplayPosition iPos, string iName)
+            {
+                this.pos = iPos;
+                this.name = iName;
+            }
+        }
+
+        // テキストIDの文言に差し替える
+        public void ReplaceText(ButtonDisplayPosition iPosition, string iTextId)
+        {
+            this.SetText(iPosition, SingletonMonoBehaviour<MultiLanguageTextManager>.Instance.GetText(iTextId));
+        }
+
+        // 子オブジェクトのGUI取得
+        public DLGUI GetGUI(string iPath)
+        {
+            return new DLGUI(this.gameObject, iPath);
+        }
     }
 }

@@ -50,7 +50,7 @@ namespace UI
         }
 
         // 初期化
-        public void Initialize(GameObject iTargetObject, Material iMaterial)
+        public void Initialize(GameObject iTargetObject, Material iMaterial = null)
         {
             // 子オブジェクトも探索対象に入れる
             List<GameObject> lChildrenObjectList = iTargetObject.GetChildren(true);

@@ -64,7 +64,7 @@ namespace UI
 		{
 			// Outside record mode (replay) no mission UI is built and the left button is cleared.
 			// _BeginScene then ends at once.
-			if(Singleton<Property>.Instance.ReplayParam.ReplayModeType == ReplayParam.MODE_TYPE.RECORD)
+			if(Singleton<Property>.Instance.ReplayParam.ReplayModeType == Property.ReplayParamData.ReplayType.NONE)
 			{
 				//	ゲームパラメータの初期化
 				_InitializeData();
@@ -109,7 +109,7 @@ namespace UI
 		/// </summary>
 		protected override IEnumerator _BeginScene()
 		{
-			if(Singleton<Property>.Instance.ReplayParam.ReplayModeType == ReplayParam.MODE_TYPE.RECORD)
+			if(Singleton<Property>.Instance.ReplayParam.ReplayModeType == Property.ReplayParamData.ReplayType.NONE)
 			{
 				if(Singleton<QuestController>.Instance.IsMission() &&
 				   !string.IsNullOrEmpty(Singleton<QuestController>.Instance.GetMissionGoal().GetHint()))
@@ -138,7 +138,7 @@ namespace UI
 		{
 			mButtonDisplay.Reset();
 
-			if(Singleton<Property>.Instance.ReplayParam.ReplayModeType == ReplayParam.MODE_TYPE.RECORD)
+			if(Singleton<Property>.Instance.ReplayParam.ReplayModeType == Property.ReplayParamData.ReplayType.NONE)
 			{
 				yield return 0;
 			}

@@ -60,7 +60,7 @@ namespace UI
 
 		protected override IEnumerator _BeginScene()
 		{
-			if (Singleton<Property>.Instance.ReplayParam.ReplayModeType != Property.ReplayParamStock.ReplayMode.NONE)
+			if (Singleton<Property>.Instance.ReplayParam.ReplayModeType != Property.ReplayParamData.ReplayType.NONE)
 			{
 				mButtonDisplay.GrayscaleText(ButtonDisplayPosition.BOTTOM_CENTER, 0.3f);
 			}

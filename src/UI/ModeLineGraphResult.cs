@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections;
 using UnityEngine;
+using DORLABEX;
 
 namespace UI {
     /// <summary>

@@ -25,7 +25,7 @@ namespace UI
 
 		protected override IEnumerator _Initialize()
 		{ yield return 0;
-			UI.TextExtension.ClearStringList();
+			TextExtension.ClearStringList();
 			SingletonMonoBehaviour<BellaZaSet>.Instance.SetCameraActive(BellaZaSet.CameraLabel.UI_3D, true);
 			GameObject target_canvas = GameObject.Find("UI3DCanvas");
 

@@ -532,7 +532,7 @@ namespace UI
 		{
 			mRanking.Log("RequestGetOwnRank PreErrorCheck");
 			yield return StartCoroutine(mRanking.CheckPreErrorCoroutine(false));
-			if (mRanking.GetErrorReason() != PCE2Data.ErrorReason.NONE)
+			if (mRanking.GetErrorReason() != GaltaRio.ErrorService.ErrorReason.None)
 			{
 				mRanking.Log("RequestGetOwnRank PreErrorCheck -> Error");
 				yield return StartCoroutine(mRanking.ShowError());

@@ -357,13 +357,13 @@ namespace UI
             mCourseID = Property.Instance.GameSetting.GetGameModeSetting().GetCourceId();
             GameTuningParamCource tuningParam = Framework.Instance.GetGameTuningParam().GetTuningParamCource(mCourseID);
 
-            const MultiLanguageTextManager.TextID CourceTextOffset = MultiLanguageTextManager.TextID.SPCOMMON_Course01;
+            const MultiLanguageTextManager.TextID CourceTextOffset = MultiLanguageTextManager.TextID.SCATK_Course0;
             // Text IDs are contiguous enums, and the tuning value is an offset from the first
             // entry.
             MultiLanguageTextManager.TextID courseTextID = CourceTextOffset + tuningParam.courceTextId;
             mCourseName = SingletonMonoBehaviour<MultiLanguageTextManager>.Instance.GetText(courseTextID);
 
-            const MultiLanguageTextManager.TextID ScoreAttackTextOffset = MultiLanguageTextManager.TextID.SCATK_MO_Mode01;
+            const MultiLanguageTextManager.TextID ScoreAttackTextOffset = MultiLanguageTextManager.TextID.SCATK_Mode0;
             MultiLanguageTextManager.TextID modeTextID = ScoreAttackTextOffset + tuningParam.saModeTextId;
             mModeName = SingletonMonoBehaviour<MultiLanguageTextManager>.Instance.GetText(modeTextID);
 

@@ -1,5 +1,5 @@
 using DORLABEX;
-using Pce2Input;
+using static Pce2Input;
 using System;
 using System.Collections;
 using System.Collections.Generic;

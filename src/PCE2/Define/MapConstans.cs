@@ -38,6 +38,23 @@ namespace PCE2.Define
 
 		#endregion
 
+		#region マップモデル用
+		/// <summary>
+		/// マップ上に置くキャラコードの区切り
+		/// </summary>
+		public static class MapCharacter
+		{
+			public const PCE2.MapData.MapCharacter CharaStart = PCE2.MapData.MapCharacter.PACMAN;
+		}
+		/// <summary>
+		/// 生成するブロック種類の区切り
+		/// </summary>
+		public static class MapType
+		{
+			public const RALDEDOR.Pattern.MapBlockType BlockEnd = RALDEDOR.Pattern.MapBlockType.BVertical + 1;
+		}
+		#endregion
+
 		#region エフェクトタイプ
 		/// <summary>
 		/// エフェクトの種類

@@ -18,5 +18,6 @@ namespace PCE2.Define {
         /// Equals 6, the number of real ranks.
         /// </summary>
         Max,
+        SS = -2,    // Sより上 (GetScoreAttackRankはSSを返さない)
     }
 }

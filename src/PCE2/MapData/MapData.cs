@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using PCE2.Pattern;
+using MapBlockType = RALDEDOR.Pattern.MapBlockType;
 
 namespace PCE2.MapData
 {

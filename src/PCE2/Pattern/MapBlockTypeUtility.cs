@@ -2,7 +2,7 @@ using PCE2.MapData;
 using System;
 using System.Collections.Generic;
 
-namespace PCE2.Pattern
+namespace RALDEDOR.Pattern
 {
     /// <summary>
     /// ブロック番号と MapBlockType のコンバート用クラス

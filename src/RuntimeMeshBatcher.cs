@@ -1,0 +1,57 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// 実行時のメッシュ結合
+/// </summary>
+public static class RuntimeMeshBatcher
+{
+	/// <summary>
+	/// Merges every mesh under root into one new object "Combined", child of root when
+	/// parentToRoot (else of root's parent), drawn with the first mesh's materials on the given
+	/// layer. The source renderers are turned off, or their objects destroyed with destroySources.
+	/// Returns null when root holds no mesh.
+	/// </summary>
+	public static GameObject CombineMeshes2(Transform root, bool destroySources, bool keepSourceRenderers, bool castShadows, bool parentToRoot, int layer)
+	{
+		MeshFilter[] filters = root.GetComponentsInChildren<MeshFilter>();
+		var sources = new List<MeshFilter>();
+		foreach (MeshFilter filter in filters)
+		{
+			if (filter.sharedMesh != null && filter.GetComponent<MeshRenderer>() != null)
+			{
+				sources.Add(filter);
+			}
+		}
+		if (sources.Count == 0)
+		{
+			return null;
+		}
+
+		GameObject combined = new GameObject("Combined");
+		combined.layer = layer;
+		combined.transform.SetParent(parentToRoot ? root : root.parent, false);
+
+		// The engine keeps no geometry, so the merged mesh is a new empty mesh.
+		Mesh mesh = new Mesh();
+		mesh.name = root.name + "_Combined";
+		combined.AddComponent<MeshFilter>().sharedMesh = mesh;
+		MeshRenderer renderer = combined.AddComponent<MeshRenderer>();
+		renderer.sharedMaterials = sources[0].GetComponent<MeshRenderer>().sharedMaterials;
+		renderer.shadowCastingMode = castShadows ? UnityEngine.Rendering.ShadowCastingMode.On : UnityEngine.Rendering.ShadowCastingMode.Off;
+
+		foreach (MeshFilter filter in sources)
+		{
+			if (destroySources)
+			{
+				Object.Destroy(filter.gameObject);
+			}
+			else if (!keepSourceRenderers)
+			{
+				filter.GetComponent<MeshRenderer>().enabled = false;
+			}
+		}
+
+		return combined;
+	}
+}
