@@ -481,7 +481,7 @@ public class GameTuningParam : ScriptableObject {
 		// The first matching adventure row wins. Later rows with the same area and sub-area pair
 		// are never returned.
 		foreach( var cource in _paramCourceTable ) {
-			if( cource.gameMode != (int)Property.GameSettingParam.GameMode.ADVENTURE ) {
+			if( cource.GetGameMode() != Property.GameSettingParam.GameMode.ADVENTURE ) {
 				continue;
 			}
 			if( cource.advAreaId == advAreaId && cource.advAreaSubId == advAreaSubId ) {
@@ -504,7 +504,7 @@ public class GameTuningParam : ScriptableObject {
 		// copy, which the next call does not change.
 		Singleton<GameTuningParamCache>.Instance._findAdvCourceList.Clear();
 		foreach( var cource in _paramCourceTable ) {
-			if( cource.gameMode != (int)Property.GameSettingParam.GameMode.ADVENTURE ) {
+			if( cource.GetGameMode() != Property.GameSettingParam.GameMode.ADVENTURE ) {
 				continue;
 			}
 			if( cource.advAreaId == advAreaId ) {
@@ -528,7 +528,7 @@ public class GameTuningParam : ScriptableObject {
 	{
 		GameTuningParamCource findCahce = null;
 		foreach( var cource in _paramCourceTable ) {
-			if( cource.gameMode != (int)Property.GameSettingParam.GameMode.ADVENTURE ) {
+			if( cource.GetGameMode() != Property.GameSettingParam.GameMode.ADVENTURE ) {
 				continue;
 			}
 			if( cource.advAreaId == advAreaId ) {
@@ -552,7 +552,7 @@ public class GameTuningParam : ScriptableObject {
 	{
 		Singleton<GameTuningParamCache>.Instance._findScoreAttackList.Clear();
 		foreach( var cource in _paramCourceTable ) {
-			if( cource.gameMode != (int)Property.GameSettingParam.GameMode.SCORE_ATTACK ) {
+			if( cource.GetGameMode() != Property.GameSettingParam.GameMode.SCORE_ATTACK ) {
 				continue;
 			}
 			if( cource.saColumnIdx >= 0 && cource.saRowIdx >= 0 ) {
@@ -569,7 +569,7 @@ public class GameTuningParam : ScriptableObject {
 	{
 		Singleton<GameTuningParamCache>.Instance._findScoreAttackList.Clear();
 		foreach( var cource in _paramCourceTable ) {
-			if( cource.gameMode != (int)Property.GameSettingParam.GameMode.SCORE_ATTACK ) {
+			if( cource.GetGameMode() != Property.GameSettingParam.GameMode.SCORE_ATTACK ) {
 				continue;
 			}
 			if( cource.saColumnIdx == column && cource.saRowIdx == row ) {

@@ -598,11 +598,9 @@ public class ReplayRecord
 						int checkSumLen = BitConverter.ToInt32(dataLen, 0);
 						int dataLen32 = BitConverter.ToInt32(dataLen, 4);
 
-						byte[] readSumData = new byte[checkSumLen];
-						byte[] readData32 = new byte[dataLen32];
+						byte[] readSumData = new BinaryReader(csDecrypt).ReadBytes(checkSumLen);
+						byte[] readData32 = new BinaryReader(csDecrypt).ReadBytes(dataLen32);
 
-						csDecrypt.Read(readSumData, 0, readSumData.Length);
-						csDecrypt.Read(readData32, 0, readData32.Length);
 
 						//チェックサムの計算
 						SHA256Managed sha256CheckSum = new SHA256Managed();

@@ -310,18 +310,18 @@ namespace UserInfo
                     throw new IOException("Bad Data");
                 }
 
-                var hash = new byte[hash_length];
-                var out_data = new byte[data_length];
+                var hash = new BinaryReader(decrypt).ReadBytes(hash_length);
+                var out_data = new BinaryReader(decrypt).ReadBytes(data_length);
 
 				//ハッシュを読みとる
-                var readhash = decrypt.Read(hash, 0, hash.Length);
+                var readhash = hash.Length;
                 if(readhash != hash_length)
                 {
                     throw new IOException("Bad Data");
                 }
 
 				//データを読みとる
-                var readdata = decrypt.Read(out_data, 0, out_data.Length);
+                var readdata = out_data.Length;
                 if (readdata != data_length)
                 {
                     throw new IOException("Bad Data");

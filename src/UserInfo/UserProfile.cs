@@ -236,7 +236,7 @@ namespace UserInfo
                         var s = this.builder.CreateSaveLoadProperty();
                         s.Save(stream, this.saveProperty);
 
-                        var data = stream.GetBuffer();
+                        var data = stream.ToArray();
 
                         var filepath = new FilePath();
                         // This directory and file name must match LoadProperty2, or a saved file
@@ -733,18 +733,18 @@ namespace UserInfo
                             throw new IOException("Bad Data");
                         }
 
-                        var hash = new byte[hash_length];
-                        var out_data = new byte[data_length];
+                        var hash = new BinaryReader(decrypt).ReadBytes(hash_length);
+                        var out_data = new BinaryReader(decrypt).ReadBytes(data_length);
 
 						//ハッシュをリードできているか
-                        var readhash = decrypt.Read(hash, 0, hash.Length);
+                        var readhash = hash.Length;
                         if (readhash != hash_length)
                         {
                             throw new IOException("Bad Data");
                         }
 
 						//データをリードできているか
-                        var readdata = decrypt.Read(out_data, 0, out_data.Length);
+                        var readdata = out_data.Length;
                         if (readdata != data_length)
                         {
                             throw new IOException("Bad Data");

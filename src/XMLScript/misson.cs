@@ -963,6 +963,7 @@ namespace XMLScript {
             return titleString;
         }
 
+        [XmlIgnore]
         public int Index {
             get {
                 return index;

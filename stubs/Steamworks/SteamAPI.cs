@@ -30,7 +30,7 @@ namespace Steamworks
     {
         public static bool Initialized;
         public static readonly CSteamID User = new CSteamID(new AccountID_t(ReadAccountID()));
-        public static readonly string Language = Environment.GetEnvironmentVariable("STEAM_LANGUAGE") ?? "english";
+        public static string Language { get { return Environment.GetEnvironmentVariable("STEAM_LANGUAGE") ?? "english"; } }
         public static readonly bool CloudEnabled = !IsOff(Environment.GetEnvironmentVariable("STEAM_CLOUD"));
         // Persona names of other accounts, as their board entries keep them.
         public static readonly Dictionary<ulong, string> Names = new Dictionary<ulong, string>();

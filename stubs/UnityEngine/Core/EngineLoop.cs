@@ -45,6 +45,7 @@ namespace UnityEngine
             Coroutine.s_Running.Clear();
             s_Destroys.Clear();
             s_Invokes.Clear();
+            Resources.s_Assets.Clear();
             Time.Reset();
             IsQuitRequested = false;
             s_QuitSent = false;

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        static readonly Dictionary<string, Object> s_Assets = new Dictionary<string, Object>();
+        internal static readonly Dictionary<string, Object> s_Assets = new Dictionary<string, Object>();
         static GameObject s_Prefabs;
 
         static string Root { get { return Path.Combine(Application.dataPath, "Resources"); } }
