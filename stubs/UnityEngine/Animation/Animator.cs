@@ -119,7 +119,6 @@ namespace UnityEngine
         void Watch()
         {
             if (!s_Playing.Contains(this)) s_Playing.Add(this);
-            EngineTicker.Ensure();
         }
 
         internal static void Tick(float deltaTime)

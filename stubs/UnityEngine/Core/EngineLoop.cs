@@ -23,6 +23,9 @@ namespace UnityEngine
             Coroutine.ResumeAll(false);
             RunInvokes();
             Send("LateUpdate", true);
+            // The engine's own work after the scripts: animators and particle systems advance.
+            Animator.Tick(Time.deltaTime);
+            ParticleSystem.Tick(Time.deltaTime);
             Send("OnGUI", true);
             Coroutine.ResumeAll(true);
             RunDestroys();

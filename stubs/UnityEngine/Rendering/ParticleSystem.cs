@@ -34,7 +34,6 @@ namespace UnityEngine
                 ps.m_Paused = false;
                 if (!s_Playing.Contains(ps)) s_Playing.Add(ps);
             }
-            EngineTicker.Ensure();
         }
 
         public void Stop() { Stop(true); }

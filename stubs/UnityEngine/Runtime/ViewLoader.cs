@@ -34,6 +34,7 @@ namespace UnityEngine
                     so.name = name;
                     foreach (var a in root.Attributes())
                         if (a.Name != "type") SetMember(so, a.Name.LocalName, a.Value, null);
+                    SetItems(so, root, null);
                 });
             }
             var go = Build(root, holder, name);
@@ -49,8 +50,11 @@ namespace UnityEngine
             if (holder != null) go.transform.SetParent(holder, false); else go.SetActive(false);
             BuildChildren(go, root, bindings);
             foreach (var b in bindings)
+            {
                 foreach (var a in b.Value.Attributes())
                     if (a.Name != "type") SetMember(b.Key, a.Name.LocalName, a.Value, go);
+                SetItems(b.Key, b.Value, go);
+            }
             return go;
         }
 
@@ -58,6 +62,7 @@ namespace UnityEngine
         {
             foreach (var child in element.Elements())
             {
+                if (child.Name == "Item") continue;
                 if (child.Name == "Component")
                 {
                     // A Transform type gives the object's own transform (a RectTransform takes its place).
@@ -102,18 +107,55 @@ namespace UnityEngine
             return null;
         }
 
-        // The field (public or [SerializeField], up the base classes) or else the property of that name.
-        static void SetMember(object target, string name, string text, GameObject root)
+        // Serialized fields as Unity's serializer leaves them: an array, a list or a [Serializable] class is never null;
+        // each <Item field="..." .../> child appends one element, its attributes setting the element's fields.
+        static void SetItems(object target, XElement element, GameObject root)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            foreach (var f in target.GetType().GetFields(flags))
+            {
+                if (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(target) != null) continue;
+                var type = f.FieldType;
+                if (type.IsArray) f.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
+                else if (type.IsClass && type.IsSerializable && type != typeof(string) && (!type.IsGenericType || type.GetGenericTypeDefinition() == typeof(List<>)) && type.GetConstructor(Type.EmptyTypes) != null) f.SetValue(target, Activator.CreateInstance(type));
+            }
+            foreach (var item in element.Elements("Item"))
+            {
+                var f = FindField(target, (string)item.Attribute("field"));
+                var array = (Array)f.GetValue(target);
+                var value = Activator.CreateInstance(f.FieldType.GetElementType());
+                foreach (var a in item.Attributes())
+                    if (a.Name != "field") SetMember(value, a.Name.LocalName, a.Value, root);
+                var grown = Array.CreateInstance(f.FieldType.GetElementType(), array.Length + 1);
+                array.CopyTo(grown, 0);
+                grown.SetValue(value, array.Length);
+                f.SetValue(target, grown);
+            }
+        }
+
+        static FieldInfo FindField(object target, string name)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (var t = target.GetType(); t != null; t = t.BaseType)
             {
                 var f = t.GetField(name, flags);
-                if (f != null && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
-                {
-                    f.SetValue(target, Parse(text, f.FieldType, root));
-                    return;
-                }
+                if (f != null && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))) return f;
+            }
+            return null;
+        }
+
+        // The field (public or [SerializeField], up the base classes) or else the property of that name.
+        static void SetMember(object target, string name, string text, GameObject root)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            var f = FindField(target, name);
+            if (f != null)
+            {
+                f.SetValue(target, Parse(text, f.FieldType, root));
+                return;
+            }
+            for (var t = target.GetType(); t != null; t = t.BaseType)
+            {
                 var p = t.GetProperty(name, flags);
                 if (p != null && p.CanWrite && p.GetSetMethod() != null)
                 {

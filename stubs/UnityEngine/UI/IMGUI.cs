@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's immediate-mode GUI (Unity can't be had here): nothing is drawn. A button answers true
-// when the start's input script clicked its label: GUI.Click(label), called during frame N, is taken by the first
+// when the start's input script clicked its label: GUI.Click(label), called before frame N runs, is taken by the first
 // Button with that label in frame N's OnGUI; a click no button takes is dropped when frame N is over.
 using System.Collections.Generic;
 
@@ -33,7 +33,7 @@ namespace UnityEngine
 
         public static GUISkin skin { get { return s_Skin ?? (s_Skin = new GUISkin()); } }
 
-        public static void Click(string label) { s_Clicks.Add(new KeyValuePair<string, int>(label, Time.frameCount)); }
+        public static void Click(string label) { s_Clicks.Add(new KeyValuePair<string, int>(label, Time.frameCount + 1)); }
 
         internal static bool TakeClick(string label)
         {
