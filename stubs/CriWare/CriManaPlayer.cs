@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class CriManaPlayer : MonoBehaviour
 {
-    public enum Status { Stop, Dechead, WaitPrep, Prep, Ready, Playing, PlayEnd, Error }
+    public enum Status { Stop, Playing, PlayEnd }
 
     public string moviePath;
     public bool loop;

@@ -31,7 +31,7 @@ namespace Steamworks
                 {
                     file.Write(pvData, 0, (int)cubData);
                 }
-                return new RemoteStorageFileWriteAsyncComplete_t { m_eResult = EResult.k_EResultOK };
+                return new RemoteStorageFileWriteAsyncComplete_t();
             });
         }
 
@@ -39,7 +39,7 @@ namespace Steamworks
         public static SteamAPICall_t FileShare(string pchFile)
         {
             return SteamLocal.Call(() => {
-                var result = new RemoteStorageFileShareResult_t { m_eResult = EResult.k_EResultFileNotFound, m_hFile = UGCHandle_t.Invalid };
+                var result = new RemoteStorageFileShareResult_t { m_hFile = UGCHandle_t.Invalid };
                 if (!File.Exists(CloudPath(pchFile)))
                 {
                     return result;
@@ -55,7 +55,6 @@ namespace Steamworks
                     }
                 }
                 File.Copy(CloudPath(pchFile), Path.Combine(UGCFolder, next.ToString()));
-                result.m_eResult = EResult.k_EResultOK;
                 result.m_hFile = new UGCHandle_t(next);
                 return result;
             });
@@ -64,13 +63,12 @@ namespace Steamworks
         public static SteamAPICall_t UGCDownload(UGCHandle_t hContent, uint unPriority)
         {
             return SteamLocal.Call(() => {
-                var result = new RemoteStorageDownloadUGCResult_t { m_eResult = EResult.k_EResultFileNotFound, m_hFile = hContent };
+                var result = new RemoteStorageDownloadUGCResult_t();
                 string path = Path.Combine(UGCFolder, hContent.m_UGCHandle.ToString());
                 if (File.Exists(path))
                 {
                     byte[] data = File.ReadAllBytes(path);
                     s_downloaded[hContent.m_UGCHandle] = data;
-                    result.m_eResult = EResult.k_EResultOK;
                     result.m_nSizeInBytes = data.Length;
                 }
                 return result;

@@ -62,15 +62,13 @@ namespace Steamworks
         public static SteamAPICall_t UploadLeaderboardScore(SteamLeaderboard_t hSteamLeaderboard, ELeaderboardUploadScoreMethod eLeaderboardUploadScoreMethod, int nScore, int[] pScoreDetails, int cScoreDetailsCount)
         {
             return SteamLocal.Call(() => {
-                var result = new LeaderboardScoreUploaded_t { m_hSteamLeaderboard = hSteamLeaderboard, m_nScore = nScore };
+                var result = new LeaderboardScoreUploaded_t { m_hSteamLeaderboard = hSteamLeaderboard };
                 Board board = GetBoard(hSteamLeaderboard);
                 if (board == null)
                 {
                     return result;
                 }
-                result.m_bSuccess = 1;
                 int previous = board.Entries.FindIndex(e => e.User == SteamLocal.User.m_SteamID);
-                result.m_nGlobalRankPrevious = previous + 1;
                 result.m_nGlobalRankNew = previous + 1;
                 Entry entry = previous < 0 ? new Entry { User = SteamLocal.User.m_SteamID } : board.Entries[previous];
                 bool keep = previous >= 0 && (entry.Score == nScore
@@ -122,14 +120,14 @@ namespace Steamworks
                     {
                         Entry e = board.Entries[rank - 1];
                         picked.Add(new Downloaded {
-                            Entry = new LeaderboardEntry_t { m_steamIDUser = new CSteamID(e.User), m_nGlobalRank = rank, m_nScore = e.Score, m_cDetails = e.Details.Length, m_hUGC = new UGCHandle_t(e.UGC) },
+                            Entry = new LeaderboardEntry_t { m_steamIDUser = new CSteamID(e.User), m_nGlobalRank = rank, m_nScore = e.Score, m_hUGC = new UGCHandle_t(e.UGC) },
                             Details = (int[])e.Details.Clone(),
                         });
                     }
                 }
                 ulong id = s_nextDownload++;
                 s_downloads[id] = picked.ToArray();
-                return new LeaderboardScoresDownloaded_t { m_hSteamLeaderboard = hSteamLeaderboard, m_hSteamLeaderboardEntries = new SteamLeaderboardEntries_t(id), m_cEntryCount = picked.Count };
+                return new LeaderboardScoresDownloaded_t { m_hSteamLeaderboardEntries = new SteamLeaderboardEntries_t(id), m_cEntryCount = picked.Count };
             });
         }
 
@@ -153,14 +151,13 @@ namespace Steamworks
         public static SteamAPICall_t AttachLeaderboardUGC(SteamLeaderboard_t hSteamLeaderboard, UGCHandle_t hUGC)
         {
             return SteamLocal.Call(() => {
-                var result = new LeaderboardUGCSet_t { m_eResult = EResult.k_EResultFail, m_hSteamLeaderboard = hSteamLeaderboard };
+                var result = new LeaderboardUGCSet_t();
                 Board board = GetBoard(hSteamLeaderboard);
                 Entry own = board == null ? null : board.Entries.Find(e => e.User == SteamLocal.User.m_SteamID);
                 if (own != null)
                 {
                     own.UGC = hUGC.m_UGCHandle;
                     SaveBoard(board);
-                    result.m_eResult = EResult.k_EResultOK;
                 }
                 return result;
             });

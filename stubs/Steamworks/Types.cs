@@ -1,8 +1,6 @@
 // Stand-in for the Steamworks.NET handles, ids, results and enums (the Steam client can't be had here): plain values as Steamworks.NET shapes them.
 namespace Steamworks
 {
-    public enum EResult { k_EResultOK = 1, k_EResultFail = 2, k_EResultFileNotFound = 9 }
-
     public enum ELeaderboardDataRequest
     {
         k_ELeaderboardDataRequestGlobal = 0,
@@ -13,13 +11,11 @@ namespace Steamworks
     public enum ELeaderboardUploadScoreMethod
     {
         k_ELeaderboardUploadScoreMethodKeepBest = 1,
-        k_ELeaderboardUploadScoreMethodForceUpdate = 2,
     }
 
     public enum EUGCReadAction
     {
         k_EUGCRead_ContinueReadingUntilFinished = 0,
-        k_EUGCRead_ContinueReading = 1,
         k_EUGCRead_Close = 2,
     }
 
@@ -79,7 +75,6 @@ namespace Steamworks
         public CSteamID m_steamIDUser;
         public int m_nGlobalRank;
         public int m_nScore;
-        public int m_cDetails;
         public UGCHandle_t m_hUGC;
     }
 
@@ -91,42 +86,28 @@ namespace Steamworks
 
     public struct LeaderboardScoreUploaded_t
     {
-        public byte m_bSuccess;
         public SteamLeaderboard_t m_hSteamLeaderboard;
-        public int m_nScore;
         public byte m_bScoreChanged;
         public int m_nGlobalRankNew;
-        public int m_nGlobalRankPrevious;
     }
 
     public struct LeaderboardScoresDownloaded_t
     {
-        public SteamLeaderboard_t m_hSteamLeaderboard;
         public SteamLeaderboardEntries_t m_hSteamLeaderboardEntries;
         public int m_cEntryCount;
     }
 
-    public struct LeaderboardUGCSet_t
-    {
-        public EResult m_eResult;
-        public SteamLeaderboard_t m_hSteamLeaderboard;
-    }
+    public struct LeaderboardUGCSet_t { }
 
-    public struct RemoteStorageFileWriteAsyncComplete_t
-    {
-        public EResult m_eResult;
-    }
+    public struct RemoteStorageFileWriteAsyncComplete_t { }
 
     public struct RemoteStorageFileShareResult_t
     {
-        public EResult m_eResult;
         public UGCHandle_t m_hFile;
     }
 
     public struct RemoteStorageDownloadUGCResult_t
     {
-        public EResult m_eResult;
-        public UGCHandle_t m_hFile;
         public int m_nSizeInBytes;
     }
 }

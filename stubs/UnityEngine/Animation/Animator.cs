@@ -18,7 +18,6 @@ namespace UnityEngine
 
         [SerializeField] StateMachineBehaviour[] m_Behaviours = new StateMachineBehaviour[0];
         [SerializeField] string[] m_BehaviourStates = new string[0];
-        readonly Dictionary<int, float> m_Floats = new Dictionary<int, float>();
         int m_State;
         double m_Time;
         bool m_Ended;
@@ -65,8 +64,7 @@ namespace UnityEngine
             Watch();
         }
 
-        public void SetFloat(string name, float value) { m_Floats[StringToHash(name)] = value; }
-        public float GetFloat(string name) { float value; m_Floats.TryGetValue(StringToHash(name), out value); return value; }
+        public void SetFloat(string name, float value) { }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {

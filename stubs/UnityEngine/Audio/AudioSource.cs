@@ -53,12 +53,6 @@ namespace UnityEngine
             m_Paused = false;
         }
 
-        public void Stop()
-        {
-            m_Playing = m_Paused = m_Seeked = false;
-            m_Start = 0f;
-        }
-
         public void Pause()
         {
             if (!m_Playing || m_Paused) return;
@@ -91,5 +85,5 @@ namespace UnityEngine
         public static int outputSampleRate { get { return 48000; } }
     }
 
-    public enum FFTWindow { Rectangular, Triangle, Hamming, Hanning, Blackman, BlackmanHarris }
+    public enum FFTWindow { BlackmanHarris = 5 }
 }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.WWW (Unity can't be had here): there is no network; a file:// URL is read from the file at
-// once, and a missing file or any other URL leaves an error, as Unity's does.
+// once; a missing file or any other URL gives no bytes.
 using System;
 using System.IO;
 
@@ -11,17 +11,11 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            if (!url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
-            {
-                error = "Cannot resolve destination host";
-                return;
-            }
+            if (!url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) return;
             string path = Uri.UnescapeDataString(url.Substring("file://".Length));
             if (File.Exists(path)) m_Bytes = File.ReadAllBytes(path);
-            else error = "Couldn't open file " + path;
         }
 
-        public string error { get; private set; }
         public bool isDone { get { return true; } }
         public override bool keepWaiting { get { return !isDone; } }
         public byte[] bytes { get { return m_Bytes; } }

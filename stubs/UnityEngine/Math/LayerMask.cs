@@ -11,11 +11,6 @@ namespace UnityEngine
             "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null
         };
 
-        public int value;
-
-        public static implicit operator int(LayerMask mask) { return mask.value; }
-        public static implicit operator LayerMask(int intVal) { return new LayerMask { value = intVal }; }
-
         public static int NameToLayer(string layerName)
         {
             int layer = s_Names.IndexOf(layerName);

@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Vector4 (Unity can't be had here): a four-float value, as shader properties hold.
-using System.Globalization;
-
 namespace UnityEngine
 {
     public struct Vector4
@@ -11,10 +9,5 @@ namespace UnityEngine
         public float w;
 
         public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-
-        public static implicit operator Vector4(Vector3 v) { return new Vector4(v.x, v.y, v.z, 0f); }
-        public static implicit operator Vector3(Vector4 v) { return new Vector3(v.x, v.y, v.z); }
-
-        public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
     }
 }

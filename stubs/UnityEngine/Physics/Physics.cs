@@ -7,7 +7,7 @@ namespace UnityEngine
         public static Collider[] OverlapSphere(Vector3 position, float radius) { return new Collider[0]; }
     }
 
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum ForceMode { Impulse = 1 }
 
     public class Collider : Component
     {

@@ -24,12 +24,10 @@ namespace UnityEngine
         // -1 takes the shader's queue, which for a placeholder is the geometry queue.
         public int renderQueue { get { return m_RenderQueue < 0 ? 2000 : m_RenderQueue; } set { m_RenderQueue = value; } }
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
         public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
         public void SetFloat(int nameID, float value) { m_Properties[nameID] = value; }
-        public float GetFloat(string name) { return Get(Shader.PropertyToID(name), 0f); }
 
         public void SetInt(string name, int value) { SetFloat(name, value); }
 

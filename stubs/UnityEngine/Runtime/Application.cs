@@ -7,15 +7,9 @@ using System.Net.NetworkInformation;
 
 namespace UnityEngine
 {
-    public enum SystemLanguage
-    {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
-        Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean,
-        Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
-        Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
-    }
+    public enum SystemLanguage { French, German, Italian, Japanese, Spanish, Unknown }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -42,8 +36,6 @@ namespace UnityEngine
             get
             {
                 var culture = CultureInfo.CurrentUICulture;
-                if (culture.Name == "zh-TW" || culture.Name == "zh-HK" || culture.Name.StartsWith("zh-Hant")) return SystemLanguage.ChineseTraditional;
-                if (culture.TwoLetterISOLanguageName == "zh") return SystemLanguage.ChineseSimplified;
                 while (!culture.Parent.Equals(CultureInfo.InvariantCulture)) culture = culture.Parent;
                 SystemLanguage lang;
                 return Enum.TryParse(culture.EnglishName, out lang) ? lang : SystemLanguage.Unknown;

@@ -2,7 +2,7 @@
 // they keep their settings, and the point conversion is plain math.
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera }
 
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour

@@ -48,7 +48,6 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEvent<T0, T1, T2> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0, T1, T2> call) { AddCall(call); }
         public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (var c in GetCalls()) ((UnityAction<T0, T1, T2>)c)(arg0, arg1, arg2); }
     }
 

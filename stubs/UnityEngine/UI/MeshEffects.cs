@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         public Vector3 position;
         public Color32 color;
-        public Vector2 uv0;
         public Vector2 uv1;
     }
 }

@@ -37,7 +37,7 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
+        public enum MovementType { Unrestricted, Elastic }
 
         [SerializeField] private bool m_Horizontal = true;
         [SerializeField] private bool m_Vertical = true;
