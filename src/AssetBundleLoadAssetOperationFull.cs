@@ -7,7 +7,7 @@ public class AssetBundleLoadAssetOperationFull : AssetBundleLoadAssetOperation
 	protected string m_AssetName;
 	protected string m_DownloadingError;
 	protected System.Type m_Type;
-	protected AssetBundleRequest m_Request = null;
+	protected AssetBundleRequest m_Request;
 
 	public AssetBundleLoadAssetOperationFull(string bundleName, string assetName, System.Type type)
 	{

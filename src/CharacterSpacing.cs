@@ -2,10 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 
-/// <summary>
-/// Widens (or, negative, narrows) the gap between the letters of a Text by offset units, keeping
-/// each line where its alignment puts it.
-/// </summary>
+// Widens (negative: narrows) the gap between the letters of a Text by offset, each line kept to its alignment.
 [AddComponentMenu("UI/ToJ Effects/Character Spacing", 3)]
 [RequireComponent(typeof(Text))]
 public class CharacterSpacing : BaseMeshEffect
@@ -23,9 +20,6 @@ public class CharacterSpacing : BaseMeshEffect
             return;
 
         Text text = GetComponent<Text>();
-        if (text == null)
-            return;
-
         _verts.Clear();
         vh.GetUIVertexStream(_verts);
 
@@ -55,6 +49,8 @@ public class CharacterSpacing : BaseMeshEffect
                     _verts[i] = v;
                 }
             }
+            // Unity 5 gives the line break a quad of its own.
+            quad++;
         }
 
         vh.Clear();

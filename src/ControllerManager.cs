@@ -1,19 +1,10 @@
-using System;
 using UnityEngine;
 using HumanInput;
 
-/// <summary>
-/// コントローラー管理クラス(Input Manager 版).
-/// Each frame it reads the Input Manager's buttons and axes of every connected slot into the
-/// controllers of GaUserInputStatic, then updates Pce2Input. Slots 0 to 3 are joysticks 1 to 4,
-/// KEYBOARD_INDEX is the keyboard; the Steam controller slot is never connected here.
-/// </summary>
+// コントローラー管理クラス(Input Manager 版): slots 0-3 are joysticks 1-4, KEYBOARD_INDEX the keyboard.
 public class ControllerManager : ControllerManagerBase
 {
-    /// <summary>
-    /// One axis of a slot: the digital bits set past ±AXIS_DIGITAL_THRESHOLD, and the bits whose
-    /// analog value is the axis value.
-    /// </summary>
+    // One axis: the bits set past ±AXIS_DIGITAL_THRESHOLD, and the bits whose analog value is the axis value.
     private struct AxisBits
     {
         public uint _negative;
@@ -37,9 +28,7 @@ public class ControllerManager : ControllerManagerBase
 
     private const float AXIS_DIGITAL_THRESHOLD = 0.5f;
 
-    /// <summary>
-    /// Button{slot}_n of a pad, in joystick button order (A, B, X, Y, LB, RB, Back, Start, LS, RS).
-    /// </summary>
+    // Button{slot}_n of a pad (A, B, X, Y, LB, RB, Back, Start, LS, RS).
     private static readonly uint[] _padButtonBitTbl =
     {
         (uint)GaDualShockBit.GA_DS_R_DOWN,  (uint)GaDualShockBit.GA_DS_R_RIGHT,
@@ -49,9 +38,7 @@ public class ControllerManager : ControllerManagerBase
         (uint)GaDualShockBit.GA_DS_L3,      (uint)GaDualShockBit.GA_DS_R3,
     };
 
-    /// <summary>
-    /// axis{slot}_n of a pad: left stick X/Y, right stick X/Y, cross key X/Y, L2, R2 (up and right positive).
-    /// </summary>
+    // axis{slot}_n of a pad: left stick X/Y, right stick X/Y, cross key X/Y, L2, R2 (up and right positive).
     private static readonly AxisBits[] _padAxisBitTbl =
     {
         new AxisBits(GaDualShockBit.GA_DS_L_LEFT2, GaDualShockBit.GA_DS_L_RIGHT2, GaDualShockBit.GA_DS_LS_MX),
@@ -64,9 +51,7 @@ public class ControllerManager : ControllerManagerBase
         new AxisBits(0, GaDualShockBit.GA_DS_R2, 0),
     };
 
-    /// <summary>
-    /// Button{KEYBOARD_INDEX}_n of the keyboard: the key of bit n (GaKeyboardPos), for ENTER to R_LEFT.
-    /// </summary>
+    // Button{KEYBOARD_INDEX}_n: keyboard bit n (GaKeyboardPos).
     private static readonly uint[] _keyboardButtonBitTbl =
     {
         0u, 0u, 0u, 0u,
@@ -77,10 +62,7 @@ public class ControllerManager : ControllerManagerBase
         (uint)GaKeyboardBit.GA_KB_R_LEFT,
     };
 
-    /// <summary>
-    /// axis{KEYBOARD_INDEX}_n of the keyboard: the first key pair (L, also read as analog by the
-    /// right-stick labels) X/Y, then the second pair (L2, the directions) X/Y.
-    /// </summary>
+    // axis{KEYBOARD_INDEX}_n: the L pair X/Y (also analog, for the right-stick labels), then the L2 pair X/Y.
     private static readonly AxisBits[] _keyboardAxisBitTbl =
     {
         new AxisBits(GaKeyboardBit.GA_KB_L_LEFT, GaKeyboardBit.GA_KB_L_RIGHT, true),
@@ -89,44 +71,29 @@ public class ControllerManager : ControllerManagerBase
         new AxisBits(GaKeyboardBit.GA_KB_L_DOWN2, GaKeyboardBit.GA_KB_L_UP2, false),
     };
 
-    /// <summary>
-    /// アクティブのコントローラー判定をするか
-    /// </summary>
+    // アクティブのコントローラー判定をするか
     private bool _isActiveCheck = false;
 
-    /// <summary>
-    /// 最後に入力のあったコントローラーインデックス(-1 = なし)
-    /// </summary>
+    // 最後に入力のあったコントローラーインデックス(-1 = なし)
     private int _lastInputIndex = -1;
 
-    /// <summary>
-    /// コンストラクタ
-    /// </summary>
     public ControllerManager()
-        : base()
     {
         Init();
         Pce2Input.MapKey();
     }
 
-    /// <summary>
-    /// 初期化する: every slot cleared, with the keyboard and Steam controller categories set.
-    /// </summary>
+    // 初期化する
     public override void Init()
     {
         for (int i = 0; i < GaInputUtil.GAUI_CONTROLLER_MAX; i++)
         {
-            GaVController controller = GaUserInputStatic.GetController(i);
-            controller.Init();
-            controller.SetCategory(i == KEYBOARD_INDEX ? GaVController.Category.CATEGORY_KEYBOARD :
-                                   i == STEAM_CONTROLLER_INDEX ? GaVController.Category.CATEGORY_STEAM_CONTROLLER :
-                                   GaVController.Category.CATEGORY_NONE);
+            GaUserInputStatic.GetController(i).Init();
         }
+        GaUserInputStatic.GetController(KEYBOARD_INDEX).SetCategory(GaVController.Category.CATEGORY_KEYBOARD);
     }
 
-    /// <summary>
-    /// 更新処理
-    /// </summary>
+    // 更新処理
     public override void Update()
     {
         string[] joysticks = Input.GetJoystickNames();
@@ -178,10 +145,7 @@ public class ControllerManager : ControllerManagerBase
         Pce2Input.Update();
     }
 
-    /// <summary>
-    /// アクティブのコントローラー判定をするかどうか: on, the controller that last had input (the
-    /// keyboard if none had) becomes the only active one; off, every controller works.
-    /// </summary>
+    // On, the controller that last had input (else the keyboard) is the only active one; off, all work.
     public override void SetActiveController(bool isSet)
     {
         _isActiveCheck = isSet;
@@ -198,9 +162,6 @@ public class ControllerManager : ControllerManagerBase
         }
     }
 
-    /// <summary>
-    /// Reads one slot's Input Manager buttons and axes into its controller.
-    /// </summary>
     private void ReadSlot(int slot, GaVController controller, uint[] buttonBitTbl, AxisBits[] axisBitTbl)
     {
         for (int n = 0; n < buttonBitTbl.Length; n++)
@@ -219,6 +180,7 @@ public class ControllerManager : ControllerManagerBase
             float value = Input.GetAxisRaw(_axisNameTbl[slot, n]);
             SetAxisBit(controller, axis._negative, -value);
             SetAxisBit(controller, axis._positive, value);
+            // The analog bits take the signed value, which the labels split by sign.
             for (uint bit = 1; bit != 0 && bit <= axis._analog; bit <<= 1)
             {
                 if ((axis._analog & bit) != 0)
@@ -229,9 +191,6 @@ public class ControllerManager : ControllerManagerBase
         }
     }
 
-    /// <summary>
-    /// A direction bit is on past the threshold, and its analog value is the amount pushed that way.
-    /// </summary>
     private static void SetAxisBit(GaVController controller, uint bit, float amount)
     {
         if (bit == 0 || amount < AXIS_DIGITAL_THRESHOLD)

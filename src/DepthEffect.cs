@@ -2,10 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 
-/// <summary>
-/// Extrudes the graphic: copies in effectColor are stacked one unit apart from under the graphic
-/// out to effectDirectionAndDepth, so the graphic seems to stand that deep in that direction.
-/// </summary>
+// Extrudes the graphic: copies in effectColor stacked one unit apart out to effectDirectionAndDepth.
 [AddComponentMenu("UI/ToJ Effects/Depth Effect", 4)]
 public class DepthEffect : BaseMeshEffect
 {

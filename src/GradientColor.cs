@@ -2,9 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 
-/// <summary>
-/// Colours the graphic from firstColor at its top to secondColor at its bottom.
-/// </summary>
+// Colours the graphic from firstColor at its top to secondColor at its bottom.
 [AddComponentMenu("UI/ToJ Effects/Gradient Color", 1)]
 public class GradientColor : BaseMeshEffect
 {

@@ -2,11 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 
-/// <summary>
-/// Lays overlayTexture over the whole graphic: each vertex gets, in uv1, its place in the
-/// graphic's bounds (0,0 bottom left to 1,1 top right), and the graphic's own material gets the texture as
-/// _OverlayTex with the blend of colorMode as _OverlayMode.
-/// </summary>
+// Lays overlayTexture over the whole graphic: uv1 is each vertex's place in the graphic's bounds, and the
+// graphic's material (Fancy-Text) gets the texture as _OverlayTex and colorMode as _OverlayMode.
 [AddComponentMenu("UI/ToJ Effects/Overlay Texture", 2)]
 public class OverlayTexture : BaseMeshEffect
 {
@@ -54,15 +51,12 @@ public class OverlayTexture : BaseMeshEffect
         vh.AddUIVertexTriangleStream(_verts);
 
         // The graphic gets a material of its own, so the shared one is left as it is.
-        if (_material == null && graphic != null)
+        if (_material == null)
         {
             _material = new Material(graphic.material);
             graphic.material = _material;
         }
-        if (_material != null)
-        {
-            _material.SetTexture("_OverlayTex", overlayTexture);
-            _material.SetFloat("_OverlayMode", (float)colorMode);
-        }
+        _material.SetTexture("_OverlayTex", overlayTexture);
+        _material.SetFloat("_OverlayMode", (float)colorMode);
     }
 }

@@ -1,17 +1,11 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-/// <summary>
-/// 実行時のメッシュ結合
-/// </summary>
+// 実行時のメッシュ結合
 public static class RuntimeMeshBatcher
 {
-	/// <summary>
-	/// Merges every mesh under root into one new object "Combined", child of root when
-	/// parentToRoot (else of root's parent), drawn with the first mesh's materials on the given
-	/// layer. The source renderers are turned off, or their objects destroyed with destroySources.
-	/// Returns null when root holds no mesh.
-	/// </summary>
+	// Merges every mesh under root into one new object, child of root (parentToRoot) or of its parent, with
+	// the first mesh's materials. Returns null when root holds no mesh.
 	public static GameObject CombineMeshes2(Transform root, bool destroySources, bool keepSourceRenderers, bool castShadows, bool parentToRoot, int layer)
 	{
 		MeshFilter[] filters = root.GetComponentsInChildren<MeshFilter>();
@@ -33,9 +27,7 @@ public static class RuntimeMeshBatcher
 		combined.transform.SetParent(parentToRoot ? root : root.parent, false);
 
 		// The engine keeps no geometry, so the merged mesh is a new empty mesh.
-		Mesh mesh = new Mesh();
-		mesh.name = root.name + "_Combined";
-		combined.AddComponent<MeshFilter>().sharedMesh = mesh;
+		combined.AddComponent<MeshFilter>().sharedMesh = new Mesh();
 		MeshRenderer renderer = combined.AddComponent<MeshRenderer>();
 		renderer.sharedMaterials = sources[0].GetComponent<MeshRenderer>().sharedMaterials;
 		renderer.shadowCastingMode = castShadows ? UnityEngine.Rendering.ShadowCastingMode.On : UnityEngine.Rendering.ShadowCastingMode.Off;

@@ -1,12 +1,8 @@
 using UnityEngine;
 using PCE2;
 
-/// <summary>
-/// The boss exit sequence. It sends the exit messages to every character in turn: the boss
-/// spreads its minions, the hero's clones appear, the boss is compressed and bursts, the hero and
-/// the clones eat the minions, then the clear, the fly-away and the wait for the result, and at
-/// last BOSS_EXIT_END. Until the clear a skip (OK) jumps straight to it.
-/// </summary>
+// The boss exit demo: sends the exit messages to every character phase by phase, then BOSS_EXIT_END.
+// Until the clear, a skip (OK) jumps straight to it.
 public class StateGameBossExit : StateGameBase
 {
     enum Phase
@@ -97,9 +93,7 @@ public class StateGameBossExit : StateGameBase
         }
     }
 
-    /// <summary>
-    /// Starts a phase: sends its message and sets how many frames it lasts.
-    /// </summary>
+    // Starts a phase: sends its message and sets how many frames it lasts.
     private void SetPhase(Phase phase)
     {
         AnimationSettingParam anim = SingletonMonoBehaviour<Framework>.Instance.GetAnimationSettingParam();
@@ -160,10 +154,6 @@ public class StateGameBossExit : StateGameBase
         }
     }
 
-    /// <summary>
-    /// Skipping is possible only during live play, never during replays, and only while the boss
-    /// allows it.
-    /// </summary>
     private bool IsSkipped()
     {
         // リプレイモードなら処理しない

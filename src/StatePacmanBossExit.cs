@@ -1,11 +1,8 @@
 using UnityEngine;
 using PCE2;
 
-/// <summary>
-/// The hero during the boss exit demo, driven by NotifyBossDemo. It sends out one clone per life
-/// left on the HUD, then eats the boss minions (train 0 first, then any left) until none remain,
-/// which is when the demo may go on to the clear.
-/// </summary>
+// The hero in the boss exit demo: sends out one clone per life left, then eats the boss minions
+// (train 0 first) until none remain, which lets the demo go on to the clear.
 public class StatePacmanBossExit : StatePacmanBase
 {
 	enum SubState
@@ -16,7 +13,6 @@ public class StatePacmanBossExit : StatePacmanBase
 		SerialEat,			// ミニオンを食べる
 		EatEnd,				// 食べ終わり
 		Clear,				// クリア演出
-		Max,
 	}
 
 	// サブステート
@@ -26,11 +22,6 @@ public class StatePacmanBossExit : StatePacmanBase
 	private int _createMinionIdx = 0;
 	// 食べる対象
 	private BossMinionsCharacter _tgtMinion = null;
-
-	public StatePacmanBossExit()
-	{
-		_modeCnt.Reset(false);
-	}
 
 	public override void Init()
 	{

@@ -3,9 +3,6 @@ using UnityEngine;
 /** デバックスクリプトの基底。Start で Init、毎フレーム UpdateObject を呼ぶ */
 public abstract class debugBase : MonoBehaviour {
 
-    public debugBase() {
-    }
-
     void Start() {
         Init();
     }

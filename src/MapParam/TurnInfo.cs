@@ -15,12 +15,12 @@ namespace MapParam {
             _prevDir = prevDir;
         }
 
-        /// <summary> Frames since the turn; a timer that restarted below _time counts as long ago. </summary>
+        // A timer that restarted below _time counts as long ago.
         public uint GetElapsedTime( uint now ) {
             return now >= _time ? now - _time : uint.MaxValue;
         }
 
-        /// <summary> No turn recorded: no block matches and no time has passed. </summary>
+        // No turn recorded: no block matches.
         public void Reset() {
             _dir = Direction.DIR.NOTHING;
             _blockPos = new Vector2( -1.0f, -1.0f );

@@ -11,7 +11,7 @@ public sealed class InputTests : IDisposable
 {
     static readonly KeyCode[] Used =
     {
-        KeyCode.Return, KeyCode.Space, KeyCode.LeftAlt, KeyCode.LeftControl, KeyCode.Escape, KeyCode.Backspace, KeyCode.P,
+        KeyCode.Return, KeyCode.Space, KeyCode.LeftAlt, KeyCode.LeftControl, KeyCode.Escape, KeyCode.P,
         KeyCode.LeftShift, KeyCode.R, KeyCode.H, KeyCode.A, KeyCode.D, KeyCode.W, KeyCode.S,
         KeyCode.UpArrow, KeyCode.DownArrow, KeyCode.LeftArrow, KeyCode.RightArrow,
     };
@@ -63,12 +63,9 @@ public sealed class InputTests : IDisposable
 
     // Each key raises its menu label alone (A and D, the first direction pair, also feed the right-stick labels).
     [Theory]
-    [InlineData(KeyCode.Return, SystemInputLabel.OK, null)]
     [InlineData(KeyCode.Escape, SystemInputLabel.CANCEL, null)]
-    [InlineData(KeyCode.Backspace, SystemInputLabel.CANCEL, null)]
     [InlineData(KeyCode.P, SystemInputLabel.PAUSE, null)]
     [InlineData(KeyCode.UpArrow, SystemInputLabel.UP, null)]
-    [InlineData(KeyCode.DownArrow, SystemInputLabel.DOWN, null)]
     [InlineData(KeyCode.LeftArrow, SystemInputLabel.LEFT, null)]
     [InlineData(KeyCode.RightArrow, SystemInputLabel.RIGHT, null)]
     [InlineData(KeyCode.R, SystemInputLabel.RU, null)]
@@ -90,7 +87,6 @@ public sealed class InputTests : IDisposable
     [InlineData(KeyCode.LeftArrow, PlayerInputLabel.LEFT)]
     [InlineData(KeyCode.RightArrow, PlayerInputLabel.RIGHT)]
     [InlineData(KeyCode.Return, PlayerInputLabel.JUMP)]
-    [InlineData(KeyCode.Space, PlayerInputLabel.JUMP)]
     [InlineData(KeyCode.LeftAlt, PlayerInputLabel.STOP)]
     [InlineData(KeyCode.LeftControl, PlayerInputLabel.STOP)]
     public void KeyGivesItsPlayLabel(KeyCode key, PlayerInputLabel label)

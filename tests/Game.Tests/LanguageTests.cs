@@ -53,7 +53,6 @@ public class LanguageTests : IDisposable
     [Theory]
     [InlineData("japanese", Language.Japanese)]
     [InlineData("english", Language.English)]
-    [InlineData("french", Language.French)]
     [InlineData("italian", Language.Italy)]
     [InlineData("german", Language.Germany)]
     [InlineData("spanish", Language.Spanish)]

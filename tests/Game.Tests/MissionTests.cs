@@ -15,6 +15,7 @@ public class MissionTests : IDisposable
     public void Dispose()
     {
         GameFramework.DeleteInstance();
+        GameSetup.Clear();
     }
 
     // Goal 14 is the shipped "Training02" (brake, then eat a fruit); goal 18 stands beside it so that the goal is found by ID.
@@ -147,10 +148,15 @@ static class Quest
 // Property and QuestController singletons, and the save folder in a temp folder.
 static class GameSetup
 {
+    static string s_Dir, s_OldData;
+
     public static Framework NewFramework(GameTuningParam tuning, string missionXml = null)
     {
         EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("game-tests").FullName);
+        Clear();
+        s_OldData = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+        s_Dir = Directory.CreateTempSubdirectory("game-tests").FullName;
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", s_Dir);
         Singleton<GameTuningParamCache>.Instance.Reset();
         Singleton<Property>.Destroy();
         Quest.Reset();
@@ -173,5 +179,14 @@ static class GameSetup
         framework.currentUserProfile.Init();
         framework.currentUserProfile.saveProperty.GetGameRecords().Init(tuning);
         return framework;
+    }
+
+    // The test class's Dispose: the temp save folder goes, and GAME_DATA_DIR is as it was.
+    public static void Clear()
+    {
+        if (s_Dir == null) return;
+        Directory.Delete(s_Dir, true);
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", s_OldData);
+        s_Dir = null;
     }
 }

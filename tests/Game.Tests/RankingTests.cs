@@ -31,7 +31,11 @@ static class SteamRig
     {
         EngineLoop.Reset();
         string old = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-        if (old != null && Path.GetFileName(old).StartsWith("t2-") && Directory.Exists(old)) Directory.Delete(old, true);
+        if (old != null && Path.GetFileName(old).StartsWith("t2-"))
+        {
+            if (Directory.Exists(old)) Directory.Delete(old, true);
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
+        }
         SetStatic(typeof(SteamService), "s_instance", null);
         SetStatic(typeof(SteamService), "s_EverInialized", false);
         SetStatic(typeof(X64ASyncFileManager), "s_instance", null);

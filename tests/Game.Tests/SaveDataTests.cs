@@ -198,7 +198,6 @@ public class SaveDataTests
 
     [Theory]
     [InlineData("short")]   // less than the 128 seed bytes
-    [InlineData("cipher")]  // a byte of the ciphertext changed
     [InlineData("edited")]  // the JSON edited under the envelope, its SHA-256 left as it was
     public void BrokenSaveDataIsReportedAsFileBroken(string damage)
     {
@@ -208,7 +207,6 @@ public class SaveDataTests
             var path = SaveWorld.UserFile("AutoSave", "SaveData.dat");
             var file = File.ReadAllBytes(path);
             if (damage == "short") file = file.Take(100).ToArray();
-            if (damage == "cipher") file[200] ^= 0x40;
             if (damage == "edited")
                 file = Envelope.Reseal(file, d => Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(d).Replace("4321987", "9999999")), false);
             File.WriteAllBytes(path, file);

@@ -6,7 +6,7 @@ using Xunit;
 
 // Scoring (job B5, B6, B7): GamePlayScore's rules as Pacman and the ghosts notify them, inside a GameFramework made
 // as ModeGame makes it and started on a Score Attack course as OnCourceSelected and READY GO start it.
-public class ScoreTests
+public class ScoreTests : System.IDisposable
 {
     const int Course = 10401;
     static readonly Vector3 Here = Vector3.zero;
@@ -39,6 +39,8 @@ public class ScoreTests
         info.NotifyStart();
         return info;
     }
+
+    public void Dispose() { GameSetup.Clear(); }
 
     static long[] EatCookies(GamePlayInfo info, int count)
     {

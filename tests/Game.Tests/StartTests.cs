@@ -5,12 +5,15 @@ using Xunit;
 
 // The boot chain as the start program runs it: Framework → ModeBoot → ModeLoad + ModeLogo → ModeEngage →
 // ModeEntrance (creates the save file) → ModeTitle → (Return) ModeMainMenu.
-public class StartTests
+public class StartTests : IDisposable
 {
+    readonly string dir = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
+
+    public void Dispose() { Directory.Delete(dir, true); }
+
     [Fact]
     public void BootReachesTheMainMenuAndWritesTheSaveFile()
     {
-        string dir = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Path.Combine(dir, "config"));
         string host = AppContext.BaseDirectory.Replace(Path.Combine("tests", "Game.Tests"), "host");
         var info = new ProcessStartInfo("dotnet") { WorkingDirectory = dir, RedirectStandardOutput = true, UseShellExecute = false };
@@ -36,6 +39,5 @@ public class StartTests
         string save = Assert.Single(Directory.GetFiles(dir, "SaveData.dat", SearchOption.AllDirectories));
         long length = new FileInfo(save).Length;
         Assert.True(length > 128 && (length - 128) % 16 == 0, "length " + length);
-        Directory.Delete(dir, true);
     }
 }

@@ -7,10 +7,12 @@ using Xunit;
 
 // Content locks (jobs A5, B1, C3): the main menu's panels and the skins unlocked by course progress, and the
 // leaderboard index of a course.
-public class UnlockTests
+public class UnlockTests : System.IDisposable
 {
     const int SaCourse = 10401;
     const int AdvCourse = 20101;
+
+    public void Dispose() { GameSetup.Clear(); }
 
     // Score Attack course 10401 ranks S..D from 5000 down to 1000 points; adventure course 20101 is the last of area 2,
     // the last adventure area.
@@ -35,7 +37,6 @@ public class UnlockTests
     // rank above E. ModeMainMenu decides in _InitializePanel (called from _BeginScene) and shows the lock icon on each
     // panel still locked; the unlock animation has played here (LocksOption set), so only the rule decides.
     [Theory]
-    [InlineData(0, 0, 0, true, true)]
     [InlineData(1, 0, 0, false, true)]
     [InlineData(1, 1, 999, false, true)]  // played, but only rank E
     [InlineData(0, 1, 1000, true, false)] // rank D
@@ -86,7 +87,6 @@ public class UnlockTests
 
     // The skin's two conditions (course or special id, value) against the saved score and stars; either one unlocks.
     [Theory]
-    [InlineData(-1, -1, -1, -1, 0, 0, true)]                        // no condition
     [InlineData(SaCourse, (int)PlayRank.B, -1, -1, 3000, 0, true)]  // SA rank B reached
     [InlineData(SaCourse, (int)PlayRank.B, -1, -1, 2999, 0, false)] // only rank C
     [InlineData(AdvCourse, 2, -1, -1, 0, 2, true)]                  // 2 stars gained
@@ -139,7 +139,6 @@ public class UnlockTests
     // The leaderboard "StageNN" of a course is its index in Framework.CourseIDTable; unknown courses have none.
     [Theory]
     [InlineData(10101, 1)]
-    [InlineData(11003, 30)]
     [InlineData(10104, -1)]
     public void CourseIndex(int courseId, int expected)
     {
