@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 
 // Widens (negative: narrows) the gap between the letters of a Text by offset, each line kept to its alignment.
-[AddComponentMenu("UI/ToJ Effects/Character Spacing", 3)]
 [RequireComponent(typeof(Text))]
 public class CharacterSpacing : BaseMeshEffect
 {

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 
 // Extrudes the graphic: copies in effectColor stacked one unit apart out to effectDirectionAndDepth.
-[AddComponentMenu("UI/ToJ Effects/Depth Effect", 4)]
 public class DepthEffect : BaseMeshEffect
 {
     public Color effectColor = new Color(0f, 0f, 0f, 1f);

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 
 // Colours the graphic from firstColor at its top to secondColor at its bottom.
-[AddComponentMenu("UI/ToJ Effects/Gradient Color", 1)]
 public class GradientColor : BaseMeshEffect
 {
     public enum ColorMode

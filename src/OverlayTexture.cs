@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 // Lays overlayTexture over the whole graphic: uv1 is each vertex's place in the graphic's bounds, and the
 // graphic's material (Fancy-Text) gets the texture as _OverlayTex and colorMode as _OverlayMode.
-[AddComponentMenu("UI/ToJ Effects/Overlay Texture", 2)]
 public class OverlayTexture : BaseMeshEffect
 {
     public enum ColorMode
