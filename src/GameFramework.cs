@@ -2011,7 +2011,7 @@ public class GameFramework : GameFrameworkBase
             Quaternion rot = Quaternion.Euler(UnityEngine.Random.Range(-CONE_ANGLE, CONE_ANGLE), 0, UnityEngine.Random.Range(-CONE_ANGLE, CONE_ANGLE));
             vec = rot * vec;
             _moveVec = vec * UnityEngine.Random.Range(SPEED_MIN, SPEED_MAX);
-            // Picks one of three sound tags starting at Result_Fireworks. The Range upper bound is
+            // Picks one of three sound tags starting at Result_Fireworks3. The Range upper bound is
             // exclusive, so this relies on those three tags being consecutive.
             _seTag = (CommonSETagEnum.CommonSETag)((int)CommonSETagEnum.CommonSETag.Result_Fireworks3)+ UnityEngine.Random.Range(0, 3);
         }

@@ -601,7 +601,6 @@ public class MultiLanguageTextManager : SingletonMonoBehaviour<MultiLanguageText
     HTP_05Tips_Index17Text1,
     HTP_05Tips_Index18Label,
     HTP_05Tips_Index18Text1,
-    // 以下は表の末尾に追加した行(既存の行位置は変えない)
     Common_Error03_DamageD,
     Common_Error03_DamageDRP,
     System_Error31_ConnectFailedS,

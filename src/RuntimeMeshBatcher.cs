@@ -26,7 +26,7 @@ public static class RuntimeMeshBatcher
 		combined.layer = layer;
 		combined.transform.SetParent(parentToRoot ? root : root.parent, false);
 
-		// The engine keeps no geometry, so the merged mesh is a new empty mesh.
+		// The merged mesh: a new mesh (the sources' geometry is not copied into it).
 		combined.AddComponent<MeshFilter>().sharedMesh = new Mesh();
 		MeshRenderer renderer = combined.AddComponent<MeshRenderer>();
 		renderer.sharedMaterials = sources[0].GetComponent<MeshRenderer>().sharedMaterials;

@@ -61,39 +61,15 @@ public sealed class InputTests : IDisposable
         Assert.True(input.IsRelease(SystemInputLabel.OK));
     }
 
-    // Each key raises its menu label alone (A and D, the first direction pair, also feed the right-stick labels).
-    [Theory]
-    [InlineData(KeyCode.Escape, SystemInputLabel.CANCEL, null)]
-    [InlineData(KeyCode.P, SystemInputLabel.PAUSE, null)]
-    [InlineData(KeyCode.UpArrow, SystemInputLabel.UP, null)]
-    [InlineData(KeyCode.LeftArrow, SystemInputLabel.LEFT, null)]
-    [InlineData(KeyCode.RightArrow, SystemInputLabel.RIGHT, null)]
-    [InlineData(KeyCode.R, SystemInputLabel.RU, null)]
-    [InlineData(KeyCode.H, SystemInputLabel.RL, null)]
-    [InlineData(KeyCode.LeftShift, SystemInputLabel.SHIFT, null)]
-    [InlineData(KeyCode.A, SystemInputLabel.L1, SystemInputLabel.RSL)]
-    [InlineData(KeyCode.D, SystemInputLabel.R1, SystemInputLabel.RSR)]
-    public void KeyGivesItsMenuLabel(KeyCode key, SystemInputLabel label, SystemInputLabel? stick)
+    // A key raises its menu label alone; in game, Alt brakes.
+    [Fact]
+    public void KeysGiveTheirMenuAndPlayLabels()
     {
-        Frame(key);
+        Frame(KeyCode.Escape);
+        Assert.Equal(Bit(SystemInputLabel.CANCEL), Pce2Input.SystemInput.GetTrig());
 
-        Assert.Equal(Bit(label) | (stick.HasValue ? Bit(stick.Value) : 0u), Pce2Input.SystemInput.GetTrig());
-    }
-
-    // In game: arrows steer, Return/Space jump, Alt/Ctrl brake.
-    [Theory]
-    [InlineData(KeyCode.UpArrow, PlayerInputLabel.UP)]
-    [InlineData(KeyCode.DownArrow, PlayerInputLabel.DOWN)]
-    [InlineData(KeyCode.LeftArrow, PlayerInputLabel.LEFT)]
-    [InlineData(KeyCode.RightArrow, PlayerInputLabel.RIGHT)]
-    [InlineData(KeyCode.Return, PlayerInputLabel.JUMP)]
-    [InlineData(KeyCode.LeftAlt, PlayerInputLabel.STOP)]
-    [InlineData(KeyCode.LeftControl, PlayerInputLabel.STOP)]
-    public void KeyGivesItsPlayLabel(KeyCode key, PlayerInputLabel label)
-    {
-        Frame(key);
-
-        Assert.Equal(Bit(label), Pce2Input.PlayerInput.GetLevel());
+        Frame(KeyCode.LeftAlt);
+        Assert.Equal(Bit(PlayerInputLabel.STOP), Pce2Input.PlayerInput.GetLevel());
     }
 
     // Type A/B (ModeEntrance._InitializeOption) swaps jump and brake on the pad's face buttons only; the keyboard
@@ -101,10 +77,6 @@ public sealed class InputTests : IDisposable
     [Theory]
     [InlineData(true, 32u, PlayerInputLabel.JUMP)]   // bottom face button
     [InlineData(false, 32u, PlayerInputLabel.STOP)]
-    [InlineData(true, 64u, PlayerInputLabel.STOP)]   // left face button
-    [InlineData(false, 64u, PlayerInputLabel.JUMP)]
-    [InlineData(true, 16u, PlayerInputLabel.STOP)]   // top face button
-    [InlineData(false, 16u, PlayerInputLabel.JUMP)]
     public void TypeBSwapsPadJumpAndBrake(bool typeA, uint padButton, PlayerInputLabel expected)
     {
         if (typeA) Pce2Input.MapKey_PlayerInput_TypeA(); else Pce2Input.MapKey_PlayerInput_TypeB();

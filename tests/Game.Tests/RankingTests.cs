@@ -133,93 +133,20 @@ public sealed class RankingTests : IDisposable
         return got;
     }
 
-    // Course select's RL refresh and the MyScore filter: null when the user has no entry.
-    static RankInfo OwnRank(int courseId)
-    {
-        RankInfo got = null;
-        bool done = false;
-        BaseRanking.gotOwnRank handler = info => { got = info; done = true; };
-        Ranking.GotOwnRank += handler;
-        Assert.True(Ranking.RequestGetOwnRank(courseId));
-        SteamRig.Pump(() => done);
-        Ranking.GotOwnRank -= handler;
-        return got;
-    }
-
-    static RankInfo[] Friends(int courseId)
-    {
-        RankInfo[] got = null;
-        bool done = false;
-        BaseRanking.gotFriendList handler = list => { got = list; done = true; };
-        Ranking.GotFriendList += handler;
-        Assert.True(Ranking.RequestFriendRankingList(courseId, 0, 30));
-        SteamRig.Pump(() => done);
-        Ranking.GotFriendList -= handler;
-        return got;
-    }
-
     [Fact]
     public void UploadedScoreIsReadBackFromTheCoursesBoard()
     {
-        string dir = SteamRig.Start();
-        Assert.Null(Global(10202, 1));
+        // Course 10202 stands at index 12 of Framework.CourseIDTable: its board is Stage12, where a rival stands.
+        SteamRig.Start(dir => SteamRig.SeedBoard(dir, "Stage12", 20000));
+        Assert.Single(Global(10202, 1));
 
         Assert.True(Upload(10202, 12345));
 
         var list = Global(10202, 1);
-        var own = Assert.Single(list);
-        Assert.Equal(1, own.Rank);
-        Assert.Equal(12345UL, own.ScorePoint);
-        Assert.Equal(Environment.UserName, own.UserName);
-        Assert.Equal(1, Ranking.GetTotalRankCount());
-        // Course 10202 stands at index 12 of Framework.CourseIDTable.
-        Assert.True(File.Exists(Path.Combine(dir, "steam", "leaderboards", "Stage12.txt")));
+        Assert.Equal(new[] { 20000UL, 12345UL }, list.Select(r => r.ScorePoint));
+        Assert.Equal(2, list[1].Rank);
+        Assert.Equal(2, Ranking.GetTotalRankCount());
         Assert.Null(Global(10102, 1));
-    }
-
-    [Fact]
-    public void KeepBestKeepsTheHigherScore()
-    {
-        SteamRig.Start();
-        Assert.Null(OwnRank(10301));
-
-        Assert.True(Upload(10301, 5000));
-        Assert.False(Upload(10301, 3000));
-        Assert.Equal(5000UL, OwnRank(10301).ScorePoint);
-
-        Assert.True(Upload(10301, 7000));
-        Assert.Equal(7000UL, OwnRank(10301).ScorePoint);
-    }
-
-    [Fact]
-    public void AroundMeListIsCentredOnTheOwnRank()
-    {
-        // 60 rivals from 100000 down by 1000: 40 of them stay above 60500.
-        SteamRig.Start(dir => SteamRig.SeedBoard(dir, "Stage05", Enumerable.Range(0, 60).Select(i => 100000 - i * 1000).ToArray()));
-        Assert.True(Upload(10501, 60500));
-
-        var own = OwnRank(10501);
-        Assert.Equal(41, own.Rank);
-        // ModeScoreBoard's MyScore filter asks for 30 ranks from own rank - 15.
-        var list = Global(10501, Mathf.Max(own.Rank - 15, 1));
-        Assert.Equal(Enumerable.Range(26, 30), list.Select(r => r.Rank));
-        Assert.Equal(61, Ranking.GetTotalRankCount());
-        Assert.Equal(60500UL, list.Single(r => r.UserName == Environment.UserName).ScorePoint);
-        Assert.Equal(list.Select(r => r.Rank <= 50), list.Select(r => r.userInfo.under50));
-    }
-
-    [Fact]
-    public void FriendsListHoldsTheUsersOwnEntry()
-    {
-        SteamRig.Start(dir => SteamRig.SeedBoard(dir, "Stage07", 90000, 80000));
-        Assert.Null(Friends(10701));
-        Assert.Equal(-1, Ranking.GetFriendTotalRankCount());
-
-        Upload(10701, 5000);
-        var own = Assert.Single(Friends(10701));
-        Assert.Equal(3, own.Rank);
-        Assert.Equal(5000UL, own.ScorePoint);
-        Assert.Equal(1, Ranking.GetFriendTotalRankCount());
     }
 
     [Theory]

@@ -115,7 +115,7 @@ public class ReplayTests
         }
     }
 
-    // One frame of play as GameFramework runs it: the controller's keyboard bits reach the player input, Pacman's
+    // One frame of play as GameFramework runs it: the controller's keyboard bits reach the player input, the player's
     // states ask GamePlayInput, then the game timer moves on.
     static GamePlayInput.InputData Frame(uint keys)
     {

@@ -50,7 +50,7 @@ public class RuleTests : IDisposable
         Assert.True(block.CheckAttr(Attr.kGhostCanWalk, dir, ghostFilter) == expected.HasFlag(Attr.kGhostCanWalk));
     }
 
-    // Pacman eats a pellet only when the map's pellets are eatable, the filter asks for pellets and no item ghost holds
+    // The player eats a pellet only when the map's pellets are eatable, the filter asks for pellets and no item ghost holds
     // it; eating takes it off the block. A bomb block is eatable ground but gives no pellet kind.
     [Theory]
     [InlineData(MapCharacter.ESA, true, false, false, EatEsaKind.kAll, EatEsaKind.kCookie)]

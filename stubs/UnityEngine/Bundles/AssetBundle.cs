@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.AssetBundle and its requests (Unity can't be had here): Unity's bundle format can't be
-// read, so any bundle opens as an empty container whose assets are blank placeholders of the asked type (DESIGN.md,
-// "Asset bundles"). Loading is done at once.
+// read (and the game's bundles are encrypted by a native library the repository lacks), so any bundle opens as an
+// empty container whose assets are blank placeholders of the asked type. Loading is done at once.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,9 @@
-// Stand-in for Unity's scene and prefab loading (Unity can't be had here): builds objects from view files, the plain
-// XML form of DESIGN.md ("Views"), for the start program's scene objects and for Resources.Load.
+// Stand-in for Unity's scene and prefab loading (Unity can't be had here): builds objects from view files, for the
+// start program's scene objects and for Resources.Load. A view is plain XML: <GameObject name=".." active="false">
+// holds <Component type=".." field="value" ... /> and child GameObjects; <ScriptableObject type=".."> is a settings
+// asset; <Item field=".." ... /> appends an element to a serialized array or list. An attribute sets the field of that
+// name: numbers, bools, enums and strings as text, vectors and colours as x,y,z(,w), arrays split on ';', an Object
+// field as a path inside the same view or res:<Resources path>.
 using System;
 using System.Collections;
 using System.Collections.Generic;

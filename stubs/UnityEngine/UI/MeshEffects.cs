@@ -86,23 +86,5 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Outline : Shadow
-    {
-        // Four shadows, one at each diagonal corner, under the graphic.
-        public override void ModifyMesh(VertexHelper vh)
-        {
-            if (!IsActive()) return;
-            var verts = new List<UIVertex>();
-            vh.GetUIVertexStream(verts);
-            int end = 0;
-            foreach (var d in new[] { new Vector2(1f, 1f), new Vector2(1f, -1f), new Vector2(-1f, 1f), new Vector2(-1f, -1f) })
-            {
-                int start = end;
-                end = verts.Count;
-                ApplyShadowZeroAlloc(verts, effectColor, start, end, d.x * effectDistance.x, d.y * effectDistance.y);
-            }
-            vh.Clear();
-            vh.AddUIVertexTriangleStream(verts);
-        }
-    }
+    public class Outline : Shadow { }
 }
