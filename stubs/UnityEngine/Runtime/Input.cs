@@ -56,7 +56,8 @@ namespace UnityEngine
             return entries;
         }
 
-        // One entry a line: "Name: Key" (button) or "Name: NegativeKey PositiveKey" (axis); '#' starts a comment.
+        // One entry a line: "Name: Key" (button), "Name: NegativeKey PositiveKey" (axis) or "Name:" (no key bound); '#'
+        // starts a comment.
         static Dictionary<string, List<KeyCode[]>> ReadInputManager(string path)
         {
             var map = new Dictionary<string, List<KeyCode[]>>();
@@ -69,15 +70,16 @@ namespace UnityEngine
                 if (colon <= 0) continue;
                 string name = line.Substring(0, colon).Trim();
                 var keys = line.Substring(colon + 1).Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-                if (keys.Length < 1 || keys.Length > 2) { Debug.LogError("InputManager.txt: bad line: " + raw); continue; }
+                if (keys.Length > 2) { Debug.LogError("InputManager.txt: bad line: " + raw); continue; }
+                List<KeyCode[]> entries;
+                if (!map.TryGetValue(name, out entries)) map[name] = entries = new List<KeyCode[]>();
+                if (keys.Length == 0) continue;  // a name with no key: set up, never held
                 var entry = new KeyCode[2];
                 try
                 {
                     for (int i = 0; i < keys.Length; i++) entry[2 - keys.Length + i] = (KeyCode)Enum.Parse(typeof(KeyCode), keys[i]);
                 }
                 catch (ArgumentException) { Debug.LogError("InputManager.txt: unknown key: " + raw); continue; }
-                List<KeyCode[]> entries;
-                if (!map.TryGetValue(name, out entries)) map[name] = entries = new List<KeyCode[]>();
                 entries.Add(entry);
             }
             return map;

@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
 
@@ -185,6 +186,7 @@ namespace UnityEngine
                 return list;
             }
             if (typeof(Object).IsAssignableFrom(type)) return Reference(text.Trim(), type, root);
+            if (typeof(Events.UnityEventBase).IsAssignableFrom(type)) return Listeners(text, type, root);
             if (type.IsValueType)
             {
                 // Vectors, quaternions, colours, rects: "x,y,z(,w)" in the order of the constructor's parameters.
@@ -204,6 +206,30 @@ namespace UnityEngine
         static string[] SplitList(string text)
         {
             return text.Length == 0 ? new string[0] : text.Split(';');
+        }
+
+        // A UnityEvent's calls as a scene sets them: "path:Method" gets the event's arguments, "path:Method(arg)" one fixed
+        // argument (events without arguments); several split on ';'. The method is the first public one of that name on the object's components.
+        static object Listeners(string text, Type type, GameObject root)
+        {
+            var e = (Events.UnityEventBase)Activator.CreateInstance(type);
+            var args = type.GetMethod("Invoke").GetParameters().Select(p => p.ParameterType).ToArray();
+            var action = args.Length == 0 ? typeof(Events.UnityAction) : Type.GetType("UnityEngine.Events.UnityAction`" + args.Length).MakeGenericType(args);
+            foreach (var call in SplitList(text))
+            {
+                var parts = call.Split(new[] { ':', '(', ')' });
+                var go = (GameObject)Reference(parts[0].Trim(), typeof(GameObject), root);
+                MethodInfo m = null;
+                Component target = null;
+                foreach (var c in go.GetComponents<Component>())
+                    if ((m = c.GetType().GetMethod(parts[1].Trim())) != null) { target = c; break; }
+                if (m == null) throw new FormatException("View " + root.name + ": no method " + call);
+                if (parts.Length == 2) { e.AddCall(Delegate.CreateDelegate(action, target, m)); continue; }
+                if (args.Length > 0) throw new FormatException("View " + root.name + ": a fixed argument on an event that has its own: " + call);
+                var arg = Parse(parts[2], m.GetParameters()[0].ParameterType, root);
+                e.AddCall((Events.UnityAction)(() => m.Invoke(target, new[] { arg })));
+            }
+            return e;
         }
 
         // "res:<path>" loads from Resources/; anything else is a path inside the same view ("." is its root).

@@ -15,7 +15,8 @@ namespace UnityEngine.Events
     {
         [NonSerialized] private List<Delegate> m_Calls = new List<Delegate>();
 
-        protected void AddCall(Delegate call) { Calls.Add(call); }
+        // Also the calls that a scene sets (ViewLoader), as Unity's inspector list does.
+        protected internal void AddCall(Delegate call) { Calls.Add(call); }
 
         // A copy, so that a listener may add listeners while the event runs.
         protected Delegate[] GetCalls() { return Calls.ToArray(); }

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.UI's controls (Unity can't be had here): no pointer drives them; they keep the state that
-// code sets.
+// Stand-in for UnityEngine.UI's controls (Unity can't be had here): they keep the state that code sets; a Button runs
+// its onClick when the start's input script clicks it (EventSystems.Pointer).
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -12,13 +12,15 @@ namespace UnityEngine.UI
         public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
     }
 
-    public class Button : Selectable
+    public class Button : Selectable, IPointerClickHandler
     {
         public class ButtonClickedEvent : UnityEvent { }
 
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
         public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+
+        public void OnPointerClick(PointerEventData eventData) { if (IsActive()) m_OnClick.Invoke(); }
     }
 
     public class Slider : Selectable
