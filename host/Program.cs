@@ -1,6 +1,6 @@
-// The start: does what the Unity player does for this game. It builds the first scene's objects from Views/Scene.xml,
-// runs the frame loop until Application.Quit() or --frames N, plays the input script, and can print what the screen
-// shows at the end.
+// The start: does what the Unity player does for this game. It builds the objects of a scene, the game's first
+// (Views/Scene.xml) unless --scene names others, runs the frame loop until Application.Quit() or --frames N, plays the
+// input script, and can print what the screen shows at the end.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,12 +10,13 @@ using UnityEngine.UI;
 
 static class Program
 {
-    const string Usage = "usage: Host [--frames N] [--keys \"FRAME:KEY[+HOLD] FRAME:click:LABEL ...\"] [--screen]";
+    const string Usage = "usage: Host [--scene NAME ...] [--aging] [--frames N] [--keys \"FRAME:KEY[+HOLD] FRAME:click:LABEL|PATH ...\"] [--screen]";
 
     static int Main(string[] args)
     {
         int frames = -1;
-        bool screen = false;
+        bool screen = false, aging = false;
+        var scenes = new List<string>();
         var script = new Dictionary<int, List<Action>>();
         try
         {
@@ -24,6 +25,8 @@ static class Program
                 if (args[i] == "--frames" && i + 1 < args.Length) frames = int.Parse(args[++i]);
                 else if (args[i] == "--keys" && i + 1 < args.Length) ReadKeys(args[++i], script);
                 else if (args[i] == "--screen") screen = true;
+                else if (args[i] == "--scene" && i + 1 < args.Length) scenes.Add(args[++i]);
+                else if (args[i] == "--aging") aging = true;
                 else throw new FormatException("unknown option " + args[i]);
             }
         }
@@ -33,7 +36,15 @@ static class Program
             return 2;
         }
 
-        LoadScene(Path.Combine(AppContext.BaseDirectory, "Views", "Scene.xml"));
+        if (scenes.Count == 0) scenes.Add("Scene");
+        foreach (var name in scenes)
+        {
+            string path = Path.Combine(AppContext.BaseDirectory, "Views", name + ".xml");
+            if (!File.Exists(path)) { Console.Error.WriteLine("no scene " + path + "\n" + Usage); return 2; }
+            LoadScene(path);
+        }
+        // As the debug menu's aging toggle (TextID DBG_LB_ToggleAgingMode) would: the random-input run beside the boot.
+        if (aging) SingletonMonoBehaviour<ModeManager>.Instance.CreateMode<ModeAging>();
         for (int frame = 1; !EngineLoop.IsQuitRequested && (frames < 0 || frame <= frames); frame++)
         {
             List<Action> actions;
@@ -55,10 +66,12 @@ static class Program
     }
 
     // "FRAME:KEY[+HOLD]" holds a key (KeyCode name) from that frame on, HOLD frames long (1 by default);
-    // "FRAME:click:LABEL" clicks the IMGUI button of that label in that frame.
+    // "FRAME:click:LABEL" clicks in that frame the uGUI object at that path (as --screen prints it), else the IMGUI button
+    // of that label.
     static void ReadKeys(string text, Dictionary<int, List<Action>> script)
     {
-        foreach (var entry in text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+        // An entry starts with its frame number, so that a label may hold spaces.
+        foreach (var entry in System.Text.RegularExpressions.Regex.Split(text.Trim(), @"\s+(?=\d+:)"))
         {
             var parts = entry.Split(new[] { ':' }, 3);
             if (parts.Length < 2) throw new FormatException("bad input entry " + entry);
@@ -66,7 +79,7 @@ static class Program
             if (parts[1] == "click" && parts.Length == 3)
             {
                 string label = parts[2];
-                At(script, frame, () => GUI.Click(label));
+                At(script, frame, () => { if (!UnityEngine.EventSystems.Pointer.Click(label)) GUI.Click(label); });
                 continue;
             }
             var keyHold = parts[1].Split('+');
@@ -103,6 +116,7 @@ static class Program
                 Console.WriteLine(PathOf(graphic.transform) + " [" + graphic.GetType().Name + "]"
                     + (text != null ? " \"" + text.text.Replace("\n", "\\n") + "\"" : "") + (alpha < 1f ? " alpha=" + alpha : ""));
             }
+        foreach (var line in GUI.drawn) Console.WriteLine("IMGUI " + line.Replace("\n", "\\n"));
     }
 
     static string PathOf(Transform t)

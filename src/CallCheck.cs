@@ -8,6 +8,8 @@ public class CallCheck : MonoBehaviour
 {
     private static uint index = 0;
     private static UdpClient client = null;
+    // Where the log goes; a scene may point it elsewhere (the debug scenes here set 127.0.0.1).
+    [SerializeField] private string _address = "172.28.43.255";
     // Use this for initialization
     void Start()
     {
@@ -18,10 +20,10 @@ public class CallCheck : MonoBehaviour
             // Disabled as soon as Start runs, so Update and OnGUI are not called; the static
             // client stays in use.
             this.enabled = false;
-            IPAddress ip = Dns.GetHostEntry("172.28.43.255").AddressList[0];
+            IPAddress ip = Dns.GetHostEntry(_address).AddressList[0];
             Debug.Log(ip.ToString());
             client = new UdpClient();
-            client.Connect("172.28.43.255", 36353);
+            client.Connect(_address, 36353);
         }
         catch (Exception e)
         {

@@ -1,9 +1,10 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
-/// 画面表示用ログ: the latest lines, for a debug screen to show.
+/// 画面表示用ログ: the latest lines, shown on screen by the OnScreenLog object of a debug scene.
 /// </summary>
-public static class OnScreenLog
+public class OnScreenLog : MonoBehaviour
 {
 	const int LINE_MAX = 20;
 
@@ -15,6 +16,14 @@ public static class OnScreenLog
 		if (_lines.Count > LINE_MAX)
 		{
 			_lines.RemoveAt(0);
+		}
+	}
+
+	void OnGUI()
+	{
+		foreach (string line in _lines)
+		{
+			GUILayout.Label(line);
 		}
 	}
 }
