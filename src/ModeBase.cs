@@ -54,17 +54,26 @@ public abstract class ModeBase : MonoBehaviour
 	{
 		// Input queries report false while any dialog is shown, so a mode under a dialog ignores
 		// keys.
-		return !SingletonMonoBehaviour<DialogManager>.Instance.IsShowDialog() && SystemInput.IsTrig(iLabel);
+		return !SingletonMonoBehaviour<DialogManager>.Instance.IsShowDialog() && (SystemInput.IsTrig(iLabel) || IsAgingInput(iLabel));
 	}
 
 	public bool IsLevel(SystemInputLabel iLabel)
 	{
-		return !SingletonMonoBehaviour<DialogManager>.Instance.IsShowDialog() && SystemInput.IsLevel(iLabel);
+		return !SingletonMonoBehaviour<DialogManager>.Instance.IsShowDialog() && (SystemInput.IsLevel(iLabel) || IsAgingInput(iLabel));
 	}
 
 	public bool IsRepeat(SystemInputLabel iLabel)
 	{
-		return !SingletonMonoBehaviour<DialogManager>.Instance.IsShowDialog() && SystemInput.IsRepeat(iLabel);
+		return !SingletonMonoBehaviour<DialogManager>.Instance.IsShowDialog() && (SystemInput.IsRepeat(iLabel) || IsAgingInput(iLabel));
+	}
+
+	/// <summary>
+	/// The aging run's random presses count as input here too, as the dialogs and the pause read them.
+	/// </summary>
+	static bool IsAgingInput(SystemInputLabel iLabel)
+	{
+		ModeAging aging = SingletonMonoBehaviour<ModeManager>.Instance.GetMode<ModeAging>();
+		return aging != null && aging.IsInput(iLabel);
 	}
 
 	public virtual void SetAsLastSibling()
