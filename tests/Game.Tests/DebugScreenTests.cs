@@ -95,6 +95,18 @@ public class DebugScreenTests : IDisposable
     }
 
     [Fact]
+    public void UiSampleSwitchesToTheDialogPanelAndShowsAndClosesDialogs()
+    {
+        const string group = "Canvas/ContentGroup/DialogGroup/";
+        string output = Run("--scene", "DORLABEX.Sample", "--frames", "200", "--keys", "70:click:Canvas/DLToggleGroup/Dialog "
+            + "72:click:" + group + "ButtonKindGroup/ButtonKindToggleGroup/OK 74:click:" + group + "ShowButton100 "
+            + "120:click:Canvas/DialogLayer/Window0/Window/Content/ButtonGroup/1Button/Button1 150:click:" + group + "ShowButton200");
+        Assert.DoesNotContain("AnimationGroup/", output);
+        Assert.Contains("<color=yellow>CLICK_BUTTON_OK</color>", output);
+        Assert.Contains("Canvas/DialogLayer/Window1/Window/Content/MainContent/Text [Text] \"Dialog Window ID : 1\\nDialog Window Priority : 200\"", output);
+    }
+
+    [Fact]
     public void AgingRunLeavesTheTitleAndTheMainMenuByItself()
     {
         string output = Run("--aging", "--frames", "3000");
