@@ -39,7 +39,7 @@ namespace UnityEngine
         public static void Click(string label) { s_Clicks.Add(new KeyValuePair<string, int>(label, Time.frameCount + 1)); }
 
         // What the last frame's OnGUI drew, one line an item ("[label]" for a button).
-        public static IList<string> drawn { get { return s_Drawn; } }
+        public static IList<string> drawn { get { return s_DrawnFrame == Time.frameCount ? s_Drawn : new List<string>(); } }
 
         internal static void Draw(string line)
         {
