@@ -32,6 +32,9 @@ namespace UI {
 
             DLGUI scroll_view = mBaseGUI.GetGUI("InfomationGroup/ScrollView");
             mContentGroupGUI = scroll_view.GetGUI("Viewport/ContentGroup");
+            mScrollArrowGUIList[0] = scroll_view.GetGUI("UpArrow");
+            mScrollArrowGUIList[1] = scroll_view.GetGUI("DownArrow");
+            mFrameGUI = mBaseGUI.GetGUI("IndexGroup/ClientGroup/Frame");
             yield return StartCoroutine(_InitializeGUI());
 
             SelectMenu select_menu = mBaseGUI.FindObject("IndexGroup/ClientGroup/LayoutGroup").GetComponent<SelectMenu>();
@@ -218,6 +221,7 @@ namespace UI {
                     //　テキスト生成
                     DLGUI content_gui = _CreateContent(iParentNode, mBaseGUI.GetGUI("IndexGroup/ClientGroup/LayoutGroup"), 0f, true);
                     content_gui.SetPositionY(-adjust_y);
+                    mFramePositionList.Add(-adjust_y);
                     adjust_y += content_gui.GetHeight() + 30;
 
                     DLGUI Button_L = content_gui.GetGUI("Title");
