@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using GaltaRio;
-using MisaRel;
 using UnityEngine;
 using UserInfo;
 using Xunit;
@@ -15,11 +14,12 @@ public class ScreenTests : IDisposable
 {
     const string ToMainMenu = "1300:Return ";
     const string ToOptions = ToMainMenu + "1500:LeftArrow 1600:Return ";
-    readonly string dir = Path.Combine(Path.GetTempPath(), "screens-" + Guid.NewGuid().ToString("N"));
+    static readonly string s_TryDir = Environment.GetEnvironmentVariable("SCREEN_TRY_DIR");
+    readonly string dir = s_TryDir ?? Path.Combine(Path.GetTempPath(), "screens-" + Guid.NewGuid().ToString("N"));
 
     public ScreenTests() { Directory.CreateDirectory(Path.Combine(dir, "config")); }
 
-    public void Dispose() { Directory.Delete(dir, true); }
+    public void Dispose() { if (s_TryDir == null) Directory.Delete(dir, true); }
 
     string Run(int frames, string keys, string account = "1")
     {
@@ -36,6 +36,31 @@ public class ScreenTests : IDisposable
             Assert.Equal(0, process.ExitCode);
             Assert.DoesNotContain("NotFound ModePrefabPath", output);
             return output;
+        }
+    }
+
+    // A save that the game's own save code writes (UserProfile.SaveProperty2), with course 15011 cleared and score
+    // attack course 10401 played to rank S (its rank thresholds are 0): both locked panels open. SCREEN_TRY_DIR keeps
+    // it in that folder for runs by hand.
+    void WriteUnlockedSave()
+    {
+        using (new SaveWorld())
+        {
+            var profile = SaveWorld.NewProfile();
+            var records = profile.saveProperty.GetGameRecords();
+            records.Init(Resources.Load<GameTuningParam>("Settings/GameTuningParam"));
+            records.GetAdvParam(15011).ClearCount = 1;
+            records.GetSaParam(10401).PlayCount = 1;
+            records.GetSaParam(10401).Score = 3000;
+            bool saved = false;
+            profile.OnSaved += () => saved = true;
+            Assert.True(profile.SaveProperty2());
+            SaveWorld.RunFramesUntil(() => saved);
+            string file = SaveWorld.UserFile("AutoSave", "SaveData.dat");
+            string config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            string target = Path.Combine(dir, "config") + file.Substring(config.Length);
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(file, target, true);
         }
     }
 
@@ -63,5 +88,39 @@ public class ScreenTests : IDisposable
 
         string output = Run(2000, ToOptions + "1800:DownArrow 1900:Return");
         Assert.Contains("ModeOptionSettings/SelectGroup/VibrationGroup/OnOffGroup/OffGroup/Background [Image]", output);
+    }
+
+    // How to play (options row 0) shows its index frame; CANCEL goes back, UP and OK open the user support page
+    // (row 4), CANCEL back, UP and OK the credits (row 3), which scroll their one entry and end by themselves.
+    [Fact]
+    public void OptionPagesOpenAndGoBackToTheList()
+    {
+        Assert.Contains("ModeOptionHowToPlay/IndexGroup/ClientGroup/Frame [Image]", Run(2000, ToOptions + "1900:Return"));
+
+        string output = Run(3200, ToOptions + "1900:Return 2000:Escape 2200:UpArrow 2300:Return 2450:Escape "
+            + "2650:UpArrow 2700:Return");
+        Assert.Contains("ModeOptionMain/SelectGroup/ListGroup/Frame [Image]", output);
+        Assert.DoesNotContain("ModeOptionCredits", output);
+    }
+
+    // Tutorial (panel 0): its one area holds the two tutorial courses; RIGHT and OK start the game (the wait icon).
+    [Fact]
+    public void TutorialCourseSelectStartsTheGame()
+    {
+        Assert.Contains("ModeTutorialCourseSelect/TutoAdvCourseSelectSystem/CourseListGroup/CourseList/AreaGroup0/IconGroup/Course15011",
+            Run(1800, ToMainMenu + "1600:Return"));
+        string output = Run(2000, ToMainMenu + "1600:Return 1800:RightArrow 1900:Return");
+        Assert.Contains("UICanvas/WaitIcon/Image [Image]", output);
+        Assert.DoesNotContain("ModeTutorialCourseSelect", output);
+    }
+
+    // Adventure (panel 2, opened by the save): R1 turns to the second area.
+    [Fact]
+    public void AdventureCourseSelectChangesTheArea()
+    {
+        WriteUnlockedSave();
+        string output = Run(3200, ToMainMenu + "2700:RightArrow 2800:Return 3000:D");
+        Assert.Contains("ModeAdventureCourseSelect/TutoAdvCourseSelectSystem/CourseInfoGroup/TextGroup/AreaName [Text] \"2-1\"", output);
+        Assert.Contains("ModeAdventureCourseSelect/AreaGroup/Icon1/Select [Image]", output);
     }
 }
