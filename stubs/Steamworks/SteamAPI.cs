@@ -29,7 +29,7 @@ namespace Steamworks
     internal static class SteamLocal
     {
         public static bool Initialized;
-        public static readonly CSteamID User = new CSteamID(new AccountID_t(ReadAccountID()));
+        public static CSteamID User { get { return new CSteamID(new AccountID_t(ReadAccountID())); } }
         public static string Language { get { return Environment.GetEnvironmentVariable("STEAM_LANGUAGE") ?? "english"; } }
         public static readonly bool CloudEnabled = !IsOff(Environment.GetEnvironmentVariable("STEAM_CLOUD"));
         // Persona names of other accounts, as their board entries keep them.

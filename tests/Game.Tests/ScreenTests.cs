@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using GaltaRio;
+using MisaRel;
 using UnityEngine;
 using UserInfo;
 using Xunit;
@@ -41,7 +42,7 @@ public class ScreenTests : IDisposable
 
     // A save that the game's own save code writes (UserProfile.SaveProperty2), with course 15011 cleared and score
     // attack course 10401 played to rank S (its rank thresholds are 0): both locked panels open. SCREEN_TRY_DIR keeps
-    // it in that folder for runs by hand.
+    // it (and the board below) in that folder for runs by hand.
     void WriteUnlockedSave()
     {
         using (new SaveWorld())
@@ -62,6 +63,32 @@ public class ScreenTests : IDisposable
             Directory.CreateDirectory(Path.GetDirectoryName(target));
             File.Copy(file, target, true);
         }
+    }
+
+    // Board "Stage04" (course 10401) filled through the game's upload path (W64Ranking, as ModeRankingUpload sends it)
+    // by the accounts 2 and 3, with their replays, and by account 1 (the one that runs the start) with its saved score:
+    // ranks 1-3.
+    void FillBoard()
+    {
+        foreach (var entry in new[] { new { Account = "2", Score = 5000UL }, new { Account = "3", Score = 4000UL }, new { Account = "1", Score = 3000UL } })
+        {
+            Environment.SetEnvironmentVariable("STEAM_ACCOUNT_ID", entry.Account);
+            SteamRig.Clear();
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dir, "data"));
+            new GameObject("PlatformManager").AddComponent<PlatformManageObject>();
+            SteamRig.Pump(() => SteamService.Instance.GetTotalRankCount(30) >= 0);
+            var record = new ReplayRecord();
+            record.SetCourceId(10401);
+            record.SetInputRecordData(600, 600, new byte[600]);
+            bool sent = false;
+            PlatformManageObject.Ranking.SentRanking += r => sent = true;
+            Assert.True(PlatformManageObject.Ranking.SendGameDataByCourseID(10401, entry.Score, record.Serialize(true)));
+            SteamRig.Pump(() => sent);
+            SteamRig.Frames(5);
+        }
+        SteamRig.Clear();
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
+        Environment.SetEnvironmentVariable("STEAM_ACCOUNT_ID", null);
     }
 
     OptionRecords SavedOptions()
@@ -122,5 +149,36 @@ public class ScreenTests : IDisposable
         string output = Run(3200, ToMainMenu + "2700:RightArrow 2800:Return 3000:D");
         Assert.Contains("ModeAdventureCourseSelect/TutoAdvCourseSelectSystem/CourseInfoGroup/TextGroup/AreaName [Text] \"2-1\"", output);
         Assert.Contains("ModeAdventureCourseSelect/AreaGroup/Icon1/Select [Image]", output);
+    }
+
+    // Score attack (panel 1, opened by the save): OK on the first-entry how-to, RIGHT x3 to course 10401, RL reads the
+    // own rank from the board; the save keeps both.
+    [Fact]
+    public void ScoreAttackCourseSelectReadsTheOwnRank()
+    {
+        WriteUnlockedSave();
+        FillBoard();
+        string output = Run(3800, ToMainMenu + "2700:Return 3000:Return 3300:RightArrow 3350:RightArrow 3400:RightArrow 3500:H");
+        Assert.Contains("ModeScoreAttackCourseSelect/InfomationGroup/ClientGroup/UnlockGroup/RankGroup/Ranking/Rank [Text] \"3\"", output);
+        string save = Assert.Single(Directory.GetFiles(dir, "SaveData.dat", SearchOption.AllDirectories));
+        var records = JsonUtility.FromJson<SaveProperty>(Encoding.UTF8.GetString(Envelope.Open(File.ReadAllBytes(save)))).GetGameRecords();
+        Assert.False(records.IsInitScoreAttack());
+        records.Init(Resources.Load<GameTuningParam>("Settings/GameTuningParam"));
+        Assert.Equal(3, records.GetSaParam(10401).Rank);
+    }
+
+    // Score board (RU on course 10401): around me first, then RU, UP, OK to the global list, whose top entry is chosen;
+    // OK downloads its replay and starts it (the wait icon).
+    [Fact]
+    public void ScoreBoardListsTheBoardAndStartsAReplay()
+    {
+        WriteUnlockedSave();
+        FillBoard();
+        string keys = ToMainMenu + "2700:Return 3000:Return 3300:RightArrow 3350:RightArrow 3400:RightArrow 3500:R 3850:R 3900:UpArrow 3950:Return ";
+        string output = Run(4100, keys);
+        Assert.Contains("RecordItem1/Selected [Image]", output);
+        Assert.Contains("RecordItem1/Score [Text] \"5,000\"", output);
+        Assert.Contains("RecordItem3/Score [Text] \"3,000\"", output);
+        Assert.Contains("UICanvas/WaitIcon/Image [Image]", Run(4400, keys + "4200:Return"));
     }
 }
