@@ -8,7 +8,7 @@ namespace UnityEngine
     {
         internal static readonly List<Object> s_Destroys = new List<Object>();
         static readonly List<Invocation> s_Invokes = new List<Invocation>();
-        static bool s_QuitSent;
+        static bool s_QuitSent, s_FocusSent;
 
         public static bool IsQuitRequested { get; private set; }
 
@@ -18,6 +18,12 @@ namespace UnityEngine
         {
             Time.Advance();
             Input.BeginFrame();
+            // As the player does for a focused window: the scene's scripts hear of the focus before their first Start.
+            if (!s_FocusSent)
+            {
+                s_FocusSent = true;
+                foreach (var mb in Scripts()) Messages.Send(mb, "OnApplicationFocus", true);
+            }
             RunStarts();
             Send("Update", true);
             Coroutine.ResumeAll(false);
@@ -52,6 +58,7 @@ namespace UnityEngine
             Time.Reset();
             IsQuitRequested = false;
             s_QuitSent = false;
+            s_FocusSent = false;
         }
 
         // The scripts that are on (enabled, on an active object), in the order their objects were made.

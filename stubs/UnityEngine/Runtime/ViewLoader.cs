@@ -108,7 +108,8 @@ namespace UnityEngine
         }
 
         // Serialized fields as Unity's serializer leaves them: an array, a list or a [Serializable] class is never null;
-        // each <Item field="..." .../> child appends one element, its attributes setting the element's fields.
+        // each <Item field="..." .../> child appends one element, its attributes (and its own Items) setting the element's
+        // fields.
         static void SetItems(object target, XElement element, GameObject root)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -126,6 +127,7 @@ namespace UnityEngine
                 var value = Activator.CreateInstance(f.FieldType.GetElementType());
                 foreach (var a in item.Attributes())
                     if (a.Name != "field") SetMember(value, a.Name.LocalName, a.Value, root);
+                SetItems(value, item, root);
                 var grown = Array.CreateInstance(f.FieldType.GetElementType(), array.Length + 1);
                 array.CopyTo(grown, 0);
                 grown.SetValue(value, array.Length);
