@@ -1,0 +1,108 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UI;
+using UnityEngine;
+using Xunit;
+
+// A stage and the screens around it, in the start program's scene booted in this process to the title; each test
+// then starts a game or opens a screen as ModeGame does. The stage itself stops where the code waits for the in-game
+// HUD, a blank prefab of the encrypted bundles (README, "Stage play").
+public class StageTests : IDisposable
+{
+    readonly string dir = Directory.CreateTempSubdirectory("stage").FullName;
+
+    public void Dispose()
+    {
+        EngineLoop.Reset();
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
+        Directory.Delete(dir, true);
+    }
+
+    static ModeManager Modes { get { return ModeManager.Instance; } }
+    static Property Prop { get { return Singleton<Property>.Instance; } }
+
+    // As the start program: the first scene's objects, then frames until the title is up.
+    void Boot()
+    {
+        EngineLoop.Reset();
+        Directory.CreateDirectory(Path.Combine(dir, "config"));
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dir, "data"));
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(dir, "config"));
+        RenderSettings.skybox = new Material((Shader)null) { name = "Skybox" };
+        string host = AppContext.BaseDirectory.Replace(Path.Combine("tests", "Game.Tests"), "host");
+        var scene = ViewLoader.LoadScene(Path.Combine(host, "Views", "Scene.xml"));
+        foreach (Transform child in scene.transform.Cast<Transform>().ToList()) child.SetParent(null, false);
+        UnityEngine.Object.DestroyImmediate(scene);
+        Until(() => Modes != null && IsUp<ModeTitle>(), 2000);
+    }
+
+    // A score-attack game of course 10401 as the course select starts it; it waits for the HUD.
+    ModeGame StartGame()
+    {
+        Boot();
+        Modes.GetMode<ModeTitle>().End(false);
+        Until(() => Modes.GetMode<ModeTitle>() == null);
+        Prop.GameSetting.Mode = Property.GameSettingParam.GameMode.SCORE_ATTACK;
+        Prop.GameSetting.ScoreAttackSetting.SetCourceId(10401);
+        var game = Modes.CreateMode<ModeGame>();
+        Frames(30);
+        return game;
+    }
+
+    // The screen of that type is open, its set-up done.
+    static bool IsUp<T>() where T : ModeBase
+    {
+        var mode = Modes.GetMode<T>();
+        return mode != null && Get(mode, "_state").ToString() == "Active";
+    }
+
+    static void Frames(int n)
+    {
+        for (int i = 0; i < n; i++) EngineLoop.RunFrame();
+    }
+
+    static void Until(Func<bool> done, int frames = 600)
+    {
+        for (int i = 0; i < frames && !done(); i++) EngineLoop.RunFrame();
+        Assert.True(done(), "not reached in " + frames + " frames; modes " + (Modes == null ? "-" : string.Join(",", Modes.GetModeList().Select(m => m.GetType().Name + ":" + Get(m, "_state")))));
+    }
+
+    static void Press(KeyCode key)
+    {
+        Input.SetKey(key, true);
+        EngineLoop.RunFrame();
+        Input.SetKey(key, false);
+        Frames(60);
+    }
+
+    static object Get(object o, string name)
+    {
+        for (var t = o.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+            if (f != null) return f.GetValue(o);
+        }
+        return null;
+    }
+
+    // Pause (B11): resume, how to play, exit; exit and Yes restart the game from its setting screen (RestartGame(2)):
+    // ModeScoreAttackRetry starts a new ModeGame.
+    [Fact]
+    public void PauseExitRestartsTheGame()
+    {
+        var game = StartGame();
+        Modes.CreateMode<ModePause>();
+        Until(IsUp<ModePause>);
+        Frames(60);
+        Press(KeyCode.DownArrow);
+        Press(KeyCode.DownArrow);
+        Press(KeyCode.Return);
+        Press(KeyCode.UpArrow);  // the Yes/No dialog opens on No
+        Press(KeyCode.Return);
+        Until(() => Modes.GetMode<ModeGame>() != null && Modes.GetMode<ModeGame>() != game);
+        Assert.Equal(Property.GameSettingParam.RestartType.SETTING, Prop.GameSetting.RestartPoint);
+        Assert.Null(Modes.GetMode<ModePause>());
+    }
+}
