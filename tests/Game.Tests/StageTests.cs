@@ -105,4 +105,18 @@ public class StageTests : IDisposable
         Assert.Equal(Property.GameSettingParam.RestartType.SETTING, Prop.GameSetting.RestartPoint);
         Assert.Null(Modes.GetMode<ModePause>());
     }
+
+    // Score-attack setting (B1), as ModeGame.OnSetting opens it on the start row: OK starts play (SettingAction 0).
+    // (Moving to the skin rows throws at SkinSettingSystem.cs:715: the skin tables are empty.)
+    [Fact]
+    public void ScoreAttackSettingStartsPlay()
+    {
+        var game = StartGame();
+        Modes.CreateMode<ModeScoreAttackSetting>();
+        Until(IsUp<ModeScoreAttackSetting>);
+        Assert.Equal("LOADING", Get(game, "_gamePhase").ToString());
+        Press(KeyCode.Return);
+        Until(() => Get(game, "_gamePhase").ToString() == "PLAYING");
+        Assert.Null(Modes.GetMode<ModeScoreAttackSetting>());
+    }
 }
