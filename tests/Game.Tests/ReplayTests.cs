@@ -7,7 +7,7 @@ public class ReplayTests
 {
     static readonly byte[] Runs = { 255, 2, 45, 4, 1, 16, 30, 0 };
 
-    static ReplayRecord Record(int courceId)
+    internal static ReplayRecord Record(int courceId)
     {
         var record = new ReplayRecord();
         record.SetCourceId(courceId);

@@ -26,7 +26,7 @@ public class StageTests : IDisposable
     // As the start program: the first scene's objects, then frames until the title is up.
     void Boot()
     {
-        EngineLoop.Reset();
+        SteamRig.Clear();
         Directory.CreateDirectory(Path.Combine(dir, "config"));
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dir, "data"));
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(dir, "config"));
@@ -38,14 +38,16 @@ public class StageTests : IDisposable
         Until(() => Modes != null && IsUp<ModeTitle>(), 2000);
     }
 
-    // A score-attack game of course 10401 as the course select starts it; it waits for the HUD.
-    ModeGame StartGame()
+    // A score-attack game of course 10401 as the course select (or, with a replay type, the score board) starts it;
+    // it waits for the HUD.
+    ModeGame StartGame(Property.ReplayParamData.ReplayType replay = Property.ReplayParamData.ReplayType.NONE)
     {
         Boot();
         Modes.GetMode<ModeTitle>().End(false);
         Until(() => Modes.GetMode<ModeTitle>() == null);
         Prop.GameSetting.Mode = Property.GameSettingParam.GameMode.SCORE_ATTACK;
         Prop.GameSetting.ScoreAttackSetting.SetCourceId(10401);
+        Prop.ReplayParam.ReplayModeType = replay;
         var game = Modes.CreateMode<ModeGame>();
         Frames(30);
         return game;
@@ -118,5 +120,36 @@ public class StageTests : IDisposable
         Press(KeyCode.Return);
         Until(() => Get(game, "_gamePhase").ToString() == "PLAYING");
         Assert.Null(Modes.GetMode<ModeScoreAttackSetting>());
+    }
+
+    // End of a score-attack game (B10, B12), from the game over as GameFramework sends it: the result is stored, the
+    // save (ModeSaveData), the upload of a better score (ModeRankingUpload), then the result screen. Its end (ResultEnd,
+    // which the bar graph sends on OK) retries: ModeScoreAttackRetry starts a new ModeGame.
+    [Fact]
+    public void GameEndSavesUploadsShowsTheResultAndRetries()
+    {
+        var game = StartGame();
+        GameFramework.Instance.GetGamePlayInfo().ScoreMng.Score.Total = 1234;
+        // The run's replay, as GamePlayInput.End leaves it when play ends.
+        Prop.SetReplayRecord(10401, ReplayTests.Record(10401), true);
+        GameFramework.Instance.Notify(GameFramework.NotifyLabel.GAMEOVER_COMPLETE);
+        Until(() => Modes.GetMode<ModeSaveData>() != null);
+        Until(() => Modes.GetMode<ModeRankingUpload>() != null);
+        Until(() => Modes.GetMode<ModeLineGraphResult>() != null);
+        Assert.Equal(1234, Framework.Instance.currentUserProfile.saveProperty.GetGameRecords().GetSaParam(10401).Score);
+        game.Notify(ModeGame.NotifyLabel.RESULT_END);
+        Until(() => Modes.GetMode<ModeGame>() != null && Modes.GetMode<ModeGame>() != game);
+    }
+
+    // The end of a ranked replay from the score board (B14): the line-graph result skips its graph in a replay's exit
+    // and ends the result, and ModeGame goes back to the score board. (It then waits for the menu skybox, which the
+    // blank skybox bundle never gives: README, "Stage play".)
+    [Fact]
+    public void RankedReplayEndsOnTheScoreBoard()
+    {
+        var game = StartGame(Property.ReplayParamData.ReplayType.RANKINGBOARD);
+        game.Notify(ModeGame.NotifyLabel.DEMO_PLAY_END);
+        Until(() => Modes.GetMode<ModeLineGraphResult>() != null);
+        Until(() => Modes.GetMode<ModeLineGraphResult>() == null && Get(game, "_nextMode").ToString() == "RANKINGBOARD");
     }
 }
