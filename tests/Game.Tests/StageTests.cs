@@ -60,6 +60,34 @@ public class StageTests : IDisposable
         return mode != null && Get(mode, "_state").ToString() == "Active";
     }
 
+    // An adventure game of the tutorial course 15011, given a mission with a hint (test data: the shipped mission list is
+    // empty), at the setting phase: SKIN_LOAD_END, which the bundles' skins would send, has ModeGame start the mission
+    // and open ModeAdventureReady.
+    ModeGame StartAdventure(int gameRule = 0)
+    {
+        Boot();
+        Modes.GetMode<ModeTitle>().End(false);
+        Until(() => Modes.GetMode<ModeTitle>() == null);
+        var course = Framework.Instance.GetGameTuningParam().GetTuningParamCource(15011);
+        course.gameRule = gameRule;
+        if (gameRule == 0)
+        {
+            course.missionGoalId = 1;
+            string xml = "<ArrayOfMissionGoal xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"><MissionGoal><ID>1</ID><Label>l</Label>"
+                + "<Title /><HintID>h</HintID><Expressions><Expression xsi:type=\"EatFruit\" /></Expressions></MissionGoal></ArrayOfMissionGoal>";
+            var asset = Activator.CreateInstance(typeof(TextAsset), BindingFlags.NonPublic | BindingFlags.Instance, null,
+                new object[] { System.Text.Encoding.UTF8.GetBytes(xml), "TutorialMissions" }, null);
+            typeof(Framework).GetField("_tutorialTextAsset", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Framework.Instance, asset);
+            Quest.Call("LoadMissionData");
+        }
+        Prop.GameSetting.Mode = Property.GameSettingParam.GameMode.ADVENTURE;
+        Prop.GameSetting.AdventureSetting.SetCourceId(15011);
+        var game = Modes.CreateMode<ModeGame>();
+        Frames(30);
+        game.Notify(ModeGame.NotifyLabel.SKIN_LOAD_END);
+        return game;
+    }
+
     static void Frames(int n)
     {
         for (int i = 0; i < n; i++) EngineLoop.RunFrame();
@@ -151,5 +179,52 @@ public class StageTests : IDisposable
         game.Notify(ModeGame.NotifyLabel.DEMO_PLAY_END);
         Until(() => Modes.GetMode<ModeLineGraphResult>() != null);
         Until(() => Modes.GetMode<ModeLineGraphResult>() == null && Get(game, "_nextMode").ToString() == "RANKINGBOARD");
+    }
+
+    // Adventure ready (B2) on a mission course: the hint opens by itself on a first try (ModeShowHint; OK closes it),
+    // then OK starts play and hands the mission rows to ModeShowMission.
+    [Fact]
+    public void AdventureReadyShowsTheHintThenStartsPlay()
+    {
+        var game = StartAdventure();
+        Until(IsUp<ModeShowHint>);
+        Assert.True(IsUp<ModeAdventureReady>() == false);
+        Press(KeyCode.Return);
+        Until(() => Modes.GetMode<ModeShowHint>() == null && IsUp<ModeAdventureReady>());
+        Press(KeyCode.Return);
+        Until(() => Get(game, "_gamePhase").ToString() == "PLAYING");
+        Until(IsUp<ModeShowMission>);
+    }
+
+    // The mission shown in play (ModeShowMission): its row follows the mission; GAME_END (pause's exit) closes it.
+    [Fact]
+    public void ShowMissionKeepsTheMissionUntilTheGameEnds()
+    {
+        var game = StartAdventure();
+        Until(IsUp<ModeShowHint>);
+        Press(KeyCode.Return);
+        Until(IsUp<ModeAdventureReady>);
+        Press(KeyCode.Return);
+        Until(IsUp<ModeShowMission>);
+        var mission = Modes.GetMode<ModeShowMission>();
+        Assert.NotNull(((GameObject)Get(mission, "mBaseObject")).transform.Find("MissionGroup/Mission0"));
+        var message = new ModeManager.SEventParam { type = ModeManager.EventType.OutGame, outgameMessage = OutGameMessage.GAME_END };
+        Modes.NotifyEvent(ref message);
+        Until(() => Modes.GetMode<ModeShowMission>() == null);
+    }
+
+    // Adventure setting (skins, camera, BGM), opened with RU from the ready screen of a time course (its difficulty
+    // panel): CANCEL goes back to the ready screen, whose OK starts play.
+    [Fact]
+    public void AdventureSettingGoesBackToTheReadyScreen()
+    {
+        var game = StartAdventure(2000);
+        Until(IsUp<ModeAdventureReady>);
+        Press(KeyCode.R);
+        Until(IsUp<ModeAdventureSetting>);
+        Press(KeyCode.Escape);
+        Until(() => Modes.GetMode<ModeAdventureSetting>() == null);
+        Press(KeyCode.Return);
+        Until(() => Get(game, "_gamePhase").ToString() == "PLAYING");
     }
 }
