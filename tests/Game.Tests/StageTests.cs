@@ -117,6 +117,18 @@ public class StageTests : IDisposable
         return null;
     }
 
+    // The attract demo (A4): the focused window's title, left alone for 90 seconds, starts a replay of the course that
+    // DemoRecords lists (score attack 10401); the stage then waits for its HUD, like any other.
+    [Fact]
+    public void IdleTitleStartsTheAttractDemo()
+    {
+        Boot();
+        Until(() => Modes.GetMode<ModeGame>() != null, 90 * 60 + 300);
+        Assert.Equal(Property.ReplayParamData.ReplayType.ATRACT_DEMO, Prop.ReplayParam.ReplayModeType);
+        Assert.Equal(10401, Prop.GameSetting.GetGameModeSetting().GetCourceId());
+        Until(() => Get(Get(GameFramework.Instance, "_gameStateController"), "_curState") is StateGameLoading);
+    }
+
     // Pause (B11): resume, how to play, exit; exit and Yes restart the game from its setting screen (RestartGame(2)):
     // ModeScoreAttackRetry starts a new ModeGame.
     [Fact]
@@ -136,15 +148,16 @@ public class StageTests : IDisposable
         Assert.Null(Modes.GetMode<ModePause>());
     }
 
-    // Score-attack setting (B1), as ModeGame.OnSetting opens it on the start row: OK starts play (SettingAction 0).
-    // (Moving to the skin rows throws at SkinSettingSystem.cs:715: the skin tables are empty.)
+    // Score-attack setting (B1), which ModeGame.OnSetting opens once the skins are loaded (SKIN_LOAD_END): on its start
+    // row OK starts play (SettingAction 0). (Moving to the skin rows throws at SkinSettingSystem.cs:715: the skin tables
+    // are empty.)
     [Fact]
     public void ScoreAttackSettingStartsPlay()
     {
         var game = StartGame();
-        Modes.CreateMode<ModeScoreAttackSetting>();
+        game.Notify(ModeGame.NotifyLabel.SKIN_LOAD_END);
         Until(IsUp<ModeScoreAttackSetting>);
-        Assert.Equal("LOADING", Get(game, "_gamePhase").ToString());
+        Assert.Equal("SETTING", Get(game, "_gamePhase").ToString());
         Press(KeyCode.Return);
         Until(() => Get(game, "_gamePhase").ToString() == "PLAYING");
         Assert.Null(Modes.GetMode<ModeScoreAttackSetting>());
@@ -226,5 +239,24 @@ public class StageTests : IDisposable
         Until(() => Modes.GetMode<ModeAdventureSetting>() == null);
         Press(KeyCode.Return);
         Until(() => Get(game, "_gamePhase").ToString() == "PLAYING");
+    }
+
+    // The end of an adventure game (B10, B12): the game over goes through the save to the adventure result; RU retries
+    // from READY GO (RestartGame(0)) through ModeAdventureRetry to a new ModeGame.
+    [Fact]
+    public void AdventureResultRetries()
+    {
+        var game = StartAdventure();
+        Until(IsUp<ModeShowHint>);
+        Press(KeyCode.Return);
+        Until(IsUp<ModeAdventureReady>);
+        Press(KeyCode.Return);
+        Until(() => Get(game, "_gamePhase").ToString() == "PLAYING");
+        GameFramework.Instance.Notify(GameFramework.NotifyLabel.GAMEOVER_COMPLETE);
+        Until(IsUp<ModeAdventureResult>);
+        Press(KeyCode.R);  // the first press ends the result's animation
+        Press(KeyCode.R);
+        Until(() => Modes.GetMode<ModeGame>() != null && Modes.GetMode<ModeGame>() != game);
+        Assert.Equal(Property.GameSettingParam.RestartType.READY_GO, Prop.GameSetting.RestartPoint);
     }
 }
