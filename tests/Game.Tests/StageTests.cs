@@ -129,8 +129,9 @@ public class StageTests : IDisposable
         Until(() => Get(Get(GameFramework.Instance, "_gameStateController"), "_curState") is StateGameLoading);
     }
 
-    // Pause (B11): resume, how to play, exit; exit and Yes restart the game from its setting screen (RestartGame(2)):
-    // ModeScoreAttackRetry starts a new ModeGame.
+    // Pause (B11), opened as ModeGame.UpdatePause opens it on PAUSE (pausing is allowed once the HUD's READY GO has
+    // started play): resume, how to play, exit; exit and Yes restart the game from its setting screen
+    // (RestartGame(2)): ModeScoreAttackRetry starts a new ModeGame.
     [Fact]
     public void PauseExitRestartsTheGame()
     {
