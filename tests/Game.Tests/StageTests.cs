@@ -60,9 +60,9 @@ public class StageTests : IDisposable
         return mode != null && Get(mode, "_state").ToString() == "Active";
     }
 
-    // An adventure game of the tutorial course 15011, given a mission with a hint (test data: the shipped mission list is
-    // empty), at the setting phase: SKIN_LOAD_END, which the bundles' skins would send, has ModeGame start the mission
-    // and open ModeAdventureReady.
+    // An adventure game of the tutorial course 15011, given a mission with a hint (test data: the shipped goals hold ids
+    // only), or made a time course with no mission, at the setting phase: SKIN_LOAD_END, which the bundles' skins would
+    // send, has ModeGame start the mission and open ModeAdventureReady.
     ModeGame StartAdventure(int gameRule = 0)
     {
         Boot();
@@ -70,9 +70,9 @@ public class StageTests : IDisposable
         Until(() => Modes.GetMode<ModeTitle>() == null);
         var course = Framework.Instance.GetGameTuningParam().GetTuningParamCource(15011);
         course.gameRule = gameRule;
+        course.missionGoalId = gameRule == 0 ? 1 : -1;  // a time course has no mission
         if (gameRule == 0)
         {
-            course.missionGoalId = 1;
             string xml = "<ArrayOfMissionGoal xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"><MissionGoal><ID>1</ID><Label>l</Label>"
                 + "<Title /><HintID>h</HintID><Expressions><Expression xsi:type=\"EatFruit\" /></Expressions></MissionGoal></ArrayOfMissionGoal>";
             var asset = Activator.CreateInstance(typeof(TextAsset), BindingFlags.NonPublic | BindingFlags.Instance, null,
