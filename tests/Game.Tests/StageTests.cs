@@ -183,6 +183,33 @@ public class StageTests : IDisposable
         Until(() => Modes.GetMode<ModeGame>() != null && Modes.GetMode<ModeGame>() != game);
     }
 
+    // The score results (B12), opened as ModeGame's result phase opens them, with the fruit icons of a loaded character
+    // skin (test data: the skin's bundle is blank, and without them both graphs stop at ModeGraphResultBase.cs:134; the
+    // running characters' models stay blank): OK on the line graph opens the bar graph, whose CANCEL goes back to the
+    // line graph and whose OK ends the result: ModeScoreAttackRetry starts a new ModeGame.
+    [Fact]
+    public void BarGraphGoesBackToTheLineGraphOrEndsTheResult()
+    {
+        var game = StartGame();
+        var skin = ScriptableObject.CreateInstance<CharaDependentSettingParam>();
+        typeof(CharaDependentSettingParam).GetField("_fruitIcons", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(skin, new[] { Resources.Load<Sprite>("Fruit") });
+        typeof(DisplayGame).GetField("_charaDependentSettingParam", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, skin);
+        GameFramework.Instance.GetGamePlayInfo().ScoreMng.Score.Total = 1234;
+        var setPhase = typeof(ModeGame).GetMethod("SetPhase", BindingFlags.NonPublic | BindingFlags.Instance);
+        setPhase.Invoke(game, new[] { Enum.Parse(setPhase.GetParameters()[0].ParameterType, "RESULT") });
+        Until(IsUp<ModeLineGraphResult>);
+        Press(KeyCode.Return);
+        Until(IsUp<ModeBarGraphResult>);
+        Assert.Equal("1,234", GameObject.Find("ResultCanvas/ModeBarGraphResult/OtherGroup/TotalScoreGroup/Score").GetComponent<UnityEngine.UI.Text>().text);
+        Press(KeyCode.Escape);
+        Until(IsUp<ModeLineGraphResult>);
+        Press(KeyCode.Return);
+        Until(IsUp<ModeBarGraphResult>);
+        Press(KeyCode.Return);
+        Until(() => Modes.GetMode<ModeGame>() != null && Modes.GetMode<ModeGame>() != game);
+        DisplayGame.UnloadCharaSkin();
+    }
+
     // The end of a ranked replay from the score board (B14): the line-graph result skips its graph in a replay's exit
     // and ends the result, and ModeGame goes back to the score board. (It then waits for the menu skybox, which the
     // blank skybox bundle never gives: README, "Stage play".)
