@@ -129,6 +129,22 @@ public class StageTests : IDisposable
         Until(() => Get(Get(GameFramework.Instance, "_gameStateController"), "_curState") is StateGameLoading);
     }
 
+    // The score-attack course select (opened as the main menu opens it): OK on its first course starts a game of that
+    // course, which waits for the HUD. (The tutorial select and the score board start theirs in ScreenTests.)
+    [Fact]
+    public void ScoreAttackCourseSelectStartsTheGame()
+    {
+        Boot();
+        Modes.GetMode<ModeTitle>().End(false);
+        Until(() => Modes.GetMode<ModeTitle>() == null);
+        Prop.GameSetting.Mode = Property.GameSettingParam.GameMode.SCORE_ATTACK;
+        Modes.CreateMode<ModeScoreAttackCourseSelect>();
+        Until(IsUp<ModeScoreAttackCourseSelect>);
+        Press(KeyCode.Return);
+        Until(() => Get(Get(GameFramework.Instance, "_gameStateController"), "_curState") is StateGameLoading);
+        Assert.Equal(10101, Prop.GameSetting.ScoreAttackSetting.GetCourceId());
+    }
+
     // Pause (B11), opened as ModeGame.UpdatePause opens it on PAUSE (pausing is allowed once the HUD's READY GO has
     // started play): resume, how to play, exit; exit and Yes restart the game from its setting screen
     // (RestartGame(2)): ModeScoreAttackRetry starts a new ModeGame.
