@@ -107,13 +107,6 @@ public class DebugScreenTests : IDisposable
     }
 
     [Fact]
-    public void AgingRunLeavesTheTitleAndTheMainMenuByItself()
-    {
-        string output = Run("--aging", "--frames", "3000");
-        Assert.Contains("ModeTutorialCourseSelect", output);
-    }
-
-    [Fact]
     public void CallCheckSendsToThisMachineWhenAReplayPackLoads()
     {
         using (new SaveWorld())

@@ -303,4 +303,15 @@ public class StageTests : IDisposable
         Until(() => Modes.GetMode<ModeGame>() != null && Modes.GetMode<ModeGame>() != game);
         Assert.Equal(Property.GameSettingParam.RestartType.READY_GO, Prop.GameSetting.RestartPoint);
     }
+
+    // ModeAging beside the boot, as `--aging` creates it: its presses take the title and the main menu into the chosen
+    // panel's course select, and its CANCEL on a screen it has no rule for brings the main menu back.
+    [Fact]
+    public void AgingRunWalksTheTitleAndTheMainMenuByItself()
+    {
+        Boot();
+        Modes.CreateMode<ModeAging>();
+        Until(() => Modes.GetMode<ModeTutorialCourseSelect>() != null, 3000);
+        Until(() => Modes.GetMode<ModeMainMenu>() != null);
+    }
 }
