@@ -2,8 +2,8 @@
 // start program's scene objects and for Resources.Load. A view is plain XML: <GameObject name=".." active="false">
 // holds <Component type=".." field="value" ... /> and child GameObjects; <ScriptableObject type=".."> is a settings
 // asset; <Item field=".." ... /> appends an element to a serialized array or list. An attribute sets the field of that
-// name: numbers, bools, enums and strings as text, vectors and colours as x,y,z(,w), arrays split on ';', an Object
-// field as a path inside the same view or res:<Resources path>.
+// name: numbers, bools, enums and strings as text, vectors and colours as x,y,z(,w), arrays split on ';', a curve as its
+// keys (time,value;...), an Object field as a path inside the same view or res:<Resources path>.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -193,6 +193,7 @@ namespace UnityEngine
             }
             if (typeof(Object).IsAssignableFrom(type)) return Reference(text.Trim(), type, root);
             if (typeof(Events.UnityEventBase).IsAssignableFrom(type)) return Listeners(text, type, root);
+            if (type == typeof(AnimationCurve)) return new AnimationCurve((Keyframe[])Parse(text, typeof(Keyframe[]), root));
             if (type.IsValueType)
             {
                 // Vectors, quaternions, colours, rects: "x,y,z(,w)" in the order of the constructor's parameters.
