@@ -1,5 +1,6 @@
 using UnityEngine;
 using HumanInput;
+using XInputDotNetPure;
 
 // コントローラー管理クラス(Input Manager 版): slots 0-3 are joysticks 1-4, KEYBOARD_INDEX the keyboard.
 public class ControllerManager : ControllerManagerBase
@@ -143,6 +144,14 @@ public class ControllerManager : ControllerManagerBase
         }
 
         Pce2Input.Update();
+
+        // Each pad's motor values go to its XInput pad; a pad without vibration gets 0, 0, which stops it.
+        for (int i = 0; i < KEYBOARD_INDEX; i++)
+        {
+            float m0p, m1p;
+            GaUserInputStatic.GetController(i).GetVibrationParam(out m0p, out m1p);
+            GamePad.SetVibration((PlayerIndex)i, m0p, m1p);
+        }
     }
 
     // On, the controller that last had input (else the keyboard) is the only active one; off, all work.
