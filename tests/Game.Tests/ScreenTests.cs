@@ -7,6 +7,7 @@ using GaltaRio;
 using MisaRel;
 using UnityEngine;
 using UserInfo;
+using XInputDotNetPure;
 using Xunit;
 
 // The screens past the main menu, each opened from the start program by a key script (README, "Screens past the
@@ -115,6 +116,48 @@ public class ScreenTests : IDisposable
 
         string output = Run(2000, ToOptions + "1800:DownArrow 1900:Return");
         Assert.Contains("ModeOptionSettings/SelectGroup/VibrationGroup/OnOffGroup/OffGroup/Background [Image]", output);
+    }
+
+    // Settings with pad 1 attached (JOYSTICKS=1), whose A starts the title, so it is the controller that rumbles; in
+    // this process, as the start program runs, so that the XInput stand-in can be read. RIGHT turns vibration off: no
+    // rumble; LEFT turns it on and the test rumble (pattern 1: both motors full) reaches pad One.
+    [Fact]
+    public void SettingsTestRumbleReachesThePad()
+    {
+        Environment.SetEnvironmentVariable("JOYSTICKS", "1");
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dir, "data"));
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(dir, "config"));
+        try
+        {
+            EngineLoop.Reset();
+            SteamRig.Clear();
+            RenderSettings.skybox = new Material((Shader)null) { name = "Skybox" };
+            var scene = ViewLoader.LoadScene(Path.Combine(AppContext.BaseDirectory.Replace(Path.Combine("tests", "Game.Tests"), "host"), "Views", "Scene.xml"));
+            foreach (Transform child in scene.transform.Cast<Transform>().ToList()) child.SetParent(null, false);
+            UnityEngine.Object.DestroyImmediate(scene);
+            Play(2010, "1300:Joystick1Button0 1500:LeftArrow 1600:Joystick1Button0 1800:DownArrow 1900:Joystick1Button0 2000:RightArrow");
+            Assert.Equal(Vector2.zero, GamePad.GetVibration(PlayerIndex.One));
+            Play(2020, "2011:LeftArrow");
+            Assert.Equal(Vector2.one, GamePad.GetVibration(PlayerIndex.One));
+        }
+        finally
+        {
+            EngineLoop.Reset();
+            foreach (var name in new[] { "JOYSTICKS", "GAME_DATA_DIR", "XDG_CONFIG_HOME" }) Environment.SetEnvironmentVariable(name, null);
+        }
+    }
+
+    // The frame loop up to that frame, with the keys as the start's --keys holds them (one frame each).
+    static void Play(int until, string keys)
+    {
+        var script = keys.Split(' ').Select(k => k.Split(':')).ToLookup(k => int.Parse(k[0]), k => Enum.Parse<KeyCode>(k[1]));
+        while (Time.frameCount < until)
+        {
+            int frame = Time.frameCount + 1;
+            foreach (var key in script[frame]) Input.SetKey(key, true);
+            foreach (var key in script[frame - 1]) Input.SetKey(key, false);
+            EngineLoop.RunFrame();
+        }
     }
 
     // How to play (options row 0) shows its index frame; CANCEL goes back, UP and OK open the user support page

@@ -33,8 +33,15 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static Vector3 mousePosition { get { return Vector3.zero; } }
-        // No game pads are attached here.
-        public static string[] GetJoystickNames() { return new string[0]; }
+        // Game pads attached: joysticks 1 to JOYSTICKS (a setting, read at each call; none by default).
+        public static string[] GetJoystickNames()
+        {
+            int count;
+            int.TryParse(Environment.GetEnvironmentVariable("JOYSTICKS"), out count);
+            var names = new string[Math.Max(count, 0)];
+            for (int i = 0; i < names.Length; i++) names[i] = "Joystick " + (i + 1);
+            return names;
+        }
 
         public static bool GetButton(string buttonName) { return Virtual(buttonName).Exists(e => GetKey(e[1])); }
         public static bool GetButtonUp(string buttonName) { return Virtual(buttonName).Exists(e => GetKeyUp(e[1])); }
