@@ -1,5 +1,5 @@
 // Stand-in for XInputDotNetPure, the XInput game pad library: no pad is driven here; SetVibration keeps each pad's
-// last motor values, which a run or a test reads through GetVibration.
+// last motor values.
 namespace XInputDotNetPure
 {
     public enum PlayerIndex
@@ -18,12 +18,6 @@ namespace XInputDotNetPure
         {
             s_Motors[(int)playerIndex, 0] = leftMotor;
             s_Motors[(int)playerIndex, 1] = rightMotor;
-        }
-
-        // The last left and right motor values sent to that pad (stand-in only).
-        public static UnityEngine.Vector2 GetVibration(PlayerIndex playerIndex)
-        {
-            return new UnityEngine.Vector2(s_Motors[(int)playerIndex, 0], s_Motors[(int)playerIndex, 1]);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -17,23 +16,7 @@ public class DebugScreenTests : IDisposable
 
     public void Dispose() { Directory.Delete(dir, true); }
 
-    static string Host { get { return AppContext.BaseDirectory.Replace(Path.Combine("tests", "Game.Tests"), "host"); } }
-
-    string Run(params string[] args)
-    {
-        var info = new ProcessStartInfo("dotnet") { WorkingDirectory = dir, RedirectStandardOutput = true, UseShellExecute = false };
-        info.ArgumentList.Add(Path.Combine(Host, "Host.dll"));
-        foreach (var arg in args.Concat(new[] { "--screen" })) info.ArgumentList.Add(arg);
-        info.Environment["GAME_DATA_DIR"] = Path.Combine(dir, "data");
-        info.Environment["XDG_CONFIG_HOME"] = Path.Combine(dir, "config");
-        using (var process = Process.Start(info))
-        {
-            string output = process.StandardOutput.ReadToEnd();
-            process.WaitForExit();
-            Assert.Equal(0, process.ExitCode);
-            return output;
-        }
-    }
+    string Run(params string[] args) { return Start.Run(dir, null, args); }
 
     [Fact]
     public void NetTestShowsTheRankingOnItsOnScreenLog()
@@ -79,7 +62,7 @@ public class DebugScreenTests : IDisposable
     {
         // s2t_Main reads the manifest from the current folder, as the editor ran it from the project folder.
         Directory.CreateDirectory(Path.Combine(dir, "AssetBundles", "bin"));
-        File.Copy(Path.Combine(Host, "StreamingAssets", "bin", "bin"), Path.Combine(dir, "AssetBundles", "bin", "bin"));
+        File.Copy(Path.Combine(Start.HostDir, "StreamingAssets", "bin", "bin"), Path.Combine(dir, "AssetBundles", "bin", "bin"));
         var lines = Run("--scene", scene, "--frames", "60").Split('\n');
         Assert.Equal(mapColourErrors, lines.Count(l => l.StartsWith("Error:")));
         Assert.Equal(mapColourErrors, lines.Count(l => l.Contains("MapModelManager.cs:line 385")));
@@ -112,7 +95,7 @@ public class DebugScreenTests : IDisposable
         using (new SaveWorld())
         using (var receiver = new UdpClient(new IPEndPoint(IPAddress.Loopback, 36353)))
         {
-            ViewLoader.LoadScene(Path.Combine(Host, "Views", "CallCheck.xml"));
+            ViewLoader.LoadScene(Path.Combine(Start.HostDir, "Views", "CallCheck.xml"));
             EngineLoop.RunFrame();
             var profile = SaveWorld.NewProfile();
             bool saved = false;

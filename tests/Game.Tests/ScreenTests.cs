@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -25,20 +24,9 @@ public class ScreenTests : IDisposable
 
     string Run(int frames, string keys, string account = "1")
     {
-        string host = AppContext.BaseDirectory.Replace(Path.Combine("tests", "Game.Tests"), "host");
-        var info = new ProcessStartInfo("dotnet") { WorkingDirectory = dir, RedirectStandardOutput = true, UseShellExecute = false };
-        foreach (var arg in new[] { Path.Combine(host, "Host.dll"), "--frames", frames.ToString(), "--keys", keys, "--screen" }) info.ArgumentList.Add(arg);
-        info.Environment["GAME_DATA_DIR"] = Path.Combine(dir, "data");
-        info.Environment["XDG_CONFIG_HOME"] = Path.Combine(dir, "config");
-        info.Environment["STEAM_ACCOUNT_ID"] = account;
-        using (var process = Process.Start(info))
-        {
-            string output = process.StandardOutput.ReadToEnd();
-            process.WaitForExit();
-            Assert.Equal(0, process.ExitCode);
-            Assert.DoesNotContain("NotFound ModePrefabPath", output);
-            return output;
-        }
+        string output = Start.Run(dir, account, "--frames", frames.ToString(), "--keys", keys);
+        Assert.DoesNotContain("NotFound ModePrefabPath", output);
+        return output;
     }
 
     // A save that the game's own save code writes (UserProfile.SaveProperty2), with course 15011 cleared and score
@@ -131,20 +119,24 @@ public class ScreenTests : IDisposable
         {
             EngineLoop.Reset();
             SteamRig.Clear();
-            RenderSettings.skybox = new Material((Shader)null) { name = "Skybox" };
-            var scene = ViewLoader.LoadScene(Path.Combine(AppContext.BaseDirectory.Replace(Path.Combine("tests", "Game.Tests"), "host"), "Views", "Scene.xml"));
-            foreach (Transform child in scene.transform.Cast<Transform>().ToList()) child.SetParent(null, false);
-            UnityEngine.Object.DestroyImmediate(scene);
+            Start.LoadFirstScene();
             Play(2010, "1300:Joystick1Button0 1500:LeftArrow 1600:Joystick1Button0 1800:DownArrow 1900:Joystick1Button0 2000:RightArrow");
-            Assert.Equal(Vector2.zero, GamePad.GetVibration(PlayerIndex.One));
+            Assert.Equal(new[] { 0f, 0f }, PadOneMotors());
             Play(2020, "2011:LeftArrow");
-            Assert.Equal(Vector2.one, GamePad.GetVibration(PlayerIndex.One));
+            Assert.Equal(new[] { 1f, 1f }, PadOneMotors());
         }
         finally
         {
             EngineLoop.Reset();
             foreach (var name in new[] { "JOYSTICKS", "GAME_DATA_DIR", "XDG_CONFIG_HOME" }) Environment.SetEnvironmentVariable(name, null);
         }
+    }
+
+    // The motor values that the XInput stand-in's pad One last got (the pad's own state, read as a device would feel it).
+    static float[] PadOneMotors()
+    {
+        var motors = (float[,])typeof(GamePad).GetField("s_Motors", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+        return new[] { motors[0, 0], motors[0, 1] };
     }
 
     // The frame loop up to that frame, with the keys as the start's --keys holds them (one frame each).

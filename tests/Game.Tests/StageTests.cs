@@ -30,11 +30,7 @@ public class StageTests : IDisposable
         Directory.CreateDirectory(Path.Combine(dir, "config"));
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dir, "data"));
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(dir, "config"));
-        RenderSettings.skybox = new Material((Shader)null) { name = "Skybox" };
-        string host = AppContext.BaseDirectory.Replace(Path.Combine("tests", "Game.Tests"), "host");
-        var scene = ViewLoader.LoadScene(Path.Combine(host, "Views", "Scene.xml"));
-        foreach (Transform child in scene.transform.Cast<Transform>().ToList()) child.SetParent(null, false);
-        UnityEngine.Object.DestroyImmediate(scene);
+        Start.LoadFirstScene();
         Until(() => Modes != null && IsUp<ModeTitle>(), 2000);
     }
 

@@ -1,7 +1,42 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using UnityEngine;
 using Xunit;
+
+// The start program (host/), as the README's start command runs it.
+static class Start
+{
+    public static readonly string HostDir = AppContext.BaseDirectory.Replace(Path.Combine("tests", "Game.Tests"), "host");
+
+    // A run in dir, with its data in dir/data and the user's application-data folder dir/config (to which the game joins
+    // its save folder with Windows separators: here that names one entry beside it, inside dir); what it printed.
+    public static string Run(string dir, string account, params string[] args)
+    {
+        var info = new ProcessStartInfo("dotnet") { WorkingDirectory = dir, RedirectStandardOutput = true, UseShellExecute = false };
+        foreach (var arg in new[] { Path.Combine(HostDir, "Host.dll") }.Concat(args).Concat(new[] { "--screen" })) info.ArgumentList.Add(arg);
+        info.Environment["GAME_DATA_DIR"] = Path.Combine(dir, "data");
+        info.Environment["XDG_CONFIG_HOME"] = Path.Combine(dir, "config");
+        if (account != null) info.Environment["STEAM_ACCOUNT_ID"] = account;
+        using (var process = Process.Start(info))
+        {
+            string output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            Assert.Equal(0, process.ExitCode);
+            return output;
+        }
+    }
+
+    // The first scene built in this process, as the start builds it: every object before the first Awake, then roots.
+    public static void LoadFirstScene()
+    {
+        RenderSettings.skybox = new Material((Shader)null) { name = "Skybox" };
+        var scene = ViewLoader.LoadScene(Path.Combine(HostDir, "Views", "Scene.xml"));
+        foreach (Transform child in scene.transform.Cast<Transform>().ToList()) child.SetParent(null, false);
+        UnityEngine.Object.DestroyImmediate(scene);
+    }
+}
 
 // The boot chain as the start program runs it: Framework → ModeBoot → ModeLoad + ModeLogo → ModeEngage →
 // ModeEntrance (creates the save file) → ModeTitle → (Return) ModeMainMenu.
@@ -15,21 +50,7 @@ public class StartTests : IDisposable
     public void BootReachesTheMainMenuAndWritesTheSaveFile()
     {
         Directory.CreateDirectory(Path.Combine(dir, "config"));
-        string host = AppContext.BaseDirectory.Replace(Path.Combine("tests", "Game.Tests"), "host");
-        var info = new ProcessStartInfo("dotnet") { WorkingDirectory = dir, RedirectStandardOutput = true, UseShellExecute = false };
-        foreach (var arg in new[] { Path.Combine(host, "Host.dll"), "--frames", "1500", "--keys", "1300:Return", "--screen" }) info.ArgumentList.Add(arg);
-        info.Environment["GAME_DATA_DIR"] = Path.Combine(dir, "data");
-        // The user's application-data folder, to which the game joins its save folder with Windows separators: here
-        // that names one entry beside it, inside dir.
-        info.Environment["XDG_CONFIG_HOME"] = Path.Combine(dir, "config");
-
-        string output;
-        using (var process = Process.Start(info))
-        {
-            output = process.StandardOutput.ReadToEnd();
-            process.WaitForExit();
-            Assert.Equal(0, process.ExitCode);
-        }
+        string output = Start.Run(dir, null, "--frames", "1500", "--keys", "1300:Return");
 
         // The main menu's panels show, both locked on a new save.
         Assert.Contains("UI3DCanvas/ModeMainMenu/SelectGroup/ScoreAttackWindow/LockIcon [Image]", output);

@@ -216,7 +216,8 @@ namespace UnityEngine
         }
 
         // A UnityEvent's calls as a scene sets them: "path:Method" gets the event's arguments, "path:Method(arg)" one fixed
-        // argument (events without arguments); several split on ';'. The method is the first public one of that name on the object's components.
+        // argument (events without arguments); several split on ';'. The method is the first public one of that name on
+        // the object's components.
         static object Listeners(string text, Type type, GameObject root)
         {
             var e = (Events.UnityEventBase)Activator.CreateInstance(type);
