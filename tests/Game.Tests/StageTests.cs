@@ -84,6 +84,18 @@ public class StageTests : IDisposable
         return game;
     }
 
+    // That game in play: OK on the hint, then on the ready screen.
+    ModeGame PlayAdventure()
+    {
+        var game = StartAdventure();
+        Until(IsUp<ModeShowHint>);
+        Press(KeyCode.Return);
+        Until(IsUp<ModeAdventureReady>);
+        Press(KeyCode.Return);
+        Until(() => Get(game, "_gamePhase").ToString() == "PLAYING");
+        return game;
+    }
+
     static void Frames(int n)
     {
         for (int i = 0; i < n; i++) EngineLoop.RunFrame();
@@ -253,11 +265,7 @@ public class StageTests : IDisposable
     [Fact]
     public void ShowMissionKeepsTheMissionUntilTheGameEnds()
     {
-        var game = StartAdventure();
-        Until(IsUp<ModeShowHint>);
-        Press(KeyCode.Return);
-        Until(IsUp<ModeAdventureReady>);
-        Press(KeyCode.Return);
+        PlayAdventure();
         Until(IsUp<ModeShowMission>);
         var mission = Modes.GetMode<ModeShowMission>();
         Assert.NotNull(((GameObject)Get(mission, "mBaseObject")).transform.Find("MissionGroup/Mission0"));
@@ -286,12 +294,7 @@ public class StageTests : IDisposable
     [Fact]
     public void AdventureResultRetries()
     {
-        var game = StartAdventure();
-        Until(IsUp<ModeShowHint>);
-        Press(KeyCode.Return);
-        Until(IsUp<ModeAdventureReady>);
-        Press(KeyCode.Return);
-        Until(() => Get(game, "_gamePhase").ToString() == "PLAYING");
+        var game = PlayAdventure();
         GameFramework.Instance.Notify(GameFramework.NotifyLabel.GAMEOVER_COMPLETE);
         Until(IsUp<ModeAdventureResult>);
         Press(KeyCode.R);  // the first press ends the result's animation
