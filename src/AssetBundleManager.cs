@@ -54,6 +54,7 @@ public static class AssetBundleManager
 	/// </summary>
 	private static Dictionary<string, LoadedAssetBundle>            m_LoadedAssetBundles = new Dictionary<string, LoadedAssetBundle>();
 	private static Dictionary<string, WWW>                          m_DownloadList = new Dictionary<string, WWW>();
+	private static Dictionary<string, int>                          m_PendingReferences = new Dictionary<string, int>();
 
 	private static Dictionary<string, AssetBundleCreateRequest>     m_CreatedList = new Dictionary<string, AssetBundleCreateRequest>();
 
@@ -61,8 +62,8 @@ public static class AssetBundleManager
 
 	private static List<AssetBundleLoadOperationBase>               m_InProgressOperations = new List<AssetBundleLoadOperationBase>();
 	/// <summary>
-	/// Holds lists only for bundles whose fresh load found dependencies. The first unload of that
-	/// bundle removes its entry.
+	/// Holds lists only for bundles whose fresh load found dependencies. The unload that releases
+	/// that bundle, or finds it not loaded, removes its entry.
 	/// </summary>
 	private static Dictionary<string, string[]>                     m_Dependencies = new Dictionary<string, string[]>();
 
@@ -76,6 +77,9 @@ public static class AssetBundleManager
 
 		m_DownloadList.Clear();
 		m_DownloadList = null;
+
+		m_PendingReferences.Clear();
+		m_PendingReferences = null;
 
 		m_DownloadError.Clear();
 		m_DownloadError = null;
@@ -414,17 +418,23 @@ public static class AssetBundleManager
 		// ロード済みに参照があった -> 二重に読み込んでいる
 		if(bundle != null)
 		{
-			// Only a finished bundle gains a reference; a repeat request while its file is still
-			// being read adds none.
+			// A finished bundle gains a reference here; a repeat request while its file is still
+			// being read or the bundle created is counted and added once the bundle is created.
 			bundle.m_ReferencedCount++;
 			return true;
 		}
 
 		// WWWにロード済みに参照があった -> 二重に読み込んでいる
-		if(m_DownloadList.ContainsKey(iAssetBundleName))
+		if(m_DownloadList.ContainsKey(iAssetBundleName) || m_CreatedList.ContainsKey(iAssetBundleName))
 		{
+			int		pending;
+			m_PendingReferences.TryGetValue(iAssetBundleName, out pending);
+			m_PendingReferences[iAssetBundleName] = pending + 1;
 			return  true;
 		}
+
+		m_DownloadError.Remove(iAssetBundleName);
+		m_PendingReferences.Remove(iAssetBundleName);
 
 		// * 接頭辞を付けないと、接続が切られます（C#のURI処理
 		WWW		data = new WWW("file://" + BaseDownloadURL + iAssetBundleName);
@@ -439,15 +449,18 @@ public static class AssetBundleManager
 	// アセットバンドルのアンロード
 	public static bool	UnloadAssetBundle(string iAssetBundleName, bool isUnloadAllObjects, bool isFinalize = false)
 	{
-		// Dependencies are released whether or not this bundle's own count reached 0. Their Unload
-		// flag comes from isFinalize, not isUnloadAllObjects.
+		// Dependencies are released only when this bundle's own count reached 0 or it is not
+		// loaded. Their Unload flag comes from isFinalize, not isUnloadAllObjects.
 		DebugLog.Log(LogLevel.Level3, string.Format("[ {0} ]のアンロードを実行", iAssetBundleName));
 
 		// アセットバンドルのアンロード
 		var		isExec = _UnloadAssetBundleInternal(iAssetBundleName, isUnloadAllObjects);
 
 		// 依存関係のアセットバンドルのアンロード
-		_UnloadDependencies(iAssetBundleName, isFinalize);
+		if(isExec)
+		{
+			_UnloadDependencies(iAssetBundleName, isFinalize);
+		}
 
 		return	isExec;
 	}
@@ -614,7 +627,14 @@ public static class AssetBundleManager
 					DebugLog.Log(LogLevel.Level5, "ダウンロード完了 " + creating.Key + " 処理フレーム " + Time.frameCount );
 
 					// ロード済みアセットバンドルのリストに格納
-					m_LoadedAssetBundles.Add(creating.Key, new LoadedAssetBundle(assetBundle));
+					LoadedAssetBundle	loaded = new LoadedAssetBundle(assetBundle);
+					int		pending;
+					if(m_PendingReferences.TryGetValue(creating.Key, out pending))
+					{
+						loaded.m_ReferencedCount += pending;
+						m_PendingReferences.Remove(creating.Key);
+					}
+					m_LoadedAssetBundles.Add(creating.Key, loaded);
 
 					// 削除リストに格納
 					remove_list.Add(creating.Key);
