@@ -154,9 +154,9 @@ public class BossModelAnimation
             if (list.Length > 0)
             {
                 m_CurAnimLength = list[0].clip.length;
-                // Looping clips wrap to 0 once past their length; other clips hold on the final
-                // frame.
-                if (data.m_IsLoop && m_PlayTime > m_CurAnimLength)
+                // Looping clips with nothing queued wrap to 0 once past their length; otherwise
+                // the clip holds on the final frame.
+                if (data.m_IsLoop && m_NxtAnimState == string.Empty && m_PlayTime > m_CurAnimLength)
                 {
                     m_PlayTime = 0.0f;
                 }
