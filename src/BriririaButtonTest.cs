@@ -28,6 +28,7 @@ public class BriririaButtonTest : MonoBehaviour {
 		// Starts at 1 and grows by 100 per "set data" press, so successive dummy data are 1, 101,
 		// 201.
 		index = 1;
+		timeOfLastChange = 0;
 	}
 	
 	

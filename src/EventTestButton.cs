@@ -80,11 +80,12 @@ public class EventTestButton : MonoBehaviour
 		hintString = GetComponent<Text>("Hint");
 		// テスト用XMLデータを読み込み.
 		missions = XMLScript.MissionGoal.XMLLoadTest();
+		timeOfLastChange = 0;
 	}
 
 	/// <summary>
-	/// Static, so the repeat delay is shared by every instance and keeps its value across scene
-	/// loads.
+	/// Static, so the repeat delay is shared by every instance; Start resets it, as
+	/// Time.timeSinceLevelLoad restarts at each scene load.
 	/// </summary>
 	private static float timeOfLastChange = 0;
 

@@ -32,12 +32,13 @@ public class NetTest : MonoBehaviour
 	private int selectedIndex = 0;
 	/// <summary>
 	/// Being static, this outlives a scene load while Time.timeSinceLevelLoad restarts at zero, so
-	/// after a reload the selection stays still until the new clock passes the stored time.
+	/// Start resets it.
 	/// </summary>
 	static float timeOfLastChange = 0;
 	
 	void Start () 
 	{		
+		timeOfLastChange = 0;
 	}
 
 	void Update ()
