@@ -397,8 +397,8 @@ public class CCameraGameAutoEat : CCameraGameControlBase {
 
 					// The progress fraction is scaled by the near rate; for example, with 4 ghosts
 					// at the start, 1 left and a near rate of 0.8: (1 - 1/4) * 0.8 = 0.6. A count
-					// of 0 at the start makes the division give a non-finite value.
-					float posRate = (1.0f - (float)GetTrainGhostNum() / _trainCount) * _cameraData._cameraNearRate;
+					// of 0 at the start gives a rate of 0.
+					float posRate = _trainCount > 0 ? (1.0f - (float)GetTrainGhostNum() / _trainCount) * _cameraData._cameraNearRate : 0.0f;
 					posRate = Mathf.Clamp01( posRate );
 					Vector3 cameraPos = Vector3.zero;
 					GetFirstCameraPos( ref cameraPos );
