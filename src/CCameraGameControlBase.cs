@@ -668,9 +668,9 @@ public class CCameraGameControlBase : CCamera
 
                     relPos = rot * relPos;
 
-                    // This t has no zero-time guard or clamp, and the clamp is applied after the
-                    // curve instead. An approach time of 0 divides by zero.
-                    t = phaseTime / param.Data._camApproachTime;
+                    // This t is not clamped, and the clamp is applied after the curve instead.
+                    // An approach time of 0 jumps straight to the end.
+                    t = (param.Data._camApproachTime == 0) ? 1.0f : phaseTime / param.Data._camApproachTime;
                     k = param.Data._camApproachCurve.Evaluate(t);
                     k = Mathf.Clamp01(k);
 
@@ -762,9 +762,8 @@ public class CCameraGameControlBase : CCamera
                     Vector3 dir = GetLookatPoint() - GetLocalPosition();
                     Quaternion q = Quaternion.LookRotation(dir);
                     SetRotation(q.eulerAngles);
-                    // Unlike the helpers, this has no zero-time guard, and the clamp is applied
-                    // after the curve.
-                    float t = localTime / param.Data._camViewPersTime;
+                    // Unlike the helpers, the clamp is applied after the curve.
+                    float t = (param.Data._camViewPersTime == 0) ? 1.0f : localTime / param.Data._camViewPersTime;
                     float k = param.Data._camViewPersCurve.Evaluate(t);
                     k = Mathf.Clamp01(k);
                     float viewPers = (param.Data._camViewPers - _beginPers) * k + _beginPers;
