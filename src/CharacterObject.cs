@@ -314,7 +314,7 @@ public abstract class CharacterObject : GameObjectBase
 			}
 			else
 			if( _isModelRotSet ){
-				_model.SetRotationQuaternion( Quaternion.identity );
+				_model.SetRotationDir( _modelRot );
 			}
 			else
 			if( GetObjType() == Global.ObjType.Pacman ){
