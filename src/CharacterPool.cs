@@ -15,8 +15,16 @@ public class CharacterPool : MonoBehaviour
 
 	private void OnEnable()
 	{
-		// Clears any earlier pool first, so re-enabling rebuilds it from m_Setting.
-		OnDestroy();
+		// Keeps any earlier pool and restarts its release checks; new entries come from m_Setting.
+		foreach (var type in m_Pool.Keys.ToArray())
+		{
+			var poolData = m_Pool[type];
+			if (poolData.m_Interval > 0)
+			{
+				poolData.m_ReleaseCheck = StartCoroutine(_RemoveObjectCheck(poolData.m_Type, poolData.m_PrepareCount, poolData.m_Interval));
+				m_Pool[type] = poolData;
+			}
+		}
 		for (int i = 0; i < m_Setting.Count; i++)
 		{
 			CharacterPoolData data = m_Setting[i];
@@ -31,8 +39,7 @@ public class CharacterPool : MonoBehaviour
 			}
 		}
 
-		// m_Setting is emptied once read, so a second enable finds no settings and leaves the pool
-		// empty.
+		// m_Setting is emptied once read, so a second enable keeps the pool registered earlier.
 		m_Setting.Clear();
 	}
 	private void OnDisable()
