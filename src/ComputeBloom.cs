@@ -86,6 +86,14 @@ public class ComputeBloom : MonoBehaviour
 
     void OnDestroy()
     {
+        if (bloomTextures != null)
+        {
+            for (int i = 0; i < bloomTextures.Length; i++)
+            {
+                bloomTextures[i].Release();
+            }
+        }
+
         // Destroy is used only in play mode; in the editor the instantiated materials are left as
         // they are.
         if (Application.isPlaying)
