@@ -246,7 +246,7 @@ public abstract class DLEasingAnimationBase : MonoBehaviour {
         CurrentAnimationTime = iTime;
         // Needs mManager, which RefreshProperty creates, so call this only after Start or
         // RefreshProperty.
-        mManager.Time = iTime;
+        _RefreshTime();
         
         // 時間を変更したことによって値が変わった場合にイベントを発火
         if (mPosition != mManager.Position) {
