@@ -775,10 +775,8 @@ namespace DORLABEX
 		//	args3 -> iAnimationInfoArg
 		// public : Rotateアニメーションを再生
 		//--------------------------------------------------------------------------
-		public DLRotateAnimation AnimRotate(Vector3 iFrom,Vector2 iTo,AnimationInfoArg iAnimationInfoArg)
+		public DLRotateAnimation AnimRotate(Vector3 iFrom,Vector3 iTo,AnimationInfoArg iAnimationInfoArg)
 		{
-			// iTo is a Vector2 and is implicitly widened to a Vector3 with z = 0, so the target z
-			// rotation is always 0.
 			return this._Animation<Vector3,DLRotateAnimation>(iFrom, iTo, iAnimationInfoArg);
 		}
 		
