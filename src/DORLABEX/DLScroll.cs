@@ -397,7 +397,7 @@ namespace DORLABEX
             ScrollItemVal = iItemInfoList.Count;
             mCurrentPosition = iPosition;
 
-            Refresh();
+            ResetScroll();
         }
         
 
