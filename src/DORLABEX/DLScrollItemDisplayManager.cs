@@ -388,16 +388,21 @@ namespace DORLABEX {
 				oPageIndex = 0;
 				oLocalPos = iPos;
 			} else {
-				// From here on the maths is done in ints, so fractional positions and loop lengths
-				// are cut off. A loop length below 1 becomes 0 and the division throws.
-				var lPos = (int)iPos;
-				var lLoopSize = (int)(lItemSize + mLoopPadding);
+				// From here on the maths keeps the exact loop length, matching item placement.
+				// A loop length of 0 has no pages, so the position is returned as page 0.
+				var lPos = iPos;
+				var lLoopSize = lItemSize + mLoopPadding;
+				if (lLoopSize == 0.0f) {
+					oPageIndex = 0;
+					oLocalPos = iPos;
+					return;
+				}
 
 				// マイナス側
 				if (iPos < 0.0f) {
 					// For negative positions the page is one lower than the truncated quotient.
 					// With a loop length of 100, -50 gives page -1 and local 50.
-					oPageIndex = (lPos / lLoopSize) - 1;
+					oPageIndex = (int)(lPos / lLoopSize) - 1;
 					oLocalPos = iPos - (oPageIndex * lLoopSize);
 				}
 				// プラス側
@@ -405,7 +410,7 @@ namespace DORLABEX {
 					// Positions past page 0: 250 with a loop length of 100 gives 150, then page 1,
 					// then local 50, then page 2.
 					lPos -= lLoopSize;
-					oPageIndex = (lPos / lLoopSize);
+					oPageIndex = (int)(lPos / lLoopSize);
 					oLocalPos = lPos - (oPageIndex * lLoopSize);
 					++oPageIndex;
 				}
