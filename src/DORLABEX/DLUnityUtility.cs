@@ -117,13 +117,13 @@ namespace DORLABEX
 			// 縦配置用デリゲート
 			Action func_v_execute = () =>
 			{
-				ret_list.AddRange(DLUnityUtility.PlacementVerticalCloneGameObject(iBaseObject, iParentObject, pos, iRowVal, iSpacing.y, v_flip));
+				ret_list.AddRange(DLUnityUtility.PlacementVerticalCloneGameObject(iBaseObject, iParentObject, pos, iRowVal, iSpacing.y, v_flip) ?? new GameObject[0]);
 			};
 
 			// 横配置用デリゲート
 			Action func_h_execute = () =>
 			{
-				ret_list.AddRange(DLUnityUtility.PlacementHorizontalCloneGameObject(iBaseObject, iParentObject, pos, iColumnVal, iSpacing.x, h_flip));
+				ret_list.AddRange(DLUnityUtility.PlacementHorizontalCloneGameObject(iBaseObject, iParentObject, pos, iColumnVal, iSpacing.x, h_flip) ?? new GameObject[0]);
 			};
 
 
