@@ -75,6 +75,10 @@ namespace DORLABEX
 			{
 				this.mRootNode = null;
 				this.mCurrentNode = null;
+				if (this.mXmlReader != null)
+				{
+					this.mXmlReader.Close();
+				}
 				throw e;
 			}
 		}
