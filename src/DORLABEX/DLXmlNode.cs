@@ -101,17 +101,17 @@ namespace DORLABEX
 				settings.Indent = true;
 				settings.IndentChars = "\t";
 
-				XmlWriter xml_writer = XmlWriter.Create(iXmlFilePath, settings);
-
-
-				// 子ノードを再帰的に回して文字情報を格納していく
-				foreach (DLXmlNode node in this.mChildNodeList)
+				using (XmlWriter xml_writer = XmlWriter.Create(iXmlFilePath, settings))
 				{
-					this._WriteXmlParam(node, xml_writer);
-				}
+					// 子ノードを再帰的に回して文字情報を格納していく
+					foreach (DLXmlNode node in this.mChildNodeList)
+					{
+						this._WriteXmlParam(node, xml_writer);
+					}
 
-				// The writer is not closed if writing throws.
-				xml_writer.Close();
+					// The writer is also disposed if writing throws.
+					xml_writer.Close();
+				}
 			}
 			catch (System.Exception e)
 			{
