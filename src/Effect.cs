@@ -131,7 +131,7 @@ public class Effect : MonoBehaviour
             {
                 // Advance by exactly one game frame with restart off, so playback speed follows
                 // the frame count rather than real time or device speed.
-                Simulate(particle, GameConstants.TimePerFrame, true, false);
+                Simulate(particle, GameConstants.TimePerFrame, false, false);
 
                 if (_bStopping)
                 {
