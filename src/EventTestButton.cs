@@ -284,7 +284,7 @@ public class EventTestButton : MonoBehaviour
 
 	void Reload()
 	{
-		var instance = XMLScript.MissionGoal.XMLLoadTest();
+		missions = XMLScript.MissionGoal.XMLLoadTest();
 	}
 
 	public void Button2()
