@@ -51,6 +51,7 @@ public class GaUserInput<Tfunclabel>
 	/// against it.
 	/// </summary>
 	protected uint _before;	// 前回値
+	private bool _keepBefore;	// 次回更新時に前回値を保持する
 	protected uint _trig;		// トリガー値
 	protected uint _release;	// リリース値
 	protected uint _repeat;	// リピート値
@@ -577,7 +578,11 @@ public class GaUserInput<Tfunclabel>
 	{
 		// This must be read before _digital is zeroed, because it is what ProcessKeyData compares
 		// against.
-		_before = GetLevel();	// 一連の処理の使用前に取得する
+		if (!_keepBefore)
+		{
+			_before = GetLevel();	// 一連の処理の使用前に取得する
+		}
+		_keepBefore = false;
 		_digital = 0;
 		_trig = 0;
 		_release = 0;
@@ -839,6 +844,7 @@ public class GaUserInput<Tfunclabel>
 		// on the next update.
 		ClearAnalog();
 		ClearDigital();
+		_keepBefore = true;
 	}
 
 	/// 取得しているキー値を破棄（中身もクリア）
