@@ -53,9 +53,22 @@ namespace GaltaRio
 		{
 			var steam = SteamService.Instance;
 			// The path is joined with a backslash. The result reports only whether the task was
-			// queued; the callback is never invoked.
+			// queued; the callback receives whether the delete succeeded.
 			return steam.RequestTask(() => {
-				File.Delete(path.directoryName + "\\" + path.fileName);
+				bool ok;
+				try
+				{
+					File.Delete(path.directoryName + "\\" + path.fileName);
+					ok = true;
+				}
+				catch (System.Exception)
+				{
+					ok = false;
+				}
+				if (callback != null)
+				{
+					callback(ok);
+				}
 			});
 		}
 
