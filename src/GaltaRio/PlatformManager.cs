@@ -104,8 +104,8 @@ namespace GaltaRio
 		public void test_resume()
 		{
 			if(systemEvent.LastBackgroungState == true) {
-				// Resume fires Suspend as well. The flag just alternates between the two calls.
-				this.fireSystemEvent(SystemEventType.Suspend);
+				// Resume fires Resume. The flag just alternates between the two calls.
+				this.fireSystemEvent(SystemEventType.Resume);
 				systemEvent.LastBackgroungState = false;
 			}
 		}
