@@ -154,7 +154,7 @@ namespace GaltaRio
                     {
                         if (! failure)
                         {
-                            this.leaderBoardTable.Add(boardName, param.m_hSteamLeaderboard);
+                            this.leaderBoardTable[boardName] = param.m_hSteamLeaderboard;
                         }
                     }
 
@@ -200,9 +200,9 @@ namespace GaltaRio
             var 結果 = CallResult<LeaderboardFindResult_t>.Create(delegate (LeaderboardFindResult_t param, bool failure) {
                 if (!failure)
                 {
-                    // Add throws on a duplicate key, which can happen if FindBoardsCoroutine
+                    // The indexer overwrites a duplicate key, which can happen if FindBoardsCoroutine
                     // caches the same name while this lookup is pending.
-                    this.leaderBoardTable.Add(boardName, param.m_hSteamLeaderboard);
+                    this.leaderBoardTable[boardName] = param.m_hSteamLeaderboard;
                     dispatch(param.m_hSteamLeaderboard);
                 }
                 else

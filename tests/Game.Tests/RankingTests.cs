@@ -14,7 +14,7 @@ static class SteamRig
 {
     // Each test gets a fresh engine, fresh Steam singletons and an empty Steam store in its own temp folder;
     // seed may lay board files before the boards are first looked up.
-    public static string Start(Action<string> seed = null)
+    public static string Start(Action<string> seed = null, int cachedBoards = 30)
     {
         Clear();
         string dir = Path.Combine(Path.GetTempPath(), "t2-" + Guid.NewGuid().ToString("N"));
@@ -22,8 +22,8 @@ static class SteamRig
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
         if (seed != null) seed(dir);
         new GameObject("PlatformManager").AddComponent<PlatformManageObject>();
-        // FindBoardsCoroutine looks the boards up one after another; wait until Stage30 is cached.
-        Pump(() => SteamService.Instance.GetTotalRankCount(30) >= 0);
+        // FindBoardsCoroutine looks the boards up one after another; wait until Stage30 (or the given board) is cached.
+        Pump(() => SteamService.Instance.GetTotalRankCount(cachedBoards) >= 0);
         return dir;
     }
 
@@ -147,6 +147,15 @@ public sealed class RankingTests : IDisposable
         Assert.Equal(2, list[1].Rank);
         Assert.Equal(2, Ranking.GetTotalRankCount());
         Assert.Null(Global(10102, 1));
+    }
+
+    // A board asked for while the start's own lookup of it is still pending answers too.
+    [Fact]
+    public void BoardAskedForDuringItsStartupLookupAnswers()
+    {
+        // Stage11 is cached, so the lookup of Stage12 (course 10202) is pending when its list is asked for.
+        SteamRig.Start(dir => SteamRig.SeedBoard(dir, "Stage12", 20000), 11);
+        Assert.Single(Global(10202, 1));
     }
 
     [Theory]
