@@ -54,7 +54,7 @@ namespace GaltaRio
                 }
                 // Creates the user folder, and its subfolder when there is one, before the file is
                 // written.
-                if(!Directory.Exists(filename)) {
+                if(!string.IsNullOrEmpty(filename) && !Directory.Exists(filename)) {
                     Directory.CreateDirectory(filename);
                 }
                 filename += filePath.fileName;
