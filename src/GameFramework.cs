@@ -286,11 +286,18 @@ public class GameFramework : GameFrameworkBase
             }
 
             // Each call returns a ghost only when it beats the best distance so far, or null
-            // otherwise. nearGhost therefore ends up as what the last call returned, not the
-            // overall nearest.
-            nearGhost = FindNearestGhost(ref minDist, train.GetTrainController().GetGameObjectList(), pos,colType);
+            // otherwise. nearGhost is therefore replaced only when a closer ghost is found.
+            GhostCharacterBase trainGhost = FindNearestGhost(ref minDist, train.GetTrainController().GetGameObjectList(), pos,colType);
+            if (trainGhost != null)
+            {
+                nearGhost = trainGhost;
+            }
         }
-        nearGhost = FindNearestGhost(ref minDist, _gameObjectController.GetGameObjectList(), pos,colType);
+        GhostCharacterBase freeGhost = FindNearestGhost(ref minDist, _gameObjectController.GetGameObjectList(), pos,colType);
+        if (freeGhost != null)
+        {
+            nearGhost = freeGhost;
+        }
 
         return nearGhost;
     }

@@ -177,4 +177,16 @@ public class RuleTests : IDisposable
         Assert.True(anim.IsFinishAnimation());
         Assert.False(anim.IsPlaying());
     }
+
+    // The nearest ghost of a colour is found also when it leads a train, as the kAosuke ghosts' aim asks for the red one.
+    [Fact]
+    public void NearestGhostOfAColourLeadsATrain()
+    {
+        ScoreTests.StartGame();
+        GhostLeaderCharacter red = GameFramework.Instance.CreateGhost(GhostCharacterBase.ColorType.kAkabei);
+        typeof(GameFramework).GetMethod("ExecAddObjectToController", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(GameFramework.Instance, null);
+        red.Pos = new Vector3(5f, 3f, 0f);
+
+        Assert.Same(red, GameFramework.Instance.FindNearestGhost(Vector3.zero, GhostCharacterBase.ColorType.kAkabei));
+    }
 }
