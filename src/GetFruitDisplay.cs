@@ -369,7 +369,7 @@ public class GetFruitDisplay : IngameGUIDisplay {
 		}
 		// A fruit still in flight is placed into the grid at once, so that _moveFruit can be
 		// reused for the new pickup.
-		if( _isMove ) {
+		if( _isMove || _canSetLastPosition ) {
 			_moveFruit.rectTransform.SetParent( _fruitsGridLayoutGroupList[ _fruitsGridLayoutGroupList.Count - 1 ].transform );
 			_moveFruit.material = Object.Instantiate( _moveFruit.material );
 			_fruitList.Add( _moveFruit );
@@ -567,8 +567,10 @@ public class GetFruitDisplay : IngameGUIDisplay {
 	private void RemoveGridLayoutGroup() {
 		// A fruit in flight belongs to no grid and is not in _fruitList, so it is destroyed on its
 		// own here.
-		if( _isMove ) {
+		if( _isMove || _canSetLastPosition ) {
 			Object.Destroy( _moveFruit.gameObject );
+			_isMove = false;
+			_canSetLastPosition = false;
 		}
 		for( int i = 0; i < _fruitList.Count; i++ ) {
 			Object.Destroy( _fruitList[ i ].material );
