@@ -611,6 +611,7 @@ public class GetScoreNotify {
 
 			// カラーセグメント毎に処理
 			float min = v - (s / 255) * v;
+			s = v - min;
 			Color rgb;
 			if (0 <= h && h < 60)
 			{
