@@ -303,7 +303,7 @@ public class GhostItemCharacter : GhostCharacterBase
 		}
 		Vector3 pacPos = pac.IsJumping()? pac.LandingPos: pac.Pos;
 		// Base speed is proportional to the player's current speed.
-		speed = pac.Speed * param._ItemGhostSpeedRateNear;
+		speed = pac.Speed;
 		// Coming within range restarts the slow-down countdown, so it stays running while the
 		// player stays close.
 		if((pacPos - Pos).magnitude < param._ItemGhostSpeedChangeDistance){
@@ -325,13 +325,13 @@ public class GhostItemCharacter : GhostCharacterBase
 		bool isCheckDeath = TurnCheck.GetCanTurnDirs(out dirs, out param2, mapObj, Pos, speed, CurrDir, MapParam.Attr.kGhostCanWalk, true, false);
 		// The cosine factor blends the near rate toward the base rate as the countdown runs. When
 		// the turn check fails the enemy stops with no direction.
-		if(_speedChangeCnt.IsRunning() || !isCheckDeath || dirs.Count <= 2){			// 角を曲がるか、曲がり角にいる場合は減速
+		if(!isCheckDeath){
+			speed = 0.0f;
+			_currDir = Direction.DIR.NOTHING;
+		}else if(_speedChangeCnt.IsRunning() || dirs.Count <= 2){			// 角を曲がるか、曲がり角にいる場合は減速
 			float ret = Mathf.Cos(Mathf.Clamp01(1.0f-_speedChangeCnt.GetTime()/param._ItemGhostSpeedChangeTime) * Mathf.PI*0.5f);
 			float changeSpeed = (param._ItemGhostSpeedRateNear - param._ItemGhostSpeedRateBase) * ret + param._ItemGhostSpeedRateBase;
 			speed *= changeSpeed;
-		}else{
-			speed = 0.0f;
-			_currDir = Direction.DIR.NOTHING;
 		}
 		param2.Clear();
 		return speed;
