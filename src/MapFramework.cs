@@ -132,7 +132,7 @@ public class MapFramework : GameFrameworkBase
                     vibPos.y += vibOffset.y;
 
                     mapObj.PosWithVib = vibPos;
-                    mapObj.Rot = vibOffset;
+                    mapObj.Rot = vibRotOffset;
                 }
                 else
                 {
