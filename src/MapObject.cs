@@ -722,7 +722,7 @@ public class MapObject : GameObjectBase
             foreach (MapBlockParam b in _MapBlockParamJump)
             {
                 // 同じIDでないか
-                if (a._gimmickId != b._gimmickId)
+                if (a == b || a._gimmickId != b._gimmickId)
                 {
                     continue;
                 }

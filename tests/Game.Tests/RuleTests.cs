@@ -189,4 +189,22 @@ public class RuleTests : IDisposable
 
         Assert.Same(red, GameFramework.Instance.FindNearestGhost(Vector3.zero, GhostCharacterBase.ColorType.kAkabei));
     }
+
+    // A jump pad lands on the end pad of its id, also when the end comes first in the map (row by row); the pad draws the
+    // line.
+    [Fact]
+    public void JumpPadFindsAnEndBeforeIt()
+    {
+        ScoreTests.StartGame();
+        MapObject map = GameFramework.Instance.GetMapFramework().CreateMap();
+        var pad = Block(MapItem.PASS, MapGimmick.SRT_JUMP);
+        var end = Block(MapItem.PASS, MapGimmick.END_JUMP);
+        pad._gimmickId = end._gimmickId = 3;
+        map._MapBlockParamJump.AddRange(new[] { end, pad });
+
+        map.SetupJumpGimmick();
+
+        Assert.Same(end, pad._jumpTgtBlockParam);
+        Assert.True(pad._drawLine);
+    }
 }
