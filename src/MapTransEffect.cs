@@ -330,10 +330,10 @@ public class MapTransEffect {
         if (_vibType != VibType.EAT_GHOST)
         {
             // 演出時間未満の間、回転オフセットを徐々に変化
-            if (_timer.GetTime() <= _animTime)
+            if (_animTime > 0.0f && _timer.GetTime() <= _animTime)
             {
                 // Timer counts frames, so animTime must be in the same units; an animTime of 0
-                // divides to NaN or infinity on the first frame.
+                // does not reach this block.
                 float progress = _timer.GetTime() / _animTime;
 
                 float rcRatio = 0.0f;
