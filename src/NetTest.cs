@@ -273,7 +273,9 @@ public class NetTest : MonoBehaviour
 	void ranking_GotOwnFriendRank (RankInfo rank)
 	{
 		Print("ranking_GotOwnFriendRank");
-		Print("Rank = "+rank.Rank+" Poing = "+rank.ScorePoint + " name = "+rank.UserName);
+		if (rank != null) {
+			Print("Rank = "+rank.Rank+" Poing = "+rank.ScorePoint + " name = "+rank.UserName);
+		}
 	}
 	
 	void ranking_GotFriendList (RankInfo[] info)

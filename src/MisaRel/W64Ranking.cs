@@ -222,14 +222,14 @@ namespace MisaRel {
         }
 
         /// <summary>
-        /// Expects friendRanks to be non-null; Array.FindIndex throws on a null array, which
-        /// happens when the board had no entries.
+        /// A null friendRanks, which happens when the board had no entries, is reported as no
+        /// own rank.
         /// </summary>
         private void CallBackOwnFriendRanking() {
             CSteamID ownID = SteamUser.GetSteamID();
             // Finds the signed-in user by Steam ID; null is reported when the user is not in the
             // friend list.
-            int index = Array.FindIndex(friendRanks,(RankInfo e) => { return e.userInfo.steamID==ownID; }
+            int index = friendRanks==null ? -1 : Array.FindIndex(friendRanks,(RankInfo e) => { return e.userInfo.steamID==ownID; }
             );
             if(index<0) {
                 fireGotOwnFriendRank(null);
