@@ -94,7 +94,7 @@ public class ModeRankingUpload : UI.ModeDLBase {
 				}break;
 				case Phase.END: {
 					if(_waitingIcon != null) {
-						UnityEngine.Object.Destroy(_waitingIcon);
+						UnityEngine.Object.Destroy(_waitingIcon.gameObject);
 						_waitingIcon = null;
 					}
 					isWorking = false;

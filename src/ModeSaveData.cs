@@ -230,8 +230,8 @@ public class ModeSaveData : ModeDLBase
                 {
                     if (_savingIcon != null)
                     {
-                        // Only the LoadingIcon component is passed to Destroy here.
-                        GameObject.Destroy(_savingIcon);
+                        // The whole instantiated icon object is passed to Destroy here.
+                        GameObject.Destroy(_savingIcon.gameObject);
                         _savingIcon = null;
                     }
 

@@ -203,6 +203,9 @@ public class StageTests : IDisposable
         Until(() => Modes.GetMode<ModeRankingUpload>() != null);
         Until(() => Modes.GetMode<ModeLineGraphResult>() != null);
         Assert.Equal(1234, Framework.Instance.currentUserProfile.saveProperty.GetGameRecords().GetSaParam(10401).Score);
+        // The save's and the upload's icons go with them.
+        Assert.Null(GameObject.Find("SavingIcon(Clone)"));
+        Assert.Null(GameObject.Find("LoadingIcon(Clone)"));
         game.Notify(ModeGame.NotifyLabel.RESULT_END);
         Until(() => Modes.GetMode<ModeGame>() != null && Modes.GetMode<ModeGame>() != game);
     }
