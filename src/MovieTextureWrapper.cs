@@ -45,8 +45,8 @@ public class MovieTextureWrapper
             _movieObject.movieMaterial = UnityEngine.Object.Instantiate(Resources.Load<Material>("Skybox/MovieMaterial"));
         }
         _movieObject.moviePath = movieName + ".usm";
-        // Looping is forced on regardless of isLoop.
-        _movieObject.loop = true;
+        // Looping follows isLoop.
+        _movieObject.loop = isLoop;
 		_movieObject.Play();
         this._isPlayingThisInstance = true;
         _isPlaying = true;
