@@ -41,13 +41,13 @@ public struct ResultCharaStatePair {
 public struct ResultCharaStateBase
 {
     /// <summary>
-    /// Both entries use kNone as their key, and later entries overwrite earlier ones in the
-    /// dictionary, so kNone maps to the Normal state.
+    /// Each entry uses its own state as its key, and a later entry with the same key would
+    /// overwrite an earlier one in the dictionary.
     /// </summary>
     public static readonly ResultCharaStatePair[] Table = new ResultCharaStatePair[]
     {
         new ResultCharaStatePair(ResultCharaState.kNone,   new ResultCharaStateParam( typeof(StateResultCharaBase)  , RCSAtr.None )),
-        new ResultCharaStatePair(ResultCharaState.kNone, new ResultCharaStateParam( typeof(StateResultCharaNormal), RCSAtr.Normal ))
+        new ResultCharaStatePair(ResultCharaState.kNormal, new ResultCharaStateParam( typeof(StateResultCharaNormal), RCSAtr.Normal ))
     };
 }
 
