@@ -575,7 +575,7 @@ class QuestController : Singleton<QuestController> {
 		// Example: goalNum 2 with magnification 0 gives 2 stars, and with magnification 3 gives 6.
 		if (GameFramework.Instance.GetGameResult() == GameFramework.GameResult.CLEARED) {
 			rate = Math.Max(1, rate);
-			this._lastGainedStarNum = goalNum * rate;
+			this._lastGainedStarNum = Math.Max(0, goalNum) * rate;
 		}
 
 		if (isCleared) {

@@ -237,7 +237,7 @@ namespace UI
 			mCheckVal = 1;
 			// mCheckVal = 1 with success 0 or the quest result. The per-mode init below may
 			// overwrite both.
-			mSuccessCheckVal = mClearFlg ? quest_controller.GetResult(quest_controller.GetLastValue()) : 0;
+			mSuccessCheckVal = mClearFlg ? Mathf.Max(0, quest_controller.GetResult(quest_controller.GetLastValue())) : 0;
 		}
 
 		/// <summary>
