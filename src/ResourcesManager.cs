@@ -351,7 +351,7 @@ public class ResourcesManager : SingletonMonoBehaviour<ResourcesManager>
 	private IEnumerator _UnloadAllAssetBundleInternal()
 	{
 		string remName = string.Empty;
-		foreach (string bundleName in m_AssetBundleList)
+		foreach (string bundleName in m_AssetBundleList.ToArray())
 		{
 			remName = AssetBundleManager.RemapVariantName(bundleName);
 			
