@@ -35,6 +35,9 @@ public class ShotStockDisplay : IngameGUIDisplay
 
     private int _beforeNum = -1;
 
+    /// <summary>マップごとの文字の基本色</summary>
+    private Color _baseTextColor = Color.white;
+
     //シーンに配置してあるオブジェクトの初期化を行う
     public ShotStockDisplay(MonoBehaviour mono, Canvas canvas, DisplayGame.Controll controll) : base(mono, canvas, controll)
     {
@@ -133,7 +136,7 @@ public class ShotStockDisplay : IngameGUIDisplay
             }
 
             _text.gameObject.SetActive(true);
-            _text.color = tmpFontColor;
+            _text.color = _baseTextColor * tmpFontColor;
 
             for (int tmpLoopCount = 0; tmpLoopCount < _imageBombs.Length; tmpLoopCount++)
             {
@@ -238,6 +241,7 @@ public class ShotStockDisplay : IngameGUIDisplay
 
         // 文字色を変える
         _text.color = def.ShotStockAndEatCounterType.BaseColor;
+        _baseTextColor = _text.color;
 
         // エフェクトの付与
         foreach (int index in def.ShotStockAndEatCounterType.TextEffectIndices)
