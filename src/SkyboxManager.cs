@@ -119,7 +119,7 @@ public class SkyboxManager : SingletonMonoBehaviour<SkyboxManager>
         }
         else
         {
-            if (_skyboxPartDefines != null && _skyboxPartDefines.IsDone && _skyboxSettingDefine != null && _skyboxSettingDefine.IsDone)
+            if (!_isInitializing && _skyboxPartDefines != null && _skyboxPartDefines.IsDone && _skyboxSettingDefine != null && _skyboxSettingDefine.IsDone)
             {
                 _isLoaded = true;
 
