@@ -296,6 +296,8 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
                 // be a key, which Stop(ref int) keeps true by removing handles from the cache.
                 Destroy(_audioSourceList[n].audioSource);
                 _audioSourceList.Remove(n);
+                _fadeInList.RemoveAll(v => v.targetHandle == n);
+                _fadeOutList.RemoveAll(v => v.targetHandle == n);
             }
         }
 
@@ -404,9 +406,9 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
             foreach (int n in cacheList)
             {
                 AudioInfo tmpAudioInfo = _audioSourceList[n];
-                // A cached source is reused only if it has finished playing and is not
-                // user-paused. A user-paused SE keeps its handle until resumed or stopped.
-                if (tmpAudioInfo.audioSource != null && !tmpAudioInfo.audioSource.isPlaying && !tmpAudioInfo.isPause)
+                // A cached source is reused only if it has finished playing, is not fading out and
+                // is not user-paused. A user-paused SE keeps its handle until resumed or stopped.
+                if (tmpAudioInfo.audioSource != null && !tmpAudioInfo.audioSource.isPlaying && !tmpAudioInfo.isPause && !_fadeOutList.Exists(v => v.targetHandle == n))
                 {
                     // 再生終了してるのでキャッシュリストの順番を入れ替えて返す
                     cacheList.Remove(n);
@@ -782,10 +784,10 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
         {
             int n = kv.Key;
 
-            // This returns on the first handle that fails, not continues. Sources already flagged
+            // Handles that fail are skipped. Sources already flagged
             // isPause are skipped because the player owns their resume. Note that isSystem sources
             // are paused here too, unlike Pause(int).
-            if (!ContainsHandle(n) || !ExistAudioSource(n) || _audioSourceList[n].isPause) { return; }
+            if (!ContainsHandle(n) || !ExistAudioSource(n) || _audioSourceList[n].isPause) { continue; }
 
             _audioSourceList[n].audioSource.Pause();
             _suspendPauseList.Add(n);
@@ -841,9 +843,8 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
     {
         foreach (int handle in _suspendPauseList)
         {
-            // This also returns on the first missing handle. In that case _suspendPauseList is not
-            // cleared.
-            if (!ContainsHandle(handle) || !ExistAudioSource(handle)) { return; }
+            // Missing handles are skipped.
+            if (!ContainsHandle(handle) || !ExistAudioSource(handle)) { continue; }
             _audioSourceList[handle].audioSource.UnPause();
         }
 
