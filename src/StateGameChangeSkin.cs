@@ -154,9 +154,9 @@ public class StateGameChangeSkin : StateGameBase
 
 		if(isCompleteNow)
 		{
-			// With an empty list, RemoveAt(0) throws; this relies on at least one entry being
-			// present when isCompleteNow is true.
-			_changeSkinList.RemoveAt(0);
+			// The list is empty here when a quit request kept the head action from being expanded.
+			if(_changeSkinList.Count > 0)
+				_changeSkinList.RemoveAt(0);
 			if(_changeSkinList.Count == 0)
 			{
 				// The action is consumed only when its last change (for example tunnel after

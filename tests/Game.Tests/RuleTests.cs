@@ -7,8 +7,9 @@ using RALDEDOR.Pattern;
 using UnityEngine;
 using Xunit;
 
-// The small rules the play jobs rest on (B4, B6, B8, UI animation): what a maze block lets each character do and eat,
-// the block names of map data, camera turns, the time since a ghost's last turn, and the easing curves.
+// The small rules the play jobs rest on (B4, B6, B8, B11, UI animation): what a maze block lets each character do and
+// eat, the block names of map data, camera turns, the time since a ghost's last turn, the easing curves, the nearest
+// ghost of a colour, jump pads, and a quit during a skin change.
 public class RuleTests : IDisposable
 {
     const Attr Walk = Attr.kPacmanCanWalk | Attr.kGhostCanWalk | Attr.kGhostCanLanding;
@@ -206,5 +207,19 @@ public class RuleTests : IDisposable
 
         Assert.Same(end, pad._jumpTgtBlockParam);
         Assert.True(pad._drawLine);
+    }
+
+    // A quit asked for while a skin pick is still queued ends the skin change at once (no half-done change to wait for).
+    [Fact]
+    public void SkinChangeQuitsWithAPickQueued()
+    {
+        ScoreTests.StartGame();
+        Singleton<Property>.Instance.GameSetting.GetGameModeSetting().SetBgmTableId(0);
+        var state = new StateGameChangeSkin();
+        state.SetRequestQuit();
+
+        state.Update();
+
+        Assert.True(GameFramework.Instance.HasNotify(GameFramework.NotifyLabel.SKIN_CHANGE_COMPLETE));
     }
 }
