@@ -183,7 +183,7 @@ public class StateGhostEscapeTrain : StateGhostBase
 		AnimationSettingParam param =  SingletonMonoBehaviour<Framework>.Instance.GetAnimationSettingParam();
 		
 		// 座標.
-		_appearBeginPos = CharaObj.Pos;
+		_appearBeginPos = CharaObj.GetHomePos();
 		_appearEndPos = CharaObj.GetHomePos();
 		
 		_appearHeight = param._sameStageTransRevAnimHeightEnter;
