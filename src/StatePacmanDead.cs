@@ -56,8 +56,8 @@ public class StatePacmanDead : StatePacmanBase
 			QuestController.NotifyTouchAngryGhost();
         }
 
-        // NO_PACMAN is sent on every frame after the post time has passed.
-        if (_modeCnt.GetTime() > Tuning._pacmanDeadAnimTime + Tuning._pacmanGameOverDeadPostTime)
+        // NO_PACMAN is sent once, on the first frame after the post time has passed.
+        if (_modeCnt.GetTime() == Tuning._pacmanDeadAnimTime + Tuning._pacmanGameOverDeadPostTime + 1)
         {
             GameFw.Notify(GameFramework.NotifyLabel.NO_PACMAN);
         }
