@@ -90,8 +90,8 @@ public class StatePacmanSerialEat3D : StatePacmanBase
         // おばけを取得して対象位置を決める.
         GhostCharacterBase ghost = train.GetEatableHeadGhost();
 
-		// The ghost may be null here; only phase 1 handles that, by moving to the landing. Phase 0
-		// reads the ghost's position unchecked.
+		// The ghost may be null here; phase 1 handles that by moving to the landing, and phase 0
+		// then keeps the last direction.
 		bool isEndProcess = Update00(ghost);
 
 		Pacman.CheckEatEsa();
@@ -382,7 +382,7 @@ public class StatePacmanSerialEat3D : StatePacmanBase
 				Pacman.PosZ      = _beginPos.z - ((_flyHeight * animRate));
 				
 				// 向きを変更.
-				Vector3 diffPos = tgtGhost.Pos - Pacman.Pos;
+				Vector3 diffPos = (tgtGhost != null) ? tgtGhost.Pos - Pacman.Pos : Vector3.zero;
 				float pasDist = diffPos.magnitude;
 				// Under 0.1 away the last direction is kept, to avoid normalising a near-zero
 				// vector.
