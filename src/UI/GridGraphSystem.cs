@@ -170,7 +170,7 @@ namespace UI
             if(deltaCount > 0)
             {
                 // 広げるピクセル数
-                float widht = mGraphGUI.GetWidth();
+                float widht = mGraphGUI.GetWidth() - mExpandWidth;
                 mExpandWidth = deltaCount * (widht / 20);
 
                 // 広げた後のグリッド幅
