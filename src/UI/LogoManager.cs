@@ -33,8 +33,8 @@ namespace UI
             this.mBlurAnimationList[0] = this.mLogoGUI.FindObject("HorizontalBlur").GetComponent<DLEasingAnimationBase>();
             this.mBlurAnimationList[0].FinishAnimation.AddListener(iAnim =>
             {
-                // The lock is released only when the horizontal blur ends, so one beat cannot
-                // restart a blur that is still running.
+                // The lock is released when the horizontal blur ends (or when RockBeatFlg is
+                // turned off), so one beat cannot restart a blur that is still running.
                 this.mRockFlg = false;
             });
             this.mBlurAnimationList[1] = this.mLogoGUI.FindObject("VerticalBlur").GetComponent<DLEasingAnimationBase>();
@@ -144,14 +144,15 @@ namespace UI
                 this.mBlurAnimationList[0].gameObject.SetActive(this.mRockBeatFlg);
                 this.mBlurAnimationList[1].gameObject.SetActive(this.mRockBeatFlg);
 
-                // Turning the flag off pauses both blurs and rewinds them to time 0, so a later
-                // enable starts clean.
+                // Turning the flag off pauses both blurs, rewinds them to time 0 and releases the
+                // lock, so a later enable starts clean.
                 if (this.mRockBeatFlg == false)
                 {
                     this.mBlurAnimationList[0].IsPause = true;
                     this.mBlurAnimationList[0].SetTime(0.0f);
                     this.mBlurAnimationList[1].IsPause = true;
                     this.mBlurAnimationList[1].SetTime(0.0f);
+                    this.mRockFlg = false;
                 }
             }
         }
