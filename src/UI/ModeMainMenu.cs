@@ -619,8 +619,10 @@ namespace UI
 		//-------------------------------------------------------------------
 		private void _RefreshPlacement(int iSelectIndex)
 		{
-			// The left and right arrays are not cleared first, so entries from an earlier
-			// selection can remain set.
+			// The left and right arrays are cleared first, so no entry from an earlier
+			// selection remains set.
+			System.Array.Clear(mPlacementInfo.LeftGUI, 0, mPlacementInfo.LeftGUI.Length);
+			System.Array.Clear(mPlacementInfo.RightGUI, 0, mPlacementInfo.RightGUI.Length);
 			foreach (int iIndex in Enumerable.Range(0, 4))
 			{
 				DLGUI gui = mModeDef.GameObjectList[iIndex].ToGUI();
