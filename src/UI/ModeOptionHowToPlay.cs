@@ -118,7 +118,7 @@ namespace UI {
                     }
 
                     // コンテンツ用基底GUIの生成
-                    DLGUI content_gui = _CreateContent(iParentNode, view_port_gui, line_spacing, outer_font);
+                    DLGUI content_gui = _CreateContent(iParentNode, view_port_gui, mModeDef.PrefabList[2].GetComponent<Text>().lineSpacing, outer_font);
                     float message_pos_y = 0f;
                     bool valid_image = false;
                     bool is_jp = mgr.IsLanguageJP();
@@ -128,7 +128,8 @@ namespace UI {
                         message_gui.AddChild(instance);
                         instance.name = "Text" + message_gui.GetChildren().Count;
                         DLGUI text_gui = instance.ToGUI();
-                        text_gui.Components.Text.lineSpacing = line_spacing;
+                        text_gui.Components.Text.lineSpacing = mModeDef.PrefabList[2].GetComponent<Text>().lineSpacing;
+                        item_list.Add(text_gui);
                         // A message that follows an image is pushed down another 20 units so text
                         // does not touch the picture.
                         if(valid_image) {
@@ -175,6 +176,7 @@ namespace UI {
                             message_gui.AddChild(image_instance);
                             image_instance.name = "Image" + message_gui.GetChildren().Count;
                             DLGUI image_gui = image_instance.ToGUI();
+                            item_list.Add(image_gui);
                             image_gui.SetImage(sprite);
                             image_gui.SetSize(sprite.textureRect.size);
                             // ImageAlignment 0 keeps the prefab's alignment, 1 centres the image,
