@@ -76,8 +76,8 @@ namespace UI
 			window.SetWidth(Mathf.Min(width + MARGIN_SIZE, MAX_TEXTBOX_WIDTH));
 			// Insets the text 64 on each side, so the text area is the window width minus the 128
 			// margin.
-			message_box.RectTransform.offsetMin = new Vector2(64, -64);
-			message_box.RectTransform.offsetMax = new Vector2(-64, 64);
+			message_box.RectTransform.offsetMin = new Vector2(64, 64);
+			message_box.RectTransform.offsetMax = new Vector2(-64, -64);
 
 			// 使用したテキストオブジェクトを削除
 			message_box.RemoveChildren();
