@@ -80,7 +80,7 @@ namespace UI
 			int result = Singleton<QuestController>.Instance.GetResult((long)0);
 			// Advances when the quest result exceeds the current index, one mission per run of
 			// _NextMission; mCoroutine blocks a second start until it finishes.
-			if(result != -1 && mSelectMissionIndex <= mMissionInfoList.Count && mSelectMissionIndex < result) {
+			if(mCoroutine == null && result != -1 && mSelectMissionIndex <= mMissionInfoList.Count && mSelectMissionIndex < result) {
 				mCoroutine = StartCoroutine(_NextMission());
 			}
 		}
