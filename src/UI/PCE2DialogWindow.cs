@@ -441,9 +441,12 @@ namespace UI
 				{
 					ButtonDisplay display = GameObject.Find("DialogCanvas/ButtonDisplayGroup").GetComponent<ButtonDisplay>();
 					display.Decide(ButtonDisplayPosition.BOTTOM_LEFT);
-					// mSelectMenu is null for a dialog without choices, so this branch expects
-					// choices to exist.
-					mSelectMenu.Cancel();
+					// mSelectMenu is null for a dialog without choices, so it is cancelled only
+					// when choices exist.
+					if (mSelectMenu != null)
+					{
+						mSelectMenu.Cancel();
+					}
 					MonoBehaviourSingleton<DLDialog>.Instance.HiddenDialog(ID);
 				}
 			}
