@@ -88,9 +88,23 @@ public class UIFilter : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        ReleaseRenderTextures();
+    }
+
+    private void ReleaseRenderTextures()
+    {
+        if( _bokashiRT != null ) { _bokashiRT.Release(); Destroy( _bokashiRT ); _bokashiRT = null; }
+        if( _bokashiRTHalf != null ) { _bokashiRTHalf.Release(); Destroy( _bokashiRTHalf ); _bokashiRTHalf = null; }
+        if( _bokashiRTThird != null ) { _bokashiRTThird.Release(); Destroy( _bokashiRTThird ); _bokashiRTThird = null; }
+    }
+
     // RenderTexture生成
     private void CreateRenderTexture()
     {
+        ReleaseRenderTextures();
+
         RenderTexture rt = new RenderTexture( Screen.width, Screen.height, 24 );
         rt.generateMips = false;
 
@@ -140,7 +154,7 @@ public class UIFilter : MonoBehaviour
             // This is one over (2n+1) squared, so loopCount 3 gives 1/49.
             _material.SetFloat( "_divisor", 1.0f / ( ( loopCount * 2 + 1 ) * ( loopCount * 2 + 1 ) ) );
 
-            _material.SetInt( "_loopCount", -1 );
+            _material.SetInt( "_loopCount", loopCount );
 
             Graphics.Blit( _bokashiRT, destination, _material );
         }
