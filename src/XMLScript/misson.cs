@@ -416,10 +416,10 @@ namespace XMLScript {
         }
 
         /// <summary>
-        /// The argument is ignored and LastCount stays at its field default of 0, so
-        /// EatTrainLeader2(1) behaves like EatTrainLeader2().
+        /// The argument sets LastCount, so EatTrainLeader2(1) passes when one leader remains.
         /// </summary>
         public EatTrainLeader2(int count) {
+            LastCount = count;
         }
 
         public override void Clear() {
