@@ -7,8 +7,9 @@ using RALDEDOR.Pattern;
 using UnityEngine;
 using Xunit;
 
-// The small rules the play jobs rest on (B4, B6, B8, UI animation): what a maze block lets each character do and eat,
-// the block names of map data, camera turns, the time since a ghost's last turn, and the easing curves.
+// The small rules the play jobs rest on (B4, B6, B8, B11, UI animation): what a maze block lets each character do and
+// eat, the block names of map data, camera turns, the time since a ghost's last turn, the easing curves, the nearest
+// ghost of a colour, jump pads, and a quit during a skin change.
 public class RuleTests : IDisposable
 {
     const Attr Walk = Attr.kPacmanCanWalk | Attr.kGhostCanWalk | Attr.kGhostCanLanding;
@@ -176,5 +177,49 @@ public class RuleTests : IDisposable
         Assert.Equal(2f, go.transform.localScale.x, 5);
         Assert.True(anim.IsFinishAnimation());
         Assert.False(anim.IsPlaying());
+    }
+
+    // The nearest ghost of a colour is found also when it leads a train, as the kAosuke ghosts' aim asks for the red one.
+    [Fact]
+    public void NearestGhostOfAColourLeadsATrain()
+    {
+        ScoreTests.StartGame();
+        GhostLeaderCharacter red = GameFramework.Instance.CreateGhost(GhostCharacterBase.ColorType.kAkabei);
+        typeof(GameFramework).GetMethod("ExecAddObjectToController", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(GameFramework.Instance, null);
+        red.Pos = new Vector3(5f, 3f, 0f);
+
+        Assert.Same(red, GameFramework.Instance.FindNearestGhost(Vector3.zero, GhostCharacterBase.ColorType.kAkabei));
+    }
+
+    // A jump pad lands on the end pad of its id, also when the end comes first in the map (row by row); the pad draws the
+    // line.
+    [Fact]
+    public void JumpPadFindsAnEndBeforeIt()
+    {
+        ScoreTests.StartGame();
+        MapObject map = GameFramework.Instance.GetMapFramework().CreateMap();
+        var pad = Block(MapItem.PASS, MapGimmick.SRT_JUMP);
+        var end = Block(MapItem.PASS, MapGimmick.END_JUMP);
+        pad._gimmickId = end._gimmickId = 3;
+        map._MapBlockParamJump.AddRange(new[] { end, pad });
+
+        map.SetupJumpGimmick();
+
+        Assert.Same(end, pad._jumpTgtBlockParam);
+        Assert.True(pad._drawLine);
+    }
+
+    // A quit asked for while a skin pick is still queued ends the skin change at once (no half-done change to wait for).
+    [Fact]
+    public void SkinChangeQuitsWithAPickQueued()
+    {
+        ScoreTests.StartGame();
+        Singleton<Property>.Instance.GameSetting.GetGameModeSetting().SetBgmTableId(0);
+        var state = new StateGameChangeSkin();
+        state.SetRequestQuit();
+
+        state.Update();
+
+        Assert.True(GameFramework.Instance.HasNotify(GameFramework.NotifyLabel.SKIN_CHANGE_COMPLETE));
     }
 }
