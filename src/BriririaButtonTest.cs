@@ -89,7 +89,7 @@ public class BriririaButtonTest : MonoBehaviour {
         float spanThreshold = 0.3f;
         float currentUsedTime = Time.timeSinceLevelLoad - timeOfLastChange;
 
-        float xAxis =-Input.GetAxis("Horizonal");
+        float xAxis =-Input.GetAxis("Horizontal");
         KeyCode left = KeyCode.Joystick1Button11;
         KeyCode right = KeyCode.Joystick1Button13;
         // Because && binds tighter than ||, isUp only gates the held-key part; the axis test alone
