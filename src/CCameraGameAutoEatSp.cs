@@ -185,8 +185,8 @@ public class CCameraGameAutoEatSp : CCameraGameAutoEat {
 				SerialEatWorkingData work = serialUtil.GetCurWorkingData();
 				switch( work._pacmanBasePos ) {
 				case SerialEatWorkingData.BasePosition.PACMAN_RELATIVE:
-					// The sum of three points is divided by 2, not by 3, so this is not their
-					// mean.
+					// _ghostPos1 is relative to the player's start and _ghostPos2 is absolute, so
+					// this is the midpoint of the first and the last ghost.
 					lookAt = ( _initPacPos + work._ghostPos1 + work._ghostPos2 ) / 2.0f;
 					isApply = true;
 					break;
