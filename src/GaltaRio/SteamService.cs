@@ -142,7 +142,6 @@ namespace GaltaRio
             for (int i = 0; i < 30; ++i) {
                 string boardName = string.Format("Stage{0:D2}", i + 1);
                 if (this.leaderBoardTable.ContainsKey(boardName)) {
-                    SteamLeaderboard_t board = this.leaderBoardTable[boardName];
                     continue; // early continue
                 }
 
