@@ -5,7 +5,7 @@ using HumanInput;
 using UnityEngine;
 using Xunit;
 
-// Key config (job A19): keys reach the game's input labels through the Input Manager names, ControllerManager and
+// Key config: keys reach the game's input labels through the Input Manager names, ControllerManager and
 // Pce2Input's key maps, with GaUserInput's trigger, level and repeat, one frame at a time as the player runs them.
 public sealed class InputTests : IDisposable
 {

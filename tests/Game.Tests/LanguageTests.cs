@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using Language = Property.SystemSettingParamBase.Language;
 
-// Language (job A18): the game's language comes from the Steam language once Steam has started, and from the OS
+// Language: the game's language comes from the Steam language once Steam has started, and from the OS
 // language before that; MultiLanguageTextManager takes it over with its number separators.
 public class LanguageTests : IDisposable
 {

@@ -6,7 +6,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// Missions (jobs B2, B3): the mission XML that ModeLoad has QuestController load, a mission started as
+// Missions: the mission XML that ModeLoad has QuestController load, a mission started as
 // ModeGame.OnSetting starts it, and the game's notifications checked once a frame as GameFramework.PostUpdate does.
 public class MissionTests : IDisposable
 {

@@ -7,7 +7,7 @@ using RALDEDOR.Pattern;
 using UnityEngine;
 using Xunit;
 
-// The small rules the play jobs rest on (B4, B6, B8, B11, UI animation): what a maze block lets each character do and
+// The small rules that play and the UI animation rest on: what a maze block lets each character do and
 // eat, the block names of map data, camera turns, the time since a ghost's last turn, the easing curves, the nearest
 // ghost of a colour, jump pads, and a quit during a skin change.
 public class RuleTests : IDisposable

@@ -4,7 +4,7 @@ using PCE2.Define;
 using UnityEngine;
 using Xunit;
 
-// Scoring (job B5, B6, B7): GamePlayScore's rules as PacmanCharacter and the ghosts notify them, inside a GameFramework made
+// Scoring: GamePlayScore's rules as PacmanCharacter and the ghosts notify them, inside a GameFramework made
 // as ModeGame makes it and started on a Score Attack course as OnCourceSelected and READY GO start it.
 public class ScoreTests : System.IDisposable
 {

@@ -125,7 +125,7 @@ public class StageTests : IDisposable
         return null;
     }
 
-    // The attract demo (A4): the focused window's title, left alone for 90 seconds, starts a replay of the course that
+    // The attract demo: the focused window's title, left alone for 90 seconds, starts a replay of the course that
     // DemoRecords lists (score attack 10401); the stage then waits for its HUD, like any other.
     [Fact]
     public void IdleTitleStartsTheAttractDemo()
@@ -153,7 +153,7 @@ public class StageTests : IDisposable
         Assert.Equal(10101, Prop.GameSetting.ScoreAttackSetting.GetCourceId());
     }
 
-    // Pause (B11), opened as ModeGame.UpdatePause opens it on PAUSE (pausing is allowed once the HUD's READY GO has
+    // Pause, opened as ModeGame.UpdatePause opens it on PAUSE (pausing is allowed once the HUD's READY GO has
     // started play): resume, how to play, exit; exit and Yes restart the game from its setting screen
     // (RestartGame(2)): ModeScoreAttackRetry starts a new ModeGame.
     [Fact]
@@ -173,7 +173,7 @@ public class StageTests : IDisposable
         Assert.Null(Modes.GetMode<ModePause>());
     }
 
-    // Score-attack setting (B1), which ModeGame.OnSetting opens once the skins are loaded (SKIN_LOAD_END): on its start
+    // Score-attack setting, which ModeGame.OnSetting opens once the skins are loaded (SKIN_LOAD_END): on its start
     // row OK starts play (SettingAction 0). (Moving to the skin rows throws at SkinSettingSystem.cs:715: the skin tables
     // are empty.)
     [Fact]
@@ -188,7 +188,7 @@ public class StageTests : IDisposable
         Assert.Null(Modes.GetMode<ModeScoreAttackSetting>());
     }
 
-    // End of a score-attack game (B10, B12), from the game over as GameFramework sends it: the result is stored, the
+    // End of a score-attack game, from the game over as GameFramework sends it: the result is stored, the
     // save (ModeSaveData), the upload of a better score (ModeRankingUpload), then the result screen. Its end (ResultEnd,
     // which the bar graph sends on OK) retries: ModeScoreAttackRetry starts a new ModeGame.
     [Fact]
@@ -210,7 +210,7 @@ public class StageTests : IDisposable
         Until(() => Modes.GetMode<ModeGame>() != null && Modes.GetMode<ModeGame>() != game);
     }
 
-    // The score results (B12), opened as ModeGame's result phase opens them, with the fruit icons of a loaded character
+    // The score results, opened as ModeGame's result phase opens them, with the fruit icons of a loaded character
     // skin (test data: the skin's bundle is blank, and without them both graphs stop at ModeGraphResultBase.cs:134; the
     // running characters' models stay blank): OK on the line graph opens the bar graph, whose CANCEL goes back to the
     // line graph and whose OK ends the result: ModeScoreAttackRetry starts a new ModeGame.
@@ -237,7 +237,7 @@ public class StageTests : IDisposable
         DisplayGame.UnloadCharaSkin();
     }
 
-    // The end of a ranked replay from the score board (B14): the line-graph result skips its graph in a replay's exit
+    // The end of a ranked replay from the score board: the line-graph result skips its graph in a replay's exit
     // and ends the result, and ModeGame goes back to the score board. (It then waits for the menu skybox, which the
     // blank skybox bundle never gives: README, "Stage play".)
     [Fact]
@@ -249,7 +249,7 @@ public class StageTests : IDisposable
         Until(() => Modes.GetMode<ModeLineGraphResult>() == null && Get(game, "_nextMode").ToString() == "RANKINGBOARD");
     }
 
-    // Adventure ready (B2) on a mission course: the hint opens by itself on a first try (ModeShowHint; OK closes it),
+    // Adventure ready on a mission course: the hint opens by itself on a first try (ModeShowHint; OK closes it),
     // then OK starts play and hands the mission rows to ModeShowMission.
     [Fact]
     public void AdventureReadyShowsTheHintThenStartsPlay()
@@ -292,7 +292,7 @@ public class StageTests : IDisposable
         Until(() => Get(game, "_gamePhase").ToString() == "PLAYING");
     }
 
-    // The end of an adventure game (B10, B12): the game over goes through the save to the adventure result; RU retries
+    // The end of an adventure game: the game over goes through the save to the adventure result; RU retries
     // from READY GO (RestartGame(0)) through ModeAdventureRetry to a new ModeGame.
     [Fact]
     public void AdventureResultRetries()

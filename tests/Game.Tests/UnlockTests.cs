@@ -5,7 +5,7 @@ using UI;
 using UnityEngine;
 using Xunit;
 
-// Content locks (jobs A5, B1, C3): the main menu's panels and the skins unlocked by course progress, and the
+// Content locks: the main menu's panels and the skins unlocked by course progress, and the
 // leaderboard index of a course.
 public class UnlockTests : System.IDisposable
 {
@@ -33,7 +33,7 @@ public class UnlockTests : System.IDisposable
         return tuning;
     }
 
-    // Main menu (A5): Score Attack opens once course 15011 is cleared, Adventure once SA course 10401 has been played to a
+    // Main menu: Score Attack opens once course 15011 is cleared, Adventure once SA course 10401 has been played to a
     // rank above E. ModeMainMenu decides in _InitializePanel (called from _BeginScene) and shows the lock icon on each
     // panel still locked; the unlock animation has played here (LocksOption set), so only the rule decides.
     [Theory]
