@@ -129,7 +129,7 @@ public class UnlockTests : System.IDisposable
         }
         GameSetup.NewFramework(tuning);
         System.Func<int, bool> isUnlock = kind == "chara" ? tuning.IsUnlockCharaSkin : kind == "maze" ? tuning.IsUnlockMazeSkin
-            : kind == "bg" ? (System.Func<int, bool>)tuning.IsUnlockBGSkin : tuning.IsUnlockBgm;
+            : kind == "bg" ? tuning.IsUnlockBGSkin : tuning.IsUnlockBgm;
 
         Assert.False(isUnlock(3));
         Assert.False(isUnlock(5));
