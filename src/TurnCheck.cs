@@ -7,7 +7,7 @@ using System.Collections.Generic;
 public class TurnCheck
 {
     /// <summary>
-    /// 指定方向へ曲がれるかを判定する関数(true:障害物ありで曲がれない)
+    /// 指定方向へ曲がれるかを判定する関数(true:障害物なしで曲がれる)
     /// </summary>
     public delegate bool TurnCheckFunc(Vector3 pos, Direction.DIR dir);
 
