@@ -108,8 +108,8 @@ public class StateGhostEscapeTrain : StateGhostBase
 			
 			// 移動するベクトル.
 			_dirVec = Direction.GetVectorDirection(CharaObj.CurrDir);
-			CharaObj.PosX = CharaObj.PosX +(_dirVec.x*(float)trainSpeedRate);
-			CharaObj.PosY = CharaObj.PosY +(_dirVec.y*(float)trainSpeedRate);
+			CharaObj.PosX = CharaObj.PosX +(_dirVec.x*trainSpeedRate);
+			CharaObj.PosY = CharaObj.PosY +(_dirVec.y*trainSpeedRate);
 			// Z drops linearly by _flyHeight over _flyTime. _beginPos is never assigned here, so
 			// its Z is the default of 0.
 			CharaObj.PosZ = _beginPos.z + _flyHeight*time;

@@ -96,7 +96,7 @@ public class StateGhostGetOutNestFly : StateGhostBase
 		// Z座標.
 		CharaObj.PosZ = (-_height*curveValue) + change_z*time01+_beginPos.z;
 		// パラボラ軌道で登場してくれるようにする
-		CharaObj.CurrDir = (Direction.DIR)(time01<0.5f?(int)Direction.DIR.UP:(int)Direction.DIR.DOWN);
+		CharaObj.CurrDir = time01<0.5f?Direction.DIR.UP:Direction.DIR.DOWN;
 		
 		// X座標.
 		CharaObj.PosX = _beginPos.x + change_x*time01;

@@ -59,7 +59,7 @@ public class StatePacmanGameClear : StatePacmanBase
         {
             // Only the height follows the curve, while x and y move linearly. The height is
             // negated to go up on -Z.
-            float t=Mathf.Clamp01(_modeCnt.GetTime()/(float)_flyTime);
+            float t=Mathf.Clamp01(_modeCnt.GetTime()/_flyTime);
 			float s = _flyAnimCurve.Evaluate(t);
 			float sizeX = _flyEndPos.x - _flyBeginPos.x;
             float sizeY = _flyEndPos.y - _flyBeginPos.y;

@@ -580,7 +580,7 @@ public partial class TrainObject : GameObjectBase
                 if(leader.Model != null)
                 {
 					// The hit count 1, 2, 3 or more maps to the Count1 to Count3 effects.
-					Effect.EffectID eid = (Effect.EffectID)(Effect.EffectID.PacHitCounter_Count1 + (Mathf.Clamp(_hitCount-1,0,2)));
+					Effect.EffectID eid = Effect.EffectID.PacHitCounter_Count1 + (Mathf.Clamp(_hitCount-1,0,2));
 					Transform root = leader.Model.GetEffectPivot();
 					if(root == null){ root = leader.Model.Model.transform; }
 
