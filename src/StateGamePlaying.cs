@@ -281,7 +281,6 @@ public class StateGamePlaying : StateGameBase
 	}
 	public virtual void OnMoveMap()
 	{
-		GameStateController controller = (GameStateController)_parentController;
 		MapFramework mf = GameFramework.Instance.GetMapFramework();
 		int newIndex = mf.GetMapIndex();
 		mf.SetupData(newIndex);

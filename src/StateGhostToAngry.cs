@@ -50,8 +50,6 @@ public class StateGhostToAngry : StateGhostBase
 		// 飛行範囲を求める
 		Rect diff = new  Rect(new Vector2(0.0f, currMap.GetMapBlockWidth() * 0.125f),
 							  new Vector2(currMap.GetMapBlockWidth(), currMap.GetMapBlockHeight()));
-		float ex = _endPos.x - _beginPos.x;
-		float ey = _endPos.y - _beginPos.y;
 		// 頂点座標
 		Vector3 middle = ((_endPos - _beginPos) * 0.5f + _beginPos);
 		// The map-relative rate of the midpoint is used to place the arc's peak within a band of

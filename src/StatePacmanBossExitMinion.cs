@@ -515,8 +515,6 @@ public class StatePacmanBossExitMinion : StatePacmanBase
 		}
 		else
 		{
-			var guntp = SingletonMonoBehaviour<Framework>.Instance.GetGameTuningParam();
-
 			Pacman.Speed = GameFramework.Instance.GetGamePlayInfo().GetPacmanBaseSpeed();
 
 			var t = Mathf.Clamp01((float)_modeCnt.GetTime() / (float)_animationTime);

@@ -28,7 +28,6 @@ public class StatePacmanGameClear : StatePacmanBase
         _flyBeginPos = Pacman.Pos;
         _flyEndPos = Pacman.Pos;
 
-        var map_f = GameFramework.Instance.GetMapFramework();
 		_flyHeight = _animParam._sameStageTransAnimHeightStay;
 
 		_flyTime = _animParam._sameStageTransAnimTimeStayMax;

@@ -69,7 +69,6 @@ public class StatePacmanSerialEat3DSp : StatePacmanBase
         Pacman.Model.SetCommonAction(PCE2.Pacman.Animation.PacmanCommonActionList.AirLaunch_01);
 
         // コンボ数をアチーブメントに送ります.
-        TrainObject target = Pacman.GetSerialEatTgtTrain();
         _trainCount = this.GetTrainGhostNum();
         if (_trainCount >= 30 && !Singleton<Property>.Instance.ReplayParam.IsReplayMode())
         {
@@ -455,7 +454,6 @@ public class StatePacmanSerialEat3DSp : StatePacmanBase
                     else
                     {
                         // 食べるー.
-                        GameTuningParam tuning = Framework.Instance.GetGameTuningParam();
                         float pacSp = Pacman.Speed * param._SerialEatSp00PacmanSpeedRate;
                         Pacman.Speed = GameFramework.Instance.GetGamePlayInfo().GetPacmanSpeed();
 
@@ -582,7 +580,6 @@ public class StatePacmanSerialEat3DSp : StatePacmanBase
                     else
                     {
                         // 食べるー.
-                        GameTuningParam tuning = Framework.Instance.GetGameTuningParam();
                         float pacSp = Pacman.Speed * param._SerialEatSp01PacmanSpeedRate;
                         Pacman.Speed = GameFramework.Instance.GetGamePlayInfo().GetPacmanSpeed();
 
@@ -708,7 +705,6 @@ public class StatePacmanSerialEat3DSp : StatePacmanBase
                     else
                     {
                         // 食べるー.
-                        GameTuningParam tuning = Framework.Instance.GetGameTuningParam();
                         float pacSp = Pacman.Speed * param._SerialEatSp02PacmanSpeedRate;
                         Pacman.Speed = GameFramework.Instance.GetGamePlayInfo().GetPacmanSpeed();
                         int trainGhostNum = GetTrainGhostNum();
@@ -829,7 +825,6 @@ public class StatePacmanSerialEat3DSp : StatePacmanBase
                     else
                     {
                         // 食べるー.
-                        GameTuningParam tuning = Framework.Instance.GetGameTuningParam();
                         float pacSp = Pacman.Speed * param._SerialEatSp03PacmanSpeedRate;
                         Pacman.Speed = GameFramework.Instance.GetGamePlayInfo().GetPacmanSpeed();
                         int trainGhostNum = GetTrainGhostNum();
@@ -951,7 +946,6 @@ public class StatePacmanSerialEat3DSp : StatePacmanBase
                     else
                     {
                         // 食べるー.
-                        GameTuningParam tuning = Framework.Instance.GetGameTuningParam();
                         float pacSp = Pacman.Speed * param._SerialEatSp04PacmanSpeedRate;
                         Pacman.Speed = GameFramework.Instance.GetGamePlayInfo().GetPacmanSpeed();
                         int trainGhostNum = GetTrainGhostNum();
@@ -1025,7 +1019,6 @@ public class StatePacmanSerialEat3DSp : StatePacmanBase
         {
             // 初期化.
             SerialEatUtil util = GameFramework.Instance.GetSerialEatUtil();
-            SerialEatSettingParam settingParam = Framework.Instance.GetSerialEatSettingParam();
             _jumpUpData = util.GetCurPacmanJumpUpData();
             _workingData = util.GetCurWorkingData();
             _landingData = util.GetCurLandingData();
@@ -1037,15 +1030,9 @@ public class StatePacmanSerialEat3DSp : StatePacmanBase
             {
                 case SerialEatWorkingData.BasePosition.PACMAN_RELATIVE:
                     _flyEndPos = Pacman.Pos + _workingData._pacmanJumpUpPos;
-                    Vector3 forwardFromOrigin = Vector3.zero;
-                    forwardFromOrigin = _workingData._ghostPos2 - (_workingData._ghostPos1 + Pacman.Pos);
-                    forwardFromOrigin.Normalize();
                     break;
                 case SerialEatWorkingData.BasePosition.ORIGIN_POSITION:
                     _flyEndPos = _workingData._pacmanJumpUpPos;
-                    Vector3 forward = Vector3.zero;
-                    forward = _workingData._ghostPos2 - _workingData._ghostPos1;
-                    forward.Normalize();
                     break;
             }
 
