@@ -32,9 +32,8 @@ public class StateItemBlowOut : StateItemBase
 		// 水平方向の移動
 		var dx = (mapObj.GetMapBlockWidth() / 2.0f * ((_beginPos.x > 0) ? 1.5f : -1.5f) - _beginPos.x);
 		var dy = (-1.0f -_beginPos.y);
-		// Direction 1 is used for the first half of the flight and direction 3 for the second
-		// half.
-		CharaObj.CurrDir = (Direction.DIR)((t < 0.5f) ? 1 : 3);
+		// UP is used for the first half of the flight and DOWN for the second half.
+		CharaObj.CurrDir = (t < 0.5f) ? Direction.DIR.UP : Direction.DIR.DOWN;
 		CharaObj.PosX = _beginPos.x + dx * t;
 
 		// 垂直方向の移動

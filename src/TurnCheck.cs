@@ -292,9 +292,9 @@ public class TurnCheck
             }
         }
         hitDirs.Clear();
-        // The value -1 excludes no direction, so reversing is allowed. Otherwise the opposite of
-        // the current direction is excluded.
-        Direction.DIR excludeGhostDir = (Direction.DIR)(enableReverse ? -1 : (int)(Direction.ReverseDirection( currDir )));
+        // NOTHING excludes no direction, so reversing is allowed. Otherwise the opposite of the
+        // current direction is excluded.
+        Direction.DIR excludeGhostDir = enableReverse ? Direction.DIR.NOTHING : Direction.ReverseDirection( currDir );
 
         CheckType checkItem = (checkType & CheckType.GhostFilter);
         CheckType checkFlag = (checkType & (CheckType.NoHitGhost | CheckType.NoHitSelf) );
