@@ -115,7 +115,7 @@ public class StatePacmanSerialEat3DSp : StatePacmanBase
     public override void Update()
     {
         TrainObject target = Pacman.GetSerialEatTgtTrain();
-        // トレインが消えてるなら通常状態へ遷移(とるる#28162)
+        // トレインが消えてるなら通常状態へ遷移
         if (target == null)
         {
             GameFw.Notify(GameFramework.NotifyLabel.SERIAL_EAT_END);
@@ -193,7 +193,6 @@ public class StatePacmanSerialEat3DSp : StatePacmanBase
         {
             GhostCharacterBase ghost = trainContorller.GetGameObject(i) as GhostCharacterBase;
 
-            // とるる#28036
             if (ghost is MinionsCharacter && (ghost.CurrState == GhostState.kSerialEat3DSp))
             {
                 Vector3 ghostPos = util.GetGhostPos(ghost.GetTrainIndex());
