@@ -106,9 +106,6 @@ public class AirGhostScore : MonoBehaviour {
     public void _Update() {
         if (!gameObject.activeSelf || GameFramework.Instance ==null ) return;
         
-        // Frames elapsed since Initialize.
-        var currentCount = _param._ghostScoreLifeFrame - _lifeCount;        //移動数を数えているカウンタ
-
         if (_lifeCount <= _param._ghostScoreStartFadeFrame) {
             // Alpha drops by 1/StartFade each frame, so it reaches about zero as the lifetime runs
             // out.

@@ -72,13 +72,11 @@ public class BlinkTimer
             return false;
         }
 
-        int num = 1;
         foreach (int t in _BlinkTime)
         {
             // Any valid time above the first threshold below it counts as blinking, so inside the
             // range this is always true.
             if (currentTime > t) { return true; }
-            num++;
         }
         return false;
     }

@@ -194,7 +194,7 @@ public abstract class BossCharacterBase : CharacterObject
         GameTuningParamMap tuning = PlayInfo.GetTuningParamMap(-1);
         // This call may update the attack count through the ref argument; the rate it returns is
         // not used here.
-        float cookieRate = tuning.GetBossAttackEatCookieRate(ref _attackCount);
+        tuning.GetBossAttackEatCookieRate(ref _attackCount);
 
         // チータス発生位置選択チェック 食べた個数が達成したら攻撃開始
         if (map.IsAppearFruit())

@@ -474,9 +474,6 @@ public class CCameraGameAutoEat : CCameraGameControlBase {
 
 	protected CAM_STATE Execute101(float timeSec) {
 		_isApplySlantParam = true;
-		PacmanCharacter pacman = (PacmanCharacter)GameFramework.Instance.GetPacman();
-		float time = _timer.GetTime();
-		float phaseTime = _phaseTimer.GetTime();
 		switch( _phase ) {
 		case 0:
 		case 1:

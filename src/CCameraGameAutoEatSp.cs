@@ -27,7 +27,6 @@ public class CCameraGameAutoEatSp : CCameraGameAutoEat {
 			PacmanCharacter pac = (PacmanCharacter)GameFramework.Instance.GetPacman();
 			_initPacPos = pac.Pos;
 		}else{
-		CameraSettingParam param = SingletonMonoBehaviour<CameraManager>.Instance.CameraParam;
 		// 自動食べ中の処理
 		// flagで食べた数が分かるので、参照する設定テーブルと処理のテーブルを変更する
 		bool isSp = (SingletonMonoBehaviour<CameraManager>.Instance.GameDirector.GetMode() == CCameraGameDirector.MODE.kAutoEatSpecial );
@@ -211,8 +210,6 @@ public class CCameraGameAutoEatSp : CCameraGameAutoEat {
 	protected CAM_STATE Execute100(float timeSec) {
 		_isApplySlantParam = true;
 		PacmanCharacter pacman = (PacmanCharacter)GameFramework.Instance.GetPacman();
-		float time = _timer.GetTime();
-		float phaseTime = _phaseTimer.GetTime();
 		switch( _phase ) {
 		case 0:
 		case 1:

@@ -315,8 +315,6 @@ public class CCameraGameBossAppearance : CCameraGameControlBase
 		PacmanCharacter pacObj = GameFramework.Instance.GetPacman() as PacmanCharacter;
 
 		if(pacObj != null){
-			float t = _timer.GetTime();
-
 			switch(_phase)
 			{
 			case 0:

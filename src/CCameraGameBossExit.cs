@@ -278,8 +278,6 @@ public class CCameraGameBossExit : CCameraGameControlBase
 		PacmanCharacter pacObj = GameFramework.Instance.GetPacman() as PacmanCharacter;
 
 		if(pacObj != null){
-			float t = _timer.GetTime();
-
 			switch(_phase)
 			{
 			case 0:

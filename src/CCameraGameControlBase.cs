@@ -582,7 +582,6 @@ public class CCameraGameControlBase : CCamera
     {
         // Move types run on the phase timer, so each one restarts when a notification resets the
         // phase.
-        float localTime = _timer.GetTime();
         float phaseTime = _phaseTimer.GetTime();
         Vector3 moveToPos = Vector3.zero;
         switch (param.Data._camMoveType)

@@ -62,8 +62,6 @@ public class CCameraGameNormalDebug : CCamera {
 			float analog_RSL = Pce2Input.SystemInput.GetAnalog(HumanInput.SystemInputLabel.RSL);
 			float analog_RSU = Pce2Input.SystemInput.GetAnalog(HumanInput.SystemInputLabel.RSU);
 			float analog_RSD = Pce2Input.SystemInput.GetAnalog(HumanInput.SystemInputLabel.RSD);
-			bool trig_R1 = Pce2Input.SystemInput.IsTrig(HumanInput.SystemInputLabel.R1);
-			bool trig_L1 = Pce2Input.SystemInput.IsTrig(HumanInput.SystemInputLabel.L1);
 			bool trigL_R1 = Pce2Input.SystemInput.IsLevel(HumanInput.SystemInputLabel.R1);
 			bool trigL_L1 = Pce2Input.SystemInput.IsLevel(HumanInput.SystemInputLabel.L1);
 			bool trigL_R2 = Pce2Input.SystemInput.IsLevel(HumanInput.SystemInputLabel.R2);

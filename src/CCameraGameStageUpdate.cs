@@ -25,7 +25,6 @@ public class CCameraGameStageUpdate : CCamera {
 	}
 
 	public override void Deactivate(CameraPOV cache) {
-		CameraSettingParam param = SingletonMonoBehaviour<CameraManager>.Instance.CameraParam;
 		// Restores the orthographic size rate to 1 so the eased rate does not stay applied after
 		// the transition.
 		if (IsEnableMoveMapSize()) {

@@ -16,7 +16,6 @@ public class CallCheck : MonoBehaviour
         // Any failure here leaves client null, so every Send call becomes a no-op.
         try
         {
-            byte[] ipAddress = { 172, 28, 43, 255 };
             // Disabled as soon as Start runs, so Update and OnGUI are not called; the static
             // client stays in use.
             this.enabled = false;
