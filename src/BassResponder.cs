@@ -83,7 +83,7 @@ public class BassResponder : MonoBehaviour
         if (0 < _bassResponderAnimationCount)
         {
             // This counts down a fixed 1/60 s per frame, so the speed depends on frame rate.
-            _bassResponderAnimationCount -= 1f / 60f;
+            _bassResponderAnimationCount -= PCE2.Define.GameConstants.TimePerFrame;
             if (_bassResponderAnimationCount <= 0)
             {
                 _bassResponderAnimationCount = -1f;
