@@ -133,7 +133,7 @@ public class BellaZaSet : SingletonMonoBehaviour<BellaZaSet> {
 
 		// 生成
 		// BG[3]
-		GameObject leader = Object.Instantiate(SingletonMonoBehaviour<Framework>.Instance.GetCameraSettingParam()._bgCameraPrefab) as GameObject;
+		GameObject leader = Object.Instantiate(SingletonMonoBehaviour<Framework>.Instance.GetCameraSettingParam()._bgCameraPrefab);
 		Camera camera = leader.GetComponent<Camera>();
 
 		// The background camera's prefab view angle is captured once and forced every frame, so it
@@ -142,25 +142,25 @@ public class BellaZaSet : SingletonMonoBehaviour<BellaZaSet> {
 		_cameraList[(int)CameraLabel.BG] = new CameraParam(CameraLabel.BG, camera, true);
 
 		// メイズ[5]
-		GameObject mazeLeader = UnityEngine.Object.Instantiate(SingletonMonoBehaviour<Framework>.Instance.GetCameraSettingParam()._mazeCameraPrefab) as GameObject;
+		GameObject mazeLeader = UnityEngine.Object.Instantiate(SingletonMonoBehaviour<Framework>.Instance.GetCameraSettingParam()._mazeCameraPrefab);
 		Camera mazeCamera = mazeLeader.GetComponent<Camera>();
 		_cameraList[(int)CameraLabel.MAZE] = new CameraParam(CameraLabel.MAZE, mazeCamera, true);
 
 		// キャラ[6]
-		GameObject actLeader = Object.Instantiate(SingletonMonoBehaviour<Framework>.Instance.GetCameraSettingParam()._charaCameraPrefab) as GameObject;
+		GameObject actLeader = Object.Instantiate(SingletonMonoBehaviour<Framework>.Instance.GetCameraSettingParam()._charaCameraPrefab);
 		Camera actCamera = actLeader.GetComponent<Camera>();
 		_cameraList[(int)CameraLabel.CHARA] = new CameraParam(CameraLabel.CHARA, actCamera, true);
 
 		// オフスクリーンボス（左下行きのボス）[0]
-		GameObject offscreenBoss = Object.Instantiate(SingletonMonoBehaviour<Framework>.Instance.GetCameraSettingParam()._offScreenBossCameraPrefab) as GameObject;
+		GameObject offscreenBoss = Object.Instantiate(SingletonMonoBehaviour<Framework>.Instance.GetCameraSettingParam()._offScreenBossCameraPrefab);
 		_cameraList[(int)CameraLabel.OFFSCREEN_BOSS] = new CameraParam(CameraLabel.OFFSCREEN_BOSS, offscreenBoss.GetComponent<Camera>(), true);
 
 		// オフスクリーンフロア（攻略中のフロアー全般）[1]
-		GameObject offscreenFloor = Object.Instantiate(SingletonMonoBehaviour<Framework>.Instance.GetCameraSettingParam()._offScreenFloorCameraPrefab) as GameObject;
+		GameObject offscreenFloor = Object.Instantiate(SingletonMonoBehaviour<Framework>.Instance.GetCameraSettingParam()._offScreenFloorCameraPrefab);
 		_cameraList[(int)CameraLabel.OFFSCREEN_FLOOR] = new CameraParam(CameraLabel.OFFSCREEN_FLOOR, offscreenFloor.GetComponent<Camera>(), true);
 
 		// オフスクリーンメイズ（メイズ行きのボス）[2]
-		GameObject offscreenMaze = Object.Instantiate(SingletonMonoBehaviour<Framework>.Instance.GetCameraSettingParam()._offScreenMazeCameraPrefab) as GameObject;
+		GameObject offscreenMaze = Object.Instantiate(SingletonMonoBehaviour<Framework>.Instance.GetCameraSettingParam()._offScreenMazeCameraPrefab);
 		_cameraList[(int)CameraLabel.OFFSCREEN_MAZE] = new CameraParam(CameraLabel.OFFSCREEN_MAZE, offscreenMaze.GetComponent<Camera>(), true);
 
 		// トンネル[4]

@@ -117,7 +117,7 @@ public class BossModelManager : Singleton<BossModelManager> {
 			return null;
 		}
 
-		var player = GameObject.Instantiate(obj) as GameObject;
+		var player = GameObject.Instantiate(obj);
 		// Keeps the prefab name instead of Unity's "(Clone)" suffix.
 		player.name = obj.name;
 

@@ -402,7 +402,7 @@ class CharacterModelManager : Singleton<CharacterModelManager>
                 prefab = m_Asset[assetIndex].AssetData.GetAsset<GameObject>(AssetBundleConstans.CharaPrefabList[(int)iType]);
             }
 
-            instance = UnityEngine.Object.Instantiate(prefab) as GameObject;
+            instance = UnityEngine.Object.Instantiate(prefab);
             // The clone takes the prefab's name, replacing Unity's default name.
             instance.name = prefab.name;
 

@@ -52,8 +52,8 @@ public class ComputeBloom : MonoBehaviour
         }
         
         bloomTextureCreateCompute = Resources.Load<ComputeShader>("BloomTextureCreateCompute");
-        bloomMaterial = Instantiate(Resources.Load<Material>("BloomMaterial")) as Material;
-        getLuminanceMaterial = Instantiate(Resources.Load<Material>("GetLuminanceMaterial")) as Material;
+        bloomMaterial = Instantiate(Resources.Load<Material>("BloomMaterial"));
+        getLuminanceMaterial = Instantiate(Resources.Load<Material>("GetLuminanceMaterial"));
 
         //ブラー処理に必要なテクスチャ生成
         bloomTextures = new RenderTexture[maxIteration*2+1];

@@ -24,7 +24,7 @@ public class DialogManager : SingletonMonoBehaviour<DialogManager>
 			ModeManager.Instance.CreateDialog();
 		}
 		//ダイアログのインスタンス作成
-		GameObject obj = GameObject.Instantiate(PCE2DialogWindowPrefab) as GameObject;
+		GameObject obj = GameObject.Instantiate(PCE2DialogWindowPrefab);
 		//プレハブから、ダイアログウィンドウ出す
 		PCE2DialogWindow window = DORLABEX.MonoBehaviourSingleton<DORLABEX.DLDialog>.Instance.ShowDialog(obj, iDialogParam.Priority) as PCE2DialogWindow;
 		//パラメーター反映

@@ -1827,7 +1827,7 @@ public class DisplayGame : MonoBehaviour
         // Instantiating runs Awake on the new DisplayGame, so its canvases and controller exist
         // before the static reference is set. A previous instance is not destroyed here.
         _refDisplayGame =
-                    (GameObject.Instantiate(def.GetAsset<GameObject>("CanvasGame")) as GameObject).GetComponentInChildren<DisplayGame>();
+                    GameObject.Instantiate(def.GetAsset<GameObject>("CanvasGame")).GetComponentInChildren<DisplayGame>();
 
         _isLoadedDispalyGame = true;
     }
