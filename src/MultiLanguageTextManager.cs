@@ -1148,8 +1148,6 @@ public class MultiLanguageTextManager : SingletonMonoBehaviour<MultiLanguageText
   {
     string preStr = textUI.text.Clone() as string;
 
-    var rectData = textUI.rectTransform.rect;
-    var fieldWidth = rectData.width;
     var splitTexts = text.Split('\n');
     // With a single line there is no other line to separate from, so no padding is added.
     if (splitTexts.Length <= 1)
@@ -1246,7 +1244,6 @@ public class MultiLanguageTextManager : SingletonMonoBehaviour<MultiLanguageText
     //Textの場所の計算用。実際にテキストを入れてスペースの計算用
     textUI.text = text;
     float width = textUI.preferredWidth;
-    float height = textUI.preferredHeight;
 
     textUI.text = " ";
     float defHeight = textUI.preferredHeight;

@@ -1023,8 +1023,6 @@ public class PacmanCharacter : PacmanCharacterBase
 
 		// 次のターン向き候補
 		Direction.DIR newDir = _currDir;
-		// 現在の向き
-		Direction.DIR currDir = _currDir;
 		
 		List<Direction.DIR> canTurnDirs;
 		List<MapBlockParam> hitBlockParams;

@@ -229,7 +229,6 @@ class QuestController : Singleton<QuestController> {
 				return 3;
 			}
 		} else {
-			GameRecords gameRecords = GetGameRecords();
 			if (gameTuningParamCource.advAreaId == 0) {
 				return 1;
 			} else if (gameTuningParamCource.advAreaId == 1) {
@@ -268,7 +267,6 @@ class QuestController : Singleton<QuestController> {
 				return true;
 			}
 		} else {
-			GameRecords gameRecords = GetGameRecords();
 			if (gameTuningParamCource.advAreaId == 0) {
 				starMaxNum = 1;
 				starMag = gameTuningParamCource.starMagnification;

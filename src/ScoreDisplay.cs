@@ -42,8 +42,6 @@ public class ScoreDisplay : IngameGUIDisplay {
 	public ScoreDisplay(MonoBehaviour mono, Canvas canvas, DisplayGame.Controll controll, DisplayGame.UIType uiType, Sprite[] rankSprites, UnityEngine.Canvas mainBackCanvas)
 		:base(mono, canvas, controll) {
 		//フォント
-		var pacsterTFont = Singleton<FontManager>.Instance.GetFont(FontList.PACSTER_t);
-		var pacster2Font = Singleton<FontManager>.Instance.GetFont(FontList.PACSTER_2);
 		var pacsterT30Font = Singleton<FontManager>.Instance.GetFont(FontList.PACSTER_t_30);
 		var pacsterT60Font = Singleton<FontManager>.Instance.GetFont(FontList.PACSTER_t_60);
 

@@ -23,7 +23,7 @@ public class SkyboxManager : SingletonMonoBehaviour<SkyboxManager>
     public void GetController(string assetType, Action<SkyboxController> setSkyboxController, bool isInGame)
     {
         // The controller arrives through the callback, first as null and later as the new sky.
-        var task = StartCoroutine(GenerateSkybox(assetType, setSkyboxController, isInGame));
+        StartCoroutine(GenerateSkybox(assetType, setSkyboxController, isInGame));
     }
 
     public void AllAssetDispose()

@@ -143,9 +143,6 @@ public class SpecialAirGhostScore : MonoBehaviour {
             return;
         }
 
-        // 経過フレーム数
-        int progressFrame = _param._ghostScoreLifeFrame - _lifeCount;
-
         // フェード加減
         if (_lifeCount <= _param._ghostScoreStartFadeFrame)
         {

@@ -308,10 +308,7 @@ public class StateGameBossAppearance : StateGameBase
             isMoveMapEnd = true;
         }
 
-        GameFramework.ChangeMapFlag changeMapFlag = mapFramework.GetMapChangeFlag();
-
         int mapNum = mapFramework.GetMapObjectNum();
-        int requestedMapDiff = GameFramework.Instance.GetRequestedChangeMapDiff();
 
         if (_isMapSetupWorking)
         {
