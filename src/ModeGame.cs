@@ -329,13 +329,13 @@ public class ModeGame : ModeBase {
 			SingletonMonoBehaviour<Framework>.Instance.GetSystemEvent().OnSystemEvent += this.OnSystemEvent;
 			// アイテムシンボルUIが表示されないようにする.
 			SingletonMonoBehaviour<BellaZaSet>.Instance.SetCameraActive(BellaZaSet.CameraLabel.UI_EFFECT, false);
-			_state = (StateType)_state + 1;
+			_state = _state + 1;
 			break;
 		
 		case StateType.InitWait:
 			// 遷移待ちの状態とする.
 			// なにもしなくていいので次へ.
-			_state = (StateType)_state + 1;
+			_state = _state + 1;
 			break;
 		
 		case StateType.Active:
@@ -357,7 +357,7 @@ public class ModeGame : ModeBase {
 			DestoryTunnel();
 			// 終了中の状態とする.
 			// なにもしなくていいので次へ.
-			_state = (StateType)_state + 1;
+			_state = _state + 1;
 			break;
 		
 		case StateType.TermWait:
@@ -389,7 +389,7 @@ public class ModeGame : ModeBase {
 
 				// 終了中の状態とする.
 				// なにもしなくていいので次へ.
-				_state = (StateType)_state + 1;
+				_state = _state + 1;
 			}
 			break;
 		

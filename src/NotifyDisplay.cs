@@ -937,7 +937,7 @@ public class NotifyDisplay : IngameGUIDisplay
             // least four colours exist. _scoreColors must be set through SetMapAssetsInternal
             // before the first penalty.
             _beforeScoreColorIndex = SingletonMonoBehaviour<Framework>.Instance.GetGameTuningParam()._ScoreCookieMax <= beforeScore ? 0 : Mathf.Min(beforeScore / 100, _scoreColors.Length - 1);
-            _afterScoreColorIndex = SingletonMonoBehaviour<Framework>.Instance.GetGameTuningParam()._ScoreCookieMax <= afterScore ? 0 : Mathf.Min((int)(afterScore / 100), _scoreColors.Length - 1);
+            _afterScoreColorIndex = SingletonMonoBehaviour<Framework>.Instance.GetGameTuningParam()._ScoreCookieMax <= afterScore ? 0 : Mathf.Min(afterScore / 100, _scoreColors.Length - 1);
 
             _beforeText.text = beforeScore.ToString();
             _beforeText.color = _scoreColors[_beforeScoreColorIndex];

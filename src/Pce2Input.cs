@@ -145,7 +145,7 @@ public class Pce2Input : Singleton<Pce2Input>
 
         // An id past the end of the pattern table is likewise ignored without stopping the current
         // pattern.
-        if (settingData._vibrateDataTbl.Length <= (int)typeData._id)
+        if (settingData._vibrateDataTbl.Length <= typeData._id)
         {
             return;
         }
@@ -216,7 +216,7 @@ public class Pce2Input : Singleton<Pce2Input>
 
                 // Elapsed fraction of the pattern, from 0 up to just below 1. For example, 15
                 // ticks into a 30-tick pattern gives 0.5 for both curves.
-                float rate = _vibrateTimer.GetTime () / (float)_curVibrateData._vibrateTime;
+                float rate = _vibrateTimer.GetTime () / _curVibrateData._vibrateTime;
 
                 // Curve values can leave the 0..1 range, so each motor strength is clamped before
                 // it is sent.

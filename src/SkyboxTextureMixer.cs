@@ -642,10 +642,10 @@ public class SkyboxTextureMixer : SkyboxController
         sourceMoveH = (sourceMoveH > 360) ? sourceMoveH - 360 : sourceMoveH;
         int destinationMoveH = destination.baseHRotation + (int)_destinationHRotation;
         destinationMoveH = (destinationMoveH > 360) ? destinationMoveH - 360 : destinationMoveH;
-        _textureMixMaterial.SetInt("_SourceMoveH", (int)sourceMoveH);
+        _textureMixMaterial.SetInt("_SourceMoveH", sourceMoveH);
         bool sourceReverse = source.isReverseColor || _isPowerReverseSource;
         _textureMixMaterial.SetInt("_IsReverseSource", sourceReverse ? 1 : 0);
-        _textureMixMaterial.SetInt("_DestMoveH", (int)destinationMoveH);
+        _textureMixMaterial.SetInt("_DestMoveH", destinationMoveH);
         bool destinationReverse = destination.isReverseColor || _isPowerReverseDestination;
         _textureMixMaterial.SetInt("_IsReverseDest", destinationReverse ? 1 : 0);
 

@@ -207,7 +207,7 @@ public class StateGameChangeSkin : StateGameBase
 				GameTuningParamCharaSkin tableData = tp.GetTuningParamCharaSkin(charaSkinTableId);
 
 				// 変更リストに追加
-				_changeSkinList.Add(new ChangeSkinParam(ChangeSkinType.CHARA_SKIN_ID, (int)tableData.charaSkinId));
+				_changeSkinList.Add(new ChangeSkinParam(ChangeSkinType.CHARA_SKIN_ID, tableData.charaSkinId));
 			}
 			break;
 		case Property.GameModeSettingParamBase.LastAction.MAZE_SKIN_TABLE_ID:
@@ -218,8 +218,8 @@ public class StateGameChangeSkin : StateGameBase
 				GameTuningParamMazeSkin tableData = tp.GetTuningParamMazeSkin(mazeSkintableId);
 
 				// 変更リストに追加
-				_changeSkinList.Add(new ChangeSkinParam(ChangeSkinType.MAZE_COLOR_IDX, (int)tableData.mazeColorIdx));
-				_changeSkinList.Add(new ChangeSkinParam(ChangeSkinType.MAZE_SKIN_ID, (int)tableData.mazeSkinId));
+				_changeSkinList.Add(new ChangeSkinParam(ChangeSkinType.MAZE_COLOR_IDX, tableData.mazeColorIdx));
+				_changeSkinList.Add(new ChangeSkinParam(ChangeSkinType.MAZE_SKIN_ID, tableData.mazeSkinId));
 			}
 			break;
 		case Property.GameModeSettingParamBase.LastAction.BG_SKIN_TABLE_ID:
@@ -229,8 +229,8 @@ public class StateGameChangeSkin : StateGameBase
 				GameTuningParamBGSkin tableData = tp.GetTuningParamBGSkin(bgSkintableId);
 
 				// 変更リストに追加
-				_changeSkinList.Add(new ChangeSkinParam(ChangeSkinType.BG_SKIN_ID, (int)tableData.bgSkinId));
-				_changeSkinList.Add(new ChangeSkinParam(ChangeSkinType.TUNNEL_SKIN_ID, (int)tableData.tunnelSkinId));
+				_changeSkinList.Add(new ChangeSkinParam(ChangeSkinType.BG_SKIN_ID, tableData.bgSkinId));
+				_changeSkinList.Add(new ChangeSkinParam(ChangeSkinType.TUNNEL_SKIN_ID, tableData.tunnelSkinId));
 			}
 			break;
 		case Property.GameModeSettingParamBase.LastAction.BOSS_SKIN_ID:
