@@ -208,8 +208,8 @@ namespace UI
 		}
 
 		/// <summary>
-		/// Listener for the area menu; the menu index has already changed, and a null menu is
-		/// treated as previous index -1.
+		/// Listener for the area menu; SelectMenu calls it before it updates SelectIndex, so
+		/// iMenu.SelectIndex is still the area being left. A null menu is treated as previous index -1.
 		/// </summary>
 		private void _ChangeArea( int iSelectIndex, SelectMenu iMenu )
 		{
