@@ -31,7 +31,6 @@ namespace UI
 		/// </summary>
 		private void _InitializeCourseName()
 		{
-			MultiLanguageTextManager mulMan = SingletonMonoBehaviour<MultiLanguageTextManager>.Instance;
 			// The displayed area number is one less than the stored id, so area 2 shows as "1-x".
 			string courseText = ( mCourseParam.advAreaId - 1 ).ToString() + "-" + mCourseParam.advAreaSubId.ToString();
 			// コース名書き換え

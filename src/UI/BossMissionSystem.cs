@@ -14,9 +14,6 @@ namespace UI
 		/// </summary>
 		protected override void _InitializeDisplay()
 		{
-			// This value is computed here but nothing below uses it.
-			int emerald = Singleton<QuestController>.Instance.GetBeforeStarNum()/2;
-
 			// 最大星数とか
 			int rewardStarNum;
 			int magNum;

@@ -344,7 +344,6 @@ namespace UI
 				};
 			}
 
-			MultiLanguageTextManager		info			= SingletonMonoBehaviour<MultiLanguageTextManager>.Instance;
 			GameTuningParamAdvArea[]		area_table		= SingletonMonoBehaviour<Framework>.Instance.GetGameTuningParam().GetTuningParamAdvAreaTable();
 			
 			GameTuningParam	tuning	= SingletonMonoBehaviour<Framework>.Instance.GetGameTuningParam();

@@ -304,7 +304,6 @@ namespace UI
                     }
                 });
                 mission_system.AddChangeTimeEvent(handler);
-                GameRecords gameRecords = Singleton<QuestController>.Instance.GetGameRecords();
                 // Here the stored difficulty is used as the time index directly, with no practice
                 // offset, unlike the difficulty panel.
                 mission_system.SetTime(Singleton<Property>.Instance.GameSetting.AdventureSetting.GetDifficulty(), true);

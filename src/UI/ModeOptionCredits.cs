@@ -139,7 +139,6 @@ namespace UI {
             // Items start one parent height below the view, so the list scrolls in from the bottom
             // edge.
             float init_pos = -company_gui.GetParent().GetHeight();
-            float person_base_end_pos = init_pos - person_field_height;
             // One frame at 60 fps; dividing deltaTime by it keeps the scroll speed per second the
             // same at any frame rate, e.g. 3 units per 60 fps frame is 180 units a second.
             float frame = 0.016666668f;

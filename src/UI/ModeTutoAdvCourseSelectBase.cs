@@ -398,8 +398,6 @@ namespace UI
 			// change.
 			mAreaSelectMenu.OnChangeSelect.AddListener( _ChangeArea );
 
-			int	course_val				= mCourseSelectSystem.GetCourseVal( area_index );
-
 			mCourseSelectSystem.ChangeArea( area_index, mSelectCourseIndex );
 			mCourseSelectSystem.ResetFramePosition();
 			SingletonMonoBehaviour< Framework >.Instance.GetSkyboxController().MenuSwitching( area_index + _GetSkyboxOffset() );

@@ -116,7 +116,6 @@ namespace UI
 				return	mModeDef.ImageList[ index ];
 			};
 
-			MultiLanguageTextManager			multi_text	= SingletonMonoBehaviour< MultiLanguageTextManager >.Instance;
 			GameTuningParamAdvArea[]	area_list	= SingletonMonoBehaviour< Framework >.Instance.GetGameTuningParam().GetTuningParamAdvAreaTable();
 			GameTuningParam				tuning		= SingletonMonoBehaviour< Framework >.Instance.GetGameTuningParam();
 
