@@ -63,14 +63,14 @@ namespace DORLABEX
 		protected override void _ChangeParameter (float iParameter)
 		{
 			// Writes localPosition directly, because SetPosition would reset z to 0.
-			Vector3 localPosition = (Vector3)this.GetGUI ().RectTransform.localPosition;
+			Vector3 localPosition = this.GetGUI ().RectTransform.localPosition;
 			localPosition.z = iParameter;
 			this.GetGUI ().RectTransform.localPosition = localPosition;
 		}
 		
 		protected override void _Reset (DLGUI iGUI)
 		{
-			this.BeginParam = this.EndParam = ((Vector3)iGUI.RectTransform.localPosition).z;
+			this.BeginParam = this.EndParam = iGUI.RectTransform.localPosition.z;
 		}
 	}
 		

@@ -101,9 +101,8 @@ namespace DORLABEX
 		///////////////////////////////////////////////////////
 		public GameObject FindObject(string iObjectPath)
 		{
-			// Searches by path and casts the result, so a failed lookup returns null and not a
-			// wrapper.
-			return (GameObject)GameObject.FindObject(iObjectPath);
+			// Searches by path, so a failed lookup returns null and not a wrapper.
+			return GameObject.FindObject(iObjectPath);
 		}
 
 		public DLGUI GetGUI(string iObjectPath)
@@ -439,7 +438,7 @@ namespace DORLABEX
 		{
 			// Every call adds a new component, so several animations of the same property can run
 			// at the same time and compete with each other.
-			AnimationType animation = (AnimationType)this._CreateAnimation<AnimationType>(iAnimationInfoArg);
+			AnimationType animation = this._CreateAnimation<AnimationType>(iAnimationInfoArg);
 			
 			(animation as DLEasingAnimationTypeBase<ParamType>).BeginParam = iFrom;
 			(animation as DLEasingAnimationTypeBase<ParamType>).EndParam= iTo;
@@ -458,7 +457,7 @@ namespace DORLABEX
 		private AnimationType _AnimationTo<ParamType,AnimationType>(ParamType iTo,AnimationInfoArg iAnimationInfoArg)
 		where AnimationType : DLEasingAnimationBase
 		{
-			AnimationType animation = (AnimationType)this._CreateAnimation<AnimationType>(iAnimationInfoArg);
+			AnimationType animation = this._CreateAnimation<AnimationType>(iAnimationInfoArg);
 			
 			// The animation takes its start value from the element's current state before the end
 			// value is set. Setting EndParam first would be overwritten by the reset.
@@ -481,7 +480,7 @@ namespace DORLABEX
 		{
 			// The animation lives as a component on this GameObject, so destroying the object also
 			// stops the animation.
-			AnimationType animation = (AnimationType)GameObject.AddComponent<AnimationType>();
+			AnimationType animation = GameObject.AddComponent<AnimationType>();
 
 			// The animation is created unpaused, so it starts running from its next update, after
 			// DelayTime has passed.
@@ -938,7 +937,7 @@ namespace DORLABEX
 			List<DLEasingAnimationBase> animationList = GameObject.GetComponents<DLEasingAnimationBase>().ToList();
 			// The component list is re-read on every call, so animations that destroyed themselves
 			// no longer count.
-			return animationList.Exists (iAnimation => (bool)iAnimation.IsPlaying ());
+			return animationList.Exists (iAnimation => iAnimation.IsPlaying ());
 		}
 
 		//--------------------------------------------------------------------------

@@ -23,7 +23,7 @@ namespace DORLABEX
 			GameObject[] game_obj_list = new GameObject[iCloneVal];
 			foreach (int index in Enumerable.Range(0, iCloneVal))
 			{
-				GameObject onw_obj = UnityEngine.Object.Instantiate(iBaseObject) as GameObject;
+				GameObject onw_obj = UnityEngine.Object.Instantiate(iBaseObject);
 				// worldPositionStays false keeps the local layout values of the template under the
 				// new parent.
 				onw_obj.transform.SetParent(iParentObject.transform, false);

@@ -97,7 +97,7 @@ namespace UI
             foreach (int i in Enumerable.Range(0, gridCount))
             {
 
-                GameObject labelobj = (GameObject)Instantiate(ScoreLabelPrefab);
+                GameObject labelobj = Instantiate(ScoreLabelPrefab);
                 labelobj.name = "HGridLabel" + i.ToString();
 
                 mHeaderGroupGUI.AddChild(labelobj);
@@ -117,7 +117,7 @@ namespace UI
 
 
 
-                GameObject obj = (GameObject)Instantiate(ScoreLinePrefab);
+                GameObject obj = Instantiate(ScoreLinePrefab);
                 obj.name = "HGrid" + i.ToString();
 
                 // デフォルトのラインの数値はなし
@@ -192,7 +192,7 @@ namespace UI
             
             foreach (int j in Enumerable.Range(0, max))
             {
-                GameObject obj = (GameObject)Instantiate(FruitsLinePrefab);
+                GameObject obj = Instantiate(FruitsLinePrefab);
                 obj.name = "VGrid" + j.ToString();
                 groupGUI.AddChild(obj);
 

@@ -431,7 +431,7 @@ namespace UI
 					// this index also picks the boss prefab and keys mBossMap.
 					int		area_index			= mCourseSelectSystem.AreaVal - 1;
 					TutoAdvCourseSelectSystem.CourseInfo	course_info			= mCourseSelectSystem.GetCourseInfo( area_index, ( course_table.Length - 1 ) );
-					UnityEngine.GameObject	icon_object			= GameObject.Instantiate( mModeDef.PrefabList[area_index] ) as UnityEngine.GameObject;
+					UnityEngine.GameObject	icon_object			= GameObject.Instantiate( mModeDef.PrefabList[area_index] );
 					DLGUI					icon_object_group	= icon_object.FindObject( "Icon" ).ToGUI();	// アニメーション入れ物
 					icon_object_group.GetComponent<Animator>().enabled	= true;
 					icon_object.name		= "BossIcon";

@@ -358,7 +358,7 @@ namespace UI
 		public GameObject _CreateBonusGraphObject()
 		{
 			// PrefabList order: 0 stage bar, 1 life piece, 2 bomb piece, 3 bonus container.
-			GameObject lBonusGraph = GameObject.Instantiate(mModeDef.PrefabList[3]) as GameObject;
+			GameObject lBonusGraph = GameObject.Instantiate(mModeDef.PrefabList[3]);
 			DLGUI lBonusGraphTop = lBonusGraph.ToGUI();
 			GameTuningParam lGameTuningParam = SingletonMonoBehaviour<Framework>.Instance.GetGameTuningParam();
 			float lPosY = 0;
@@ -370,7 +370,7 @@ namespace UI
 				// its own bonus score.
 				int lScore = lGameTuningParam.GetZankiBonusScore(i);
 				float lBarLength = mGraphSystem.GetScorePosition(lScore);
-				GameObject lBonusObject = GameObject.Instantiate(mModeDef.PrefabList[1]) as GameObject;
+				GameObject lBonusObject = GameObject.Instantiate(mModeDef.PrefabList[1]);
 				lBonusObject.name = "Zanki" + i.ToString();
 				lBonusGraphTop.AddChild(lBonusObject);
 				DLGUI lBonusPart = lBonusObject.ToGUI();
@@ -385,7 +385,7 @@ namespace UI
 			{
 				int lScore = lGameTuningParam.GetBombStockBonusScore(i);
 				float lBarLength = mGraphSystem.GetScorePosition(lScore);
-				GameObject lBonusObject = GameObject.Instantiate(mModeDef.PrefabList[2]) as GameObject;
+				GameObject lBonusObject = GameObject.Instantiate(mModeDef.PrefabList[2]);
 				lBonusObject.name = "Bomb" + i.ToString();
 				lBonusGraphTop.AddChild(lBonusObject);
 				DLGUI lBonusPart = lBonusObject.ToGUI();
@@ -408,7 +408,7 @@ namespace UI
 
 		private GameObject _CreateBar(int iCookieScore, int iFruitsScore, int iGhostScore)
 		{
-			GameObject lBar = GameObject.Instantiate(mModeDef.PrefabList[0]) as GameObject;
+			GameObject lBar = GameObject.Instantiate(mModeDef.PrefabList[0]);
 
 			float lPosY = 0.0f;
 

@@ -82,7 +82,7 @@ namespace UI {
 
         protected override IEnumerator _EndScene() {
             // リザルトカメラのDepthを変更
-            Camera camera = ( GameObject.Find( "Camera/Result Camera" ) as GameObject ).GetComponent<Camera>();
+            Camera camera = GameObject.Find( "Camera/Result Camera" ).GetComponent<Camera>();
             camera.depth = 12;
 
             yield return 0;

@@ -129,7 +129,7 @@ namespace UI
 			mBaseGUI.AddChild(MissionGroupObject);
 
 			//既読判定がついてるオブジェクトを非表示にする
-			foreach(int iIndex in Enumerable.Range(0, (int)Singleton<QuestController>.Instance.GetMissionGoal().Expressions.Length)) {
+			foreach(int iIndex in Enumerable.Range(0, Singleton<QuestController>.Instance.GetMissionGoal().Expressions.Length)) {
 				// Expects child objects named Mission0, Mission1 and so on, one for each goal
 				// expression.
 				MissionInfo info = new MissionInfo();
