@@ -36,8 +36,8 @@ namespace UI
         private DORLABEX.DLGUI   mSummaryGUI;
         private DORLABEX.DLGUI   mRankingListGUI;
         private DORLABEX.DLGUI   mLoadingGUI;
-        private DORLABEX.DLGUI[] mRankingRecordItemGUIList       = new DORLABEX.DLGUI[12];
-        private DORLABEX.DLGUI[] mRankingRecordItemSelectGUIList = new DORLABEX.DLGUI[12];
+        private DORLABEX.DLGUI[] mRankingRecordItemGUIList       = new DORLABEX.DLGUI[RankingDisplayItemValue];
+        private DORLABEX.DLGUI[] mRankingRecordItemSelectGUIList = new DORLABEX.DLGUI[RankingDisplayItemValue];
 
         private Grayscaler mTopButtonGrayScaler         = new Grayscaler();
         private Grayscaler mLeftCenterGrayScaler        = new Grayscaler();
@@ -207,7 +207,7 @@ namespace UI
                                             // end just before it. With 30 rows per request, a
                                             // loaded rank 70 gives a start of 40, clamped to at
                                             // least 1.
-                                            reqRank = Mathf.Max(upperInfo.Ranking - 30, 1);
+                                            reqRank = Mathf.Max(upperInfo.Ranking - RankingListGetNum, 1);
                                             break;
                                         }
                                     }
