@@ -666,8 +666,8 @@ public class GamePlayInfo
 
                 // The power-up timer is converted with the frame rate before it is passed to the
                 // score notice.
-                int powerupFrame = (int)(_powerUpTimer.GetTime() / GlobalTimer.GetFramePerSec());
-                ScoreMng.NotifyEndPowerup(powerupFrame);
+                int remainTimeSec = (int)(_powerUpTimer.GetTime() / GlobalTimer.GetFramePerSec());
+                ScoreMng.NotifyEndPowerup(remainTimeSec);
             }
         }
 
