@@ -126,9 +126,9 @@ public class HiScoreDisplay : IngameGUIDisplay
                 {
                     // BestRecord is read as frames at 60 per second: 7530 frames gives 125
                     // seconds, shown as 02:05.50.
-                    int fiveTime = bestTime / 60;
+                    int bestTimeSec = bestTime / 60;
                     // The fraction turns the leftover frames into hundredths, 30 frames giving 50.
-                    _numText.text = (fiveTime / 60).ToString("D2") + ":" + (fiveTime % 60).ToString("D2") + "." + (((int)(bestTime % 60 / 60.0f * 100)).ToString("D2"));
+                    _numText.text = (bestTimeSec / 60).ToString("D2") + ":" + (bestTimeSec % 60).ToString("D2") + "." + (((int)(bestTime % 60 / 60.0f * 100)).ToString("D2"));
                     _beforeBestRecord = bestTime;
                 }
 
