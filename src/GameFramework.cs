@@ -3273,7 +3273,7 @@ public class GameFramework : GameFrameworkBase
                 //デモスキップをしても、デモスキップ用の制御を行うために必要
                 if (cource.IsSkipBossDemo(false))
                 {
-                    BossCharacter chr = CreateBoss();
+                    CreateBoss();
                 }
             }
 

@@ -1644,9 +1644,7 @@ public class GamePlayInfo
      */
     public string GetLogString()
     {
-        string strTemp = string.Empty;
-
-        return strTemp;
+        return string.Empty;
     }
 
     /**

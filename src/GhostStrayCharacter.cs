@@ -504,8 +504,6 @@ public class GhostStrayCharacter : GhostCharacterBase {
     }
 
     public float GetSpeed(float speed) {
-    	float hyouteki = 0.0f;
-
         PacmanCharacter pac = Pacman;
         if(pac == null) {
             return speed;
@@ -529,7 +527,6 @@ public class GhostStrayCharacter : GhostCharacterBase {
             // ち異食モード時、パックマンの後ろにゴーストが居る場合は、先行しているパックマンの影響でスピードを増やす.
             int distance = mapObj.GetRoadDistance(mapObj.GetBlockPos(Pos), mapObj.GetBlockPos(pac.Pos), (int)(Tuning._maxTrainFollowDistance + 0.5f), CurrDir);
                 if(distance != -1 && distance < (int)(Tuning._ijikeTrainFollowDistance + 0.5f)) {
-                hyouteki = speed;
                 speed *= Tuning._ijikeTrainFollowSpeedMultiple;
             }
         }

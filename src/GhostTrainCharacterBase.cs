@@ -428,7 +428,6 @@ public abstract class GhostTrainCharacterBase : GhostCharacterBase
 	protected override bool TurnCheckHitSelf( Vector3 pos, Direction.DIR dir )
 	{
 		UpdateCacheRangeGhost();
-		Vector3 posOffset = Direction.GetOffsetPos( pos, dir, GetOffsetMargin() );
 
 		int cnt = _cacheRangGhosts._ghosts.Count;
 		for( int i = 0; i < cnt; ++i ) {

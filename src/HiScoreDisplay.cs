@@ -10,7 +10,6 @@ public class HiScoreDisplay : IngameGUIDisplay
 {
     public HiScoreDisplay(MonoBehaviour mono, Canvas canvas, DisplayGame.Controll controll, DisplayGame.UIType uiType, Sprite[] rankSprites) : base(mono, canvas, controll)
     {
-        Font pacsterFont = Singleton<FontManager>.Instance.GetFont(FontList.PACSTER_t);
         Font scoreHiScoreTextFont = Singleton<FontManager>.Instance.GetFont(FontList.PACSTER_t_30);
         Font scoreNumTextFont = Singleton<FontManager>.Instance.GetFont(FontList.PACSTER_t_60);
 

@@ -185,7 +185,6 @@ public class MapFramework : GameFrameworkBase
         int mapNum = courceMapParam.GetMapNum();
         for (int index = 0; index < mapNum; index++)
         {
-            GameTuningParamMap mapParam = courceMapParam.paramMapTable[index];
             CreateMap();
         }
 

@@ -891,7 +891,6 @@ public class MapModel : MonoBehaviour
 		{
 			//周辺チェック用
 			MapItem[,] surround = new MapItem[3, 3];
-			MapItem[,] during = new MapItem[3, 3];		//コピアン用
 
 			//設定読込
 			MapBlockInfo[] buffer = m_Parent.Setting.m_BlockBuffer;

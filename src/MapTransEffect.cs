@@ -192,7 +192,6 @@ public class MapTransEffect {
         GameTuningParam tuningParam = GetGameTuningParam();
 
         // xy方向取得
-        float dirX = Direction.GetDirX(dir);
         float dirY = Direction.GetDirY(dir);
 
         _cameraVibWait = 1;
@@ -233,14 +232,10 @@ public class MapTransEffect {
     /// <param name="level">レベル</param>
     private void StartSameMapTransVibration(Direction.DIR dir, int level, float animTime)
     {
-        // 必要ロジック取得
-        GameTuningParam tuningParam = GetGameTuningParam();
-
         // 演出パラメータ取得
         var Param = SingletonMonoBehaviour<Framework>.Instance.GetAnimationSettingParam();
 
         // xy方向取得
-        float dirX = Direction.GetDirX(dir);
         float dirY = Direction.GetDirY(dir);
 
         {
