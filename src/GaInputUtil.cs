@@ -32,7 +32,7 @@ public static class GaInputUtil
     /// <returns></returns>
     private static int GaConvertBit(int src, int shift)
     {
-        return (int)(src << shift);
+        return src << shift;
     }
 
     /// <summary>

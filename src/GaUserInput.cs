@@ -321,7 +321,7 @@ public class GaUserInput<Tfunclabel>
         GaUIControllerInfo info = this._aControllerInfo[controller];
 
         // Bits accumulate, and only ClearFunctionMap or Init removes them.
-        info._aCombinationFirstKey[funcNo] |= (uint)btnBit;
+        info._aCombinationFirstKey[funcNo] |= btnBit;
     }
 
     /// 押されたら無効になるキーの追加
@@ -329,7 +329,7 @@ public class GaUserInput<Tfunclabel>
     {
         GaUIControllerInfo info = this._aControllerInfo[controller];
 
-        info._aCombinationExecludeKey[funcNo] |= (uint)btnBit;
+        info._aCombinationExecludeKey[funcNo] |= btnBit;
     }
 
     /// コントローラー情報を取得

@@ -189,8 +189,8 @@ public class GaVController
 			return false;
 		}
 
-		m0p = (float)_motor0Power;
-		m1p = (float)_motor1Power;
+		m0p = _motor0Power;
+		m1p = _motor1Power;
 		return true;
 	}
 

@@ -342,7 +342,7 @@ public class GlobalTimer : Singleton<GlobalTimer>
         _secPerTick = 1.0 / (double)SystemTimer.GetCountsPerSecond();// 1Tickあたりの秒数
         // Starting point for the first delta, so the first Update measures from Init, not from
         // tick zero.
-        _systemTime = (long)SystemTimer.GetCount();     // 前回のTick値
+        _systemTime = SystemTimer.GetCount();     // 前回のTick値
         _deltaTimeDouble = 0;						    // 最終計測からの経過時間を秒で（double値）
         _deltaTimeFloat = 0;							// 最終計測からの経過時間を秒で（float値）
 
@@ -372,7 +372,7 @@ public class GlobalTimer : Singleton<GlobalTimer>
     /// <returns></returns>
     public void Update()
     {
-        long now = (long)SystemTimer.GetCount();
+        long now = SystemTimer.GetCount();
         long delta = now - _systemTime;						// デルタタイムをTick値で
         _deltaTimeDouble = _secPerTick * delta;				// デルタタイム取得
         _deltaTimeFloat = (float)_deltaTimeDouble;			// デルタタイム取得

@@ -135,7 +135,7 @@ public class HiScoreDisplay : IngameGUIDisplay
 
             case DisplayGame.UIType.TimeAttackByScore:
 
-                int scoreQuota = (int)_controll.ScoreQuota;
+                int scoreQuota = _controll.ScoreQuota;
                 if (scoreQuota != _beforeBestRecord)
                 {
                     _numText.text = SingletonMonoBehaviour<MultiLanguageTextManager>.Instance.GetSeparatedNumber(scoreQuota);

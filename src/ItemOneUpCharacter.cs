@@ -28,7 +28,7 @@ public class ItemOneUpCharacter : ItemCharacterBase
 	{
 		var modelBase = Singleton<CharacterModelManager>.Instance.Register<PacmanModel>(_objId, 
 				PCE2.CharacterModel.ModelList.Pacman, this, 0, 0);
-		_model = modelBase as PacmanModel;
+		_model = modelBase;
 
 		// Switching to 3D and then straight to 2D leaves the model in 2D mode; the 3D call only
 		// runs the switch once.

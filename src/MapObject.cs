@@ -661,7 +661,7 @@ public class MapObject : GameObjectBase
                 // Only PASS and PASS_GHOST blocks join the groups used for bonus spawn spots.
                 if (mapblockparam._elemMap == PCE2.MapData.MapItem.PASS || mapblockparam._elemMap == PCE2.MapData.MapItem.PASS_GHOST)
                 {
-                    List<MapBlockParam> group = _MapBlockParamPassGroup[(int)(y / divMapH), (int)(x / divMapW)];
+                    List<MapBlockParam> group = _MapBlockParamPassGroup[y / divMapH, x / divMapW];
                     group.Add(mapblockparam);
                 }
             }
@@ -1005,7 +1005,7 @@ public class MapObject : GameObjectBase
             {
                 if (IsAppearFruit())
                 {
-                    param._elemChara = (PCE2.MapData.MapCharacter)((IsShowSpPowerCookieMap()) ? MapCharacter.POW : MapCharacter.FRUIT);
+                    param._elemChara = (IsShowSpPowerCookieMap()) ? MapCharacter.POW : MapCharacter.FRUIT;
                     param.ShowItem();
                     _fruitAppearState = FruitAppearState.WAIT_FRUIT_EAT;
 
