@@ -697,7 +697,7 @@ public class GaUserInput<Tfunclabel>
 	}
 
 	/// 現在の入力値を格納する
-	public void UpdateKeyData(float timeSec = 0.0166666675f)
+	public void UpdateKeyData(float timeSec = DEFAULT_1FRAME_TIME)
 	{
 		ClearAnalog();	// アナログは事前に消さないとダメ
 		ClearDigital();	// アナログを格納してから処理する必要がある（入力が一瞬消えるため）
