@@ -198,7 +198,7 @@ public class Framework : SingletonMonoBehaviour<Framework>
 
 		// _characterHolder must be assigned in the inspector; Instantiate of null throws and stops
 		// the rest of Awake.
-		GameObject characterHolder = Instantiate( _characterHolder ) as GameObject;
+		GameObject characterHolder = Instantiate( _characterHolder );
 		// Restores the prefab name so lookups by name still find the instance.
 		characterHolder.name = _characterHolder.name;//インスタンスの名前が(Clone)になるので、名前を元に戻す
 

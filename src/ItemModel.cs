@@ -167,7 +167,7 @@ public class ItemModel : CharacterModelBase
 	/// </summary>
 	public void SetPCookie()
 	{
-		GameObject obj = GameObject.Instantiate(Singleton<CharacterModelManager>.Instance.GetPCookie()) as GameObject;
+		GameObject obj = GameObject.Instantiate(Singleton<CharacterModelManager>.Instance.GetPCookie());
 		obj.transform.eulerAngles = m_Data.m_Pivot.transform.eulerAngles;
 		// The parent is set after the world rotation, so the item keeps the pivot's orientation
 		// and then is centred on it.
@@ -184,7 +184,7 @@ public class ItemModel : CharacterModelBase
 		GameObject obj = GameObject.Instantiate
 			(
 				Singleton<CharacterModelManager>.Instance.GetFruits((int)iFruits)
-			) as GameObject;
+			);
 		obj.transform.eulerAngles = m_Data.m_Pivot.transform.eulerAngles;
 		obj.transform.parent      = m_Data.m_Pivot.transform;
 		obj.transform.localPosition = Vector3.zero;

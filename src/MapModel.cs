@@ -440,7 +440,7 @@ public class MapModel : MonoBehaviour
 	{
 		// The pattern value is used directly as an index into the damage effect list.
 		GameObject floorEffectObject = Singleton<MapModelManager>.Instance.GetDmgFxList()[(int)iPattern];
-		GameObject go = Instantiate(floorEffectObject) as GameObject;
+		GameObject go = Instantiate(floorEffectObject);
 		go.transform.parent = ModelRoot.m_Other.transform;
 		go.transform.localRotation = Quaternion.identity;
 		go.layer = LayerMask.NameToLayer("Maze");
@@ -462,7 +462,7 @@ public class MapModel : MonoBehaviour
 		{
 			//ポジション読込
 			Vector2 item = blockList[UnityEngine.Random.Range(0, blockList.Length - 1)];
-			var hikari = Instantiate(hikariPrefab) as GameObject;
+			var hikari = Instantiate(hikariPrefab);
 			hikari.transform.parent = ModelRoot.m_Other.transform;
 			hikari.transform.localPosition = new Vector3(item.x, item.y, 0f);
 			hikari.layer = LayerMask.NameToLayer("Maze");
@@ -510,7 +510,7 @@ public class MapModel : MonoBehaviour
 		for (int i = 0; i < blockList.Length; i++)
 		{
 			//ポジション読込
-			var hikari = Instantiate(hikariPrefab) as GameObject;
+			var hikari = Instantiate(hikariPrefab);
 			// Unlike the damage glow, these are parented to the maze root, so they follow the maze
 			// transform directly.
 			hikari.transform.parent = m_Map.transform;

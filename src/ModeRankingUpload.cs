@@ -58,7 +58,7 @@ public class ModeRankingUpload : UI.ModeDLBase {
 		}
 
 		if(ModeManager.Instance.LoadingIcon != null) {
-			_waitingIcon = (UI.LoadingIcon)UnityEngine.Object.Instantiate(ModeManager.Instance.LoadingIcon);
+			_waitingIcon = UnityEngine.Object.Instantiate(ModeManager.Instance.LoadingIcon);
 			_waitingIcon.Initialize();
 			_waitingIcon.transform.SetParent(CanvasManager.Instance.FindCanvas(PCE2Canvas.CanvasType.UI).transform,false);
 		}

@@ -111,7 +111,7 @@ public class ModeSaveData : ModeDLBase
 
         if (SingletonMonoBehaviour<ModeManager>.Instance.SavingIcon != null)
         {
-            _savingIcon = (LoadingIcon)GameObject.Instantiate(SingletonMonoBehaviour<ModeManager>.Instance.SavingIcon);
+            _savingIcon = GameObject.Instantiate(SingletonMonoBehaviour<ModeManager>.Instance.SavingIcon);
             _savingIcon.Initialize();
             _savingIcon.transform.SetParent(SingletonMonoBehaviour<CanvasManager>.Instance.FindCanvas(PCE2Canvas.CanvasType.UI).transform, false);
         }

@@ -1559,7 +1559,7 @@ public class MultiLanguageTextManager : SingletonMonoBehaviour<MultiLanguageText
         continue;
       }
 
-      Image img = GameObject.Instantiate(extFontPrefab) as Image;
+      Image img = GameObject.Instantiate(extFontPrefab);
       img.transform.SetParent(textUI.transform, false);
 
       img.sprite = sprite;

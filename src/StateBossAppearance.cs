@@ -549,7 +549,7 @@ public class StateBossAppearance : StateBossBase
 	{
 		// The first _BossAppearBossCombineExpansionWaitTime frames give a negative time, which
 		// clamps to 0, so the boss holds at full distance.
-		int animationTime = _modeCnt.GetTime() - ((int)AnimSetting._BossAppearBossCombineExpansionWaitTime);
+		int animationTime = _modeCnt.GetTime() - AnimSetting._BossAppearBossCombineExpansionWaitTime;
 		float scale = Mathf.Clamp01((float)animationTime / (float)_animationTime);
 		// The curve output scales the Z distance, so a curve ending at 0 places the boss at Z = 0.
 		CharaObj.PosZ = _appearDistance * _animationCurve.Evaluate(scale);

@@ -123,7 +123,7 @@ namespace UI
                 // デフォルトのラインの数値はなし
                 if (i == 0)
                 {
-                    obj.FindObject("Line").ToGUI().SetAlpha((float)0f);
+                    obj.FindObject("Line").ToGUI().SetAlpha(0f);
                 }
 
                 groupGUI.AddChild(obj);
