@@ -897,7 +897,6 @@ public class MapObject : GameObjectBase
 
                 if (GetBlockParam(spacePos).CheckAttr(checkAttr)) 
                 { 
-                    i = 100;
                     return true;
                 }
             }

@@ -922,7 +922,6 @@ public class StateGamePlaying : StateGameBase
 		AnimationSettingParam animSettingParam = SingletonMonoBehaviour<Framework>.Instance.GetAnimationSettingParam();
 		MapFramework mf = GameFramework.Instance.GetMapFramework();
 		GameFramework.ChangeMapFlag flag = mf.GetMapChangeFlag();
-		int mapNum = mf.GetMapObjectNum();
 		int prevJunpDiff = GameFramework.Instance.GetRequestedChangeMapDiff();
 		int mapIndex = mf.GetMapIndex();
 		int prevMapIndex = mapIndex - prevJunpDiff;

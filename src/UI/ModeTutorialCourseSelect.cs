@@ -45,9 +45,6 @@ namespace UI
 		{
 			base._RefreshSelect();
 
-			int	select_index	= mCourseSelectSystem.SelectCourseIndex;
-			int	select_max		= mCourseSelectSystem.GetCourseVal();
-
 			// The connector toward the previous area hides on the first area, the one toward the
 			// next hides on the last.
 			bool	front_line_f	= ( mCourseSelectSystem.SelectAreaIndex == 0 );

@@ -701,8 +701,6 @@ namespace UI
                 iSelectIndex + 2
             };
 
-            GameTuningParam game_tuning_param = SingletonMonoBehaviour<Framework>.Instance.GetGameTuningParam();
-
             foreach (int index in Enumerable.Range(0, select_info_index_array.Length))
             {
                 DLGUI item = mWindowGUIList[index];

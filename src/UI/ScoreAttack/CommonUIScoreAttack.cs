@@ -427,7 +427,6 @@ namespace UI.ScoreAttack
             int count = 1;
             string newText = SingletonMonoBehaviour<MultiLanguageTextManager>.Instance.GetText("SCATK_CS_NewLabel");
 
-            var gm_rec = Singleton<QuestController>.Instance.GetGameRecords();
             foreach(int i in Enumerable.Range(0, 4))
             {
                 foreach(int k in Enumerable.Range(0, 10))
