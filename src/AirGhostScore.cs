@@ -21,7 +21,7 @@ public class AirGhostScore : MonoBehaviour {
 
     /// <summary>
     /// One Slide adds 30 frames of extra push; each update spends ceil(counter / 30) of them, so
-    /// one pending slide is used in a single frame, 60 in two steps of 2.
+    /// one pending slide lasts 30 updates and a larger backlog drains faster.
     /// </summary>
     private static readonly int _maxAddZFrameCount = 30;    //インスタンスが移動する横移動の最大フレーム
     private static readonly float _highestPositionZ = 20;       //頂点に位置する地点

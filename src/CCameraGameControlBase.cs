@@ -397,9 +397,10 @@ public class CCameraGameControlBase : CCamera
 
                     break;
                 }
-            // Uses each character's flight end point lifted by its fly height, not its current
-            // position, so the camera aims where the flight lands. If neither Pacman nor any ghost
-            // is in a matching state, cnt stays 0 and the division gives non-finite components.
+            // Uses each ghost's flight end point, not its current position, and Pacman's current
+            // position, each lifted by its fly height, so the camera aims where the flight lands.
+            // If neither Pacman nor any ghost is in a matching state, cnt stays 0 and the division
+            // gives non-finite components.
             case CameraData.LookAtType.INIT_TARGET_POS:
                 {
                     int cnt = 0;

@@ -36,7 +36,7 @@ public class CameraData : ICloneable
         AVERAGE_POS         ,   ///< パックマンとゴースト全員の平均位置
         AVERAGE_GHOSTS_POS  ,   ///< ゴースト全員の平均位置
         INIT_TARGET_POS     ,   ///< 初回に狙った状態での注視点目標地点への位置
-        GHOST_LEADER        ,   ///< ターゲットになっているボスの位置
+        GHOST_LEADER        ,   ///< 最初に見つかったゴーストリーダーの位置
         BOSS                ,   ///< ターゲットになっているボス位置
         PAC_AND_BOSS        ,   ///< パックマンとボスの平均位置
     }

@@ -229,8 +229,6 @@ public class Framework : SingletonMonoBehaviour<Framework>
 		CanvasManager cm = SingletonMonoBehaviour<CanvasManager>.Instance;
         {
 	        GameObject go = new GameObject("PlatformManager");
-	        // Stored in a static so GetSystemEvent can reach the platform bridge without a
-	        // Framework reference.
 	        platformManageObject = go.AddComponent<GaltaRio.PlatformManageObject>();
 
 		}

@@ -203,9 +203,8 @@ public class GameFramework : GameFrameworkBase
                 continue;
             }
 
-            // A ghost already leaving the nest always wins over one still waiting. Among waiting
-            // ghosts, the higher nest count wins, and a frightened one replaces the current pick
-            // whatever its count.
+            // A ghost leaving the nest replaces any pick so far. A later ghost with a higher nest
+            // count, or a frightened one whatever its count, can still replace it.
             if (retGhost == null || 
                 ghost.CurrState == GhostState.kNestExit)
             {
@@ -3686,8 +3685,8 @@ public class GameFramework : GameFrameworkBase
             _isDemoPlayEnd = true;
         }
 
-		// Once set, DemoPlayEnd is sent every frame the phase function runs, because of the early
-		// return above until the flag... it is checked there, so it is sent only once.
+		// The early return above skips this once _isDemoPlayEnd is set, so DemoPlayEnd is sent
+		// only once.
 		if (_isDemoPlayEnd)
 		{
             ModeManager.SEventParam evtParam = new ModeManager.SEventParam();

@@ -563,7 +563,7 @@ public class GameRecords {
                     if (saParam != null) {
                         var rank = cParam.GetScoreAttackRank((int) saParam.Score);
                         if (rank != PlayRank.None) {
-                            // Rank index 0 gives 5 stars and index 4 or more gives 0, clamped to
+                            // Rank index 0 gives 5 stars and index 5 or more gives 0, clamped to
                             // the range 0 to 5.
                             var starWCourse = Mathf.Clamp(6 - (int)rank - 1, 0, 5);
                             starNum += starWCourse;

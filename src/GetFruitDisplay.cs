@@ -242,8 +242,8 @@ public class GetFruitDisplay : IngameGUIDisplay {
 		// the slide ends, it is included too, and every earlier grid is placed one
 		// _moveGroupMoment step further back per newer grid.
 		for( int i = _fruitsGridLayoutGroupList.Count - 1 + ( _isSlideGroup ? 1 : 0 ), j = 0; j < i; j++ ) {
-			// While _moveGroupCounter is above zero, an extra offset eases from a full step
-			// (counter 20) down to zero. With the counter at 10 this is (-5, 5, 0).
+			// While _moveGroupCounter is above zero, an extra offset grows from zero (counter 20)
+			// toward a full step as the counter falls. With the counter at 10 this is (-5, 5, 0).
 			_fruitsGridLayoutGroupList[ j ].GetComponent< RectTransform >().anchoredPosition3D = _prefabRectTransform.anchoredPosition3D + _moveGroupMoment * ( i - j - 1 ) + ( _moveGroupCounter > 0 ? Vector3.Lerp( _moveGroupMoment, Vector3.zero, ( float )_moveGroupCounter / ( float )_maxMoveGroupCount ) : Vector3.zero );
 		}
 		if( _moveGroupCounter > 0 ) {

@@ -472,7 +472,7 @@ public abstract class GhostCharacterBase : CharacterObject
 	}
 	public void TurnReverse()
 	{
-		// 目なら即反転
+		// 目でなければ即反転
 		if(!IsEye()){
 			_currDir = Direction.ReverseDirection(_currDir);
 			ResetLastTurnInfo();

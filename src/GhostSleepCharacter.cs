@@ -234,7 +234,7 @@ public class GhostSleepCharacter : GhostCharacterBase
                 {
                     if (_spotLightGenId.HasValue)
                     {
-                        // After map moves the spotlight's transform is refreshed from its pivot.
+                        // After a map move the spotlight is detached from its pivot and stays put.
                         Singleton<EffectGenerator>.Instance.FixTranfrom(_spotLightGenId.Value);
                     }
                 }

@@ -299,7 +299,7 @@ public abstract class GhostTrainCharacterBase : GhostCharacterBase
 				// 現在位置とターゲット位置がそれぞれ2マス未満の位置の場合
 				// 雑にターゲット位置と進む方向が近いやつを選ぶ
 				else {
-					// 現在位置とターゲットとの距離を比較して遠い位置を取る
+					// 現在位置とターゲットとの距離を比較して近い位置を取る
 					float maxDist = float.MaxValue;
 					for( int i = 0; i < dirs.Count; ++i ) {
 						Direction.DIR  d = dirs[i];

@@ -87,7 +87,7 @@ public class MapTransEffect {
     /// <param name="dir">爆弾方向</param>
     /// <param name="level">レベル(0～7)</param>
     /// <param name="vibType">マップ揺れの種類</param>
-    /// <param name="animTime">エフェクト時間[秒]。 0だとエフェクトを演出なしの通常の揺れになる</param>
+    /// <param name="animTime">エフェクト時間[frame]。 0だとエフェクトを演出なしの通常の揺れになる</param>
     public void StartVibration(Direction.DIR dir, int level, VibType vibType, float animTime)
     {
         // 演出時間を保持

@@ -34,7 +34,7 @@ public class ModeAging : global::UI.ModeDLBase
 	private string _startDateTimeStr = string.Empty;
 
 	/// <summary>
-	/// Indexed by SystemInputLabel; sized to LABEL_NUM so every label has a slot.
+	/// Indexed by SystemInputLabel; sized to SYSTEM_INPUT_LABEL_NUM so every label has a slot.
 	/// </summary>
 	private bool[] _input;
 	private bool[] _inputGame;

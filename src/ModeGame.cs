@@ -621,7 +621,7 @@ public class ModeGame : ModeBase {
 		/// <summary>
 		/// Handled values are 0 (READY GO), 1 (course select) and 2 (restart from setting).
 		/// </summary>
-		RESTART_GAME,		// リザルトからゲーム再開.値: 0 なら コース初めから.  1 なら 自機選択から.
+		RESTART_GAME,		// リザルトからゲーム再開.値: 0 なら コース初めから.  1 なら コース選択から.
 		RESULT_END,			// リザルト画面終了.
 		DEMO_PLAY_END,		// デモ再生終了.
 		SIGNED_OUT,			// サインアウトした通知.

@@ -73,7 +73,7 @@ public class MoveOtherMapData
 	public AnimationCurve _otherStageFadeoutAnimCurve;
 
 	/// <summary>
-	/// 　大面更新フェードアウトアニメーション秒数
+	/// 　大面更新フェードアウトアニメーションフレーム数
 	/// </summary>
 	[Tag(tagName = "Default", Comment = "大面更時のフェードアウト時間")]
 	public float _otherStageFadeoutAnimTime;
@@ -85,7 +85,7 @@ public class MoveOtherMapData
 	public AnimationCurve _otherStageFadeinAnimCurve;
 
 	/// <summary>
-	/// 　大面更新フェードインアニメーション秒数
+	/// 　大面更新フェードインアニメーションフレーム数
 	/// </summary>
 	[Tag(tagName = "Default", Comment = "大面更時のフェードイン時間")]
 	public float _otherStageFadeinAnimTime;

@@ -245,7 +245,7 @@ public class NotifyDisplay : IngameGUIDisplay
         if (_retryBlinkCounter >= 0)
         {
             // With _blinkInterval 2 the colour changes every 2 frames: counter 20 and 21 give
-            // white, 18 and 19 grey, and so on. Frame 0 is forced white so the text always ends
+            // grey, 18 and 19 white, and so on. Frame 0 is forced white so the text always ends
             // white.
             _retryText.color = _retryBlinkCounter == 0 || (_retryBlinkCounter / _blinkInterval % 2 != 0) ? Color.white : Color.grey;
             // The counter runs down to -1 and then stops, so one call to NotifyInGameRetry blinks

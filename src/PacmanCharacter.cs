@@ -1813,8 +1813,8 @@ public class PacmanCharacter : PacmanCharacterBase
 			// エフェクト処理
 			//---------------------
 			int effectTypeOthers = 2;
-			// Alternates the effect between types 2 and 4. Type 4 is used unless the previous eat
-			// effect was already 2 or 4.
+			// Type 4 is used unless the previous eat effect was already 2 or 4; then type 2 is
+			// used.
 			if( _lastEatGhostEffectType != effectTypeOthers && _lastEatGhostEffectType != 4  )
 			{
 				effectTypeOthers = 4;

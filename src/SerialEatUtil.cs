@@ -854,8 +854,8 @@ public class SerialEatUtil {
         _distance = 0.0f;
         MapFramework mapFramework = GameFramework.Instance.GetMapFramework();
         MapObject mapObject = mapFramework.GetMapObject(mapFramework.GetMapIndex());
-        // Half a map block in each axis is the jump size above which a step between ghosts counts
-        // as a screen wrap.
+        // Half the map's width and height, in blocks, is the jump size above which a step between
+        // ghosts counts as a screen wrap.
         float warpWidth = mapObject.GetMapBlockWidth() * 0.5f;
         float warpHeigth = mapObject.GetMapBlockHeight() * 0.5f;
 

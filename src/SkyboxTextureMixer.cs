@@ -517,7 +517,7 @@ public class SkyboxTextureMixer : SkyboxController
             }
             else
             {
-                // MaxNextMovieCount を弾数にした物が 1f になる。そのため加算分は 1/60f
+                // _inGameNextMovieCount を弾数にした物が 1f になる。そのため加算分は 1/60f
                 _textureRatio += 1f / _inGameNextMovieCount;
                 float fov = _maxFieldOfView - _defaultFieldOfView;
                 // f(x) = -fov * x^2 / 3600 + fov
@@ -584,7 +584,7 @@ public class SkyboxTextureMixer : SkyboxController
             }
             else
             {
-                // MaxNextMovieCount を弾数にした物が 1f になる。そのため加算分は 1/9f
+                // _outGameNextMovieCount を弾数にした物が 1f になる。そのため加算分は 1/9f
                 _textureRatio += 1f / _outGameNextMovieCount;
             }
 

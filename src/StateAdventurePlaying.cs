@@ -85,7 +85,7 @@ public class StateAdventurePlaying : StateGamePlaying
                 // 残機数がなくなっていない状態なら時間切れ
                 if (Singleton<Property>.Instance.GameSetting.Rule == Property.GameSettingParam.GameRule.BOSS)
                 {
-                    // ボス出現演出中は処理しないようにする
+                    // ボス退場演出中は処理しないようにする
                     if (_gameFramework.HasNotify(GameFramework.NotifyLabel.BOSS_EXIT_START) == false)
                     {
                         // 制限時間が尽きる扱いと同じ破壊されて残機がなくなる扱いにする

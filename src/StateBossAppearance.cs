@@ -102,8 +102,8 @@ public class StateBossAppearance : StateBossBase
 		}
 
 
-		// The counter advances after the sub-state update, so each On* handler's Reset makes the
-		// next update read time 0.
+		// The counter advances after the sub-state update, so an On* handler called from an
+		// Update* method resets it before this advance and the next update reads time 1.
 		this._modeCnt.Update(1);
 	}
 

@@ -210,8 +210,8 @@ public class StateGhostEscapeTrain : StateGhostBase
 		
 		CharaObj.PosX = _appearBeginPos.x + changeX * time;
 		CharaObj.PosY = _appearBeginPos.y + changeY * time;
-		// The Z sign is flipped compared with the other animations, so a positive _appearHeight
-		// places the ghost below the plane.
+		// Z is negated as in the other hop animations, so a positive _appearHeight lifts the
+		// ghost toward negative Z.
 		CharaObj.PosZ = -( _appearBeginPos.z + changeZ * curveValue );
 		return false;
 	}

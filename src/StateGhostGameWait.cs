@@ -89,7 +89,7 @@ public class StateGhostGameWait : StateGhostBase
 			CharaObj.PosZ = _defPosZ;
 		}
 
-		// The counter only advances while waiting; leaving play also hands train characters to the
+		// The counter only advances while waiting; once play starts, train characters go to the
 		// nest loop instead of the normal state.
 		if( GameFw.IsPlaying() )
 		{

@@ -79,8 +79,8 @@ public class StateGhostReturnNestFly : StateGhostBase
 		CharaObj.PosX = _beginPos.x + width * flyRate;
 		float dx = 15f;
 		float width2 = Mathf.Abs(width) / dx;
-		// Parabolic Y bulge: it equals dx (15) at the ends and 15 − dx·Abs(width)/4 at mid-flight,
-		// so the arc bends in Y as well.
+		// Parabolic Y bulge: it is 0 at both ends and rises to dx (15) at mid-flight, whatever the
+		// width, so the arc bends in Y as well.
 		float t2 = Mathf.Abs(width / width2) + ((width < 0f) ? 1f : -1f) * width * (0.5f - flyRate) * (width * (0.5f - flyRate)) / (width2 * width / 4f);
 		CharaObj.PosY = _beginPos.y + height * flyRate + t2;
 

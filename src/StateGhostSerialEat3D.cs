@@ -46,8 +46,8 @@ public class StateGhostSerialEat3D : StateGhostBase
 	// 更新処理
 	public override void Update()
 	{
-		// Models switch to 3D staggered by train index, one more ghost every 3 ticks by integer
-		// division.
+		// Models switch to 3D staggered by train index, three more ghosts each tick (train index
+		// / 3, by integer division).
 		if (!_isChangeModel && _modeCnt.GetTime() >= CharaObj.GetTrainIndex() / 3)
 		{
 			CharaObj.SetModelMode3D();

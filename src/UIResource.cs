@@ -524,7 +524,7 @@ public class UIResource : Singleton<UIResource> {
         break;
     }
 
-    // "000" pads to at least three digits; every mapped code is already three digits.
+    // "000" pads to three digits, so Empty (51) gives "051".
     _retStr.Append(((Int32)unicode).ToString("000")).Append(";");
   }
 

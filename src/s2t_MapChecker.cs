@@ -95,7 +95,6 @@ public class s2t_MapChecker : MonoBehaviour
 		// スキンチェンジ検知.
 		if(m_IsChangeSkin && !m_IsUnloading && !m_IsLoaded)
 		{
-			// This is requested on every frame until loading completes, not only once.
 			Singleton<MapModelManager>.Instance.LoadMapSkin(m_CurrentSkin);
 		}
 

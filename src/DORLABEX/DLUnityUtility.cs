@@ -195,7 +195,7 @@ namespace DORLABEX
 
 			Vector2 pos = iInitPosition;
 
-			// Throws if iCloneVal is 0 or less, because BulkCloneGameObject returns null then.
+			// With iCloneVal 0 the loop does not run over the null list; a negative one throws.
 			foreach (int index in Enumerable.Range(0, iCloneVal))
 			{
 				// 位置を決めて次の座標に配置する

@@ -445,7 +445,7 @@ namespace UI
 				if ( set_flg )
 				{
 					// Areas are laid out in table order until one ends the chain: an even area
-					// always stops it, an odd area only when its boss is unlocked.
+					// always stops it, an odd area only while its boss is still locked.
 					break;
 				}
 			}

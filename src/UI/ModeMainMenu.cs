@@ -313,7 +313,7 @@ namespace UI
 					func_list[iIndex]();
 				}
 
-				// The first mode that is both earned and already unlocked becomes the starting
+				// The first mode that is earned but not yet shown as unlocked becomes the starting
 				// selection. mode_index maps the two entries here to menu indices 0 and 2, not to
 				// their own panel indices 1 and 2.
 				if (!mLockFlgList[iIndex] && !unlock_flag_list[iIndex] && !unlockflg)

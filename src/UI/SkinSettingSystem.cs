@@ -194,7 +194,7 @@ namespace UI
                 SoundManager.Instance.Play(CommonSETagEnum.CommonSETag.Select);
             }
 
-            // Category item index 0 is Auto, so table entries are at index - 1.
+            // Category menu index 0 is the start button, so category tables are at index - 1.
             int category_index = mCategorySelectMenu.SelectIndex;
             if (category_index == 0)
                 return;

@@ -712,8 +712,8 @@ namespace UserInfo
                         const int maxhash_length = 64;
                         // The length limits stop a corrupt header from making huge arrays; 64 is
                         // above the 32 bytes SHA-256 gives. The two bounds do not fully check the
-                        // hash: a length of 0 gives an empty hash, which can only match empty
-                        // data, since SHA-256 always has 32 bytes.
+                        // hash: a length of 0 gives an empty hash, which never matches, since
+                        // SHA-256 always has 32 bytes.
                         if (hash_length > maxhash_length)
                         {
                             throw new IOException("Bad Data");

@@ -258,8 +258,8 @@ namespace UI.ScoreAttack
 	public class CourseSelectMap : MonoBehaviour
 	{
 		/// <summary>
-		/// Indexed by the PlayRank value cast to int, so it needs one sprite for each rank value,
-		/// None included.
+		/// Indexed by the PlayRank value cast to int, so it needs one sprite for each rank S to E
+		/// (0 to 5); None (-1) has no entry.
 		/// </summary>
 		public Sprite[] RankSpirteList = new Sprite[6];
 		/// <summary>
