@@ -19,26 +19,26 @@ public class BreakParts : MonoBehaviour
 		Vector3 velocity = forceVec / _weight;
 
 		// 速度を実際のfpsに合わせる
-		float fps		= GlobalTimer.GetFramePerSecInv();
+		float frameTime		= GlobalTimer.GetFramePerSecInv();
 
 		// The velocity is stored already scaled by GetFramePerSecInv. With weight 1 and a value of
 		// 1/60, a force z of -1200 is stored as -20, and UpdateMove scales it again when moving.
-		_moveVec	= velocity * fps;
+		_moveVec	= velocity * frameTime;
 		_torque		= torque;
 	}
 
 	public void UpdateMove()
 	{
-		float fps = GlobalTimer.GetFramePerSecInv();
+		float frameTime = GlobalTimer.GetFramePerSecInv();
 
 		// 力を加える
-		_moveVec	= new Vector3( _moveVec.x, _moveVec.y + _gravity * fps, _moveVec.z );
+		_moveVec	= new Vector3( _moveVec.x, _moveVec.y + _gravity * frameTime, _moveVec.z );
 
 		// 座標を動かす
-		transform.position += ( _moveVec * fps );
+		transform.position += ( _moveVec * frameTime );
 
 		// 回転を加える
-		Vector3	torq	= _torque * fps;
+		Vector3	torq	= _torque * frameTime;
 		// Quaternion.Euler takes degrees, and multiplying on the right turns the piece about its
 		// own local axes.
 		transform.rotation *= Quaternion.Euler( torq );

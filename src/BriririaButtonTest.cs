@@ -92,11 +92,11 @@ public class BriririaButtonTest : MonoBehaviour {
         float xAxis =-Input.GetAxis("Horizontal");
         KeyCode left = KeyCode.Joystick1Button11;
         KeyCode right = KeyCode.Joystick1Button13;
-        // Because && binds tighter than ||, isUp only gates the held-key part; the axis test alone
-        // still triggers.
-        bool isUp = System.Math.Abs(xAxis) > System.Math.Abs(yAxis);
-        bool leftInput = xAxis > 0.3f || Input.GetKey(right) && isUp;
-        bool rightInput = xAxis < -0.3f || Input.GetKey(left) && isUp;
+        // Because && binds tighter than ||, isHorizontal only gates the held-key part; the axis test
+        // alone still triggers.
+        bool isHorizontal = System.Math.Abs(xAxis) > System.Math.Abs(yAxis);
+        bool leftInput = xAxis > 0.3f || Input.GetKey(right) && isHorizontal;
+        bool rightInput = xAxis < -0.3f || Input.GetKey(left) && isHorizontal;
         // Right or up moves forward and left or down moves back, all sharing one 0.3 s timer taken
         // before either step.
         if (rightInput || upInput)

@@ -3285,16 +3285,14 @@ public class GameFramework : GameFrameworkBase
 		}
 
         // スキンチェック
-        bool isSameCource = true;
+        bool isCourceChanged = true;
 
         if (Singleton<Property>.Instance.GameSetting.GetGameModeSetting().GetLastCourceId() != 0)
         {
             if (Singleton<Property>.Instance.GameSetting.GetGameModeSetting().GetLastCourceId() == 
                 Singleton<Property>.Instance.GameSetting.GetGameModeSetting().GetCourceId())
             {
-                // The name is the reverse of what it holds: isSameCource becomes false only when
-                // the last course id is nonzero and equals the current one.
-                isSameCource = false;
+                isCourceChanged = false;
             }
         }
 
@@ -3347,7 +3345,7 @@ public class GameFramework : GameFrameworkBase
             GetGamePlayInput().SetInputRecordData(record.GetInputRecordTime(),
                                     record.GetInputRecordSize(), record.GetInputRecordData());
         }
-        else if (!isSameCource)
+        else if (!isCourceChanged)
         {
             Property.GameModeSettingParamBase mode = Singleton<Property>.Instance.GameSetting.GetGameModeSetting();
 

@@ -205,11 +205,10 @@ public class GhostLeaderCharacter : GhostTrainCharacterBase
 
     public override bool CheckHitRange(Vector3 pos, HitRangeType rangeType, float range, bool is3D)
     {
-        // The name says squared, but the value is compared against magnitude, so it is a plain
-        // distance. A negative result (HitRangeType.None with the default range of -1) counts as a
-        // hit at any distance.
-        float range_sqr = GetHitCheckRange(rangeType, range);
-        if (range_sqr < 0.0f)
+        // A negative result (HitRangeType.None with the default range of -1) counts as a hit at any
+        // distance.
+        float hitRange = GetHitCheckRange(rangeType, range);
+        if (hitRange < 0.0f)
         {
             return true;
         }
@@ -221,7 +220,7 @@ public class GhostLeaderCharacter : GhostTrainCharacterBase
             temp.z = 0.0f;
         }
 
-        if (temp.magnitude <= range_sqr)
+        if (temp.magnitude <= hitRange)
         {
             return true;
         }
@@ -239,7 +238,7 @@ public class GhostLeaderCharacter : GhostTrainCharacterBase
                     temp.z = 0.0f;
                 }
 
-                if (temp.magnitude <= range_sqr)
+                if (temp.magnitude <= hitRange)
                 {
                     return true;
                 }

@@ -300,7 +300,7 @@ public abstract class GhostTrainCharacterBase : GhostCharacterBase
 				// 雑にターゲット位置と進む方向が近いやつを選ぶ
 				else {
 					// 現在位置とターゲットとの距離を比較して近い位置を取る
-					float maxDist = float.MaxValue;
+					float minDist = float.MaxValue;
 					for( int i = 0; i < dirs.Count; ++i ) {
 						Direction.DIR  d = dirs[i];
 
@@ -308,9 +308,9 @@ public abstract class GhostTrainCharacterBase : GhostCharacterBase
 						Vector3 dist = GetOffsetPos( d ) - targetPos;
 						mapObj.CheckDistanceWarp( ref dist );
 						float dist2 = dist.magnitude;
-						if( dist2 < maxDist ) {
+						if( dist2 < minDist ) {
 							selectDir = d;
-							maxDist = dist2;
+							minDist = dist2;
 							// Setting this to zero stops the straight-line fallback below from
 							// overriding the choice made here.
 							roadDistanceMin = 0; // 問答無用で移動されるように
@@ -322,15 +322,15 @@ public abstract class GhostTrainCharacterBase : GhostCharacterBase
 			// らくだ移動などの処理があるため
 			
 			if( roadDistanceMin >= 0x3fffffff ) {
-				float maxDist = float.MaxValue;
+				float minDist = float.MaxValue;
 				for( int i = 0; i < dirs.Count; ++i ) {
 					Direction.DIR d = dirs[i];
 
 					Vector3 dist = GetOffsetPos( d ) - targetPos;
 					float dist2 = dist.magnitude;
-					if( dist2 < maxDist ) {
+					if( dist2 < minDist ) {
 						selectDir = d;
-						maxDist = dist2;
+						minDist = dist2;
 					}
 				}
 			}

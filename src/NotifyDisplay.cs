@@ -193,11 +193,11 @@ public class NotifyDisplay : IngameGUIDisplay
         // NowTimerFrame is read as frames at 60 per second, so 600 frames gives 10.0 seconds; the
         // countdown shows only while 0 < restTime <= 10.
         float restTime = restFrame / 60.0f;
-        bool isCountFinished = restTime > 10.0f;
+        bool isBeforeCountdown = restTime > 10.0f;
         // A timer of zero, more than ten seconds left, or the controller refusing the countdown
         // all return it to idle and clear _isCounting, so the next entry into range again seeks to
         // the right point.
-        if (restFrame == 0 || isCountFinished || !_controll.MayDrawCountdown)
+        if (restFrame == 0 || isBeforeCountdown || !_controll.MayDrawCountdown)
         {
             _countDownNotifyAnimator.Play("CountdownIdle");
             _isCounting = false;

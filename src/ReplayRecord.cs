@@ -497,7 +497,7 @@ public class ReplayRecord
 				using (RijndaelManaged aes = new RijndaelManaged())
 				{
 					// キーとIVを切り出す元のテーブル
-					byte[] copyIV = new byte[128];
+					byte[] keyTable = new byte[128];
 					byte[] copyKey = new byte[32];
 					byte[] copyIv  = new byte[16];
 					RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider();
@@ -505,10 +505,10 @@ public class ReplayRecord
 					int errorGet = 0;
 					do
 					{
-						rng.GetBytes(copyIV);
+						rng.GetBytes(keyTable);
 						//32-63をキー、64-79をIVにする
-						Array.Copy(copyIV, 32,copyKey, 0, 32);
-						Array.Copy(copyIV, 64, copyIv, 0, 16);
+						Array.Copy(keyTable, 32,copyKey, 0, 32);
+						Array.Copy(keyTable, 64, copyIv, 0, 16);
 						//キーのチェックだけはする
 						bool isKeyError = checkZero(copyKey);
 						if (!isKeyError)
@@ -521,7 +521,7 @@ public class ReplayRecord
 					aes.IV = copyIv;
 
 					//最初の128バイト分はキーテーブルになる
-					memoryStream.Write(copyIV, 0, copyIV.Length);
+					memoryStream.Write(keyTable, 0, keyTable.Length);
 
 
 					ICryptoTransform encryptor = aes.CreateEncryptor(aes.Key, aes.IV);
@@ -563,8 +563,8 @@ public class ReplayRecord
 				using (RijndaelManaged aes = new RijndaelManaged())
 				{
 					//128バイト読み込めることを確認する
-					byte[] copyIV = new byte[128];
-					int readCount = memoryStream.Read(copyIV, 0, copyIV.Length);
+					byte[] keyTable = new byte[128];
+					int readCount = memoryStream.Read(keyTable, 0, keyTable.Length);
 
 					//128バイト読み込めなかった場合はエラー
 					if (readCount < 128)
@@ -576,8 +576,8 @@ public class ReplayRecord
 					byte[] copyKey = new byte[32];
 					byte[] copyIv = new byte[16];
 					//抜き出す
-					Array.Copy(copyIV, 32, copyKey, 0, 32);
-					Array.Copy(copyIV, 64, copyIv,  0, 16);
+					Array.Copy(keyTable, 32, copyKey, 0, 32);
+					Array.Copy(keyTable, 64, copyIv,  0, 16);
 					//セットする
 					aes.Key = copyKey;
 					aes.IV = copyIv;
@@ -605,14 +605,14 @@ public class ReplayRecord
 						//チェックサムの計算
 						SHA256Managed sha256CheckSum = new SHA256Managed();
 						byte[] checkSumBuffer = sha256CheckSum.ComputeHash(readData32);
-						bool isCheckSumError = checkHash(readSumData, checkSumBuffer);
+						bool isCheckSumValid = checkHash(readSumData, checkSumBuffer);
 
 						if (isKeyError)
 						{
 							Debug.Log("cheating");
 						}
 
-						if (isCheckSumError)
+						if (isCheckSumValid)
 						{
 							decryptor.Dispose();
 							return readData32;

@@ -217,11 +217,11 @@ public class SaveReplay
 				int rversion = reader.ReadInt32();
 				if (rversion == vid)
 				{
-					bool hasAnError = false;
+					bool isLoaded = false;
 					int size = reader.ReadInt32();
 					for ( int i = 0; i < size; ++i )
 					{
-						hasAnError = false;
+						isLoaded = false;
 
 						int sizePacked = reader.ReadInt32();
 						byte[] packedData = reader.ReadBytes(sizePacked);
@@ -234,7 +234,7 @@ public class SaveReplay
 								if (record != null)
 								{
 									record.Set(tmp);
-									hasAnError = true;
+									isLoaded = true;
 								}
 								else
 								{
@@ -250,12 +250,12 @@ public class SaveReplay
 						{
 							Debug.Log(string.Format("replay data[{0}] read error. size={1}", i, sizePacked));
 						}
-						if( ! hasAnError )
+						if( ! isLoaded )
 						{
 							break;
 						}
 					}
-					if( hasAnError )
+					if( isLoaded )
 					{
 						return true;
 					}

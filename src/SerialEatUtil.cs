@@ -907,11 +907,11 @@ public class SerialEatUtil {
         curveQuaternion.eulerAngles = curveAngle;
 
         // 座標を計算
-        bool isFirstGhost = false;
+        bool hasPrevGhost = false;
         Vector3 prevPos = Vector3.zero;
         Vector3 afterPos = Vector3.zero;
         Vector3 prevChaPos = Vector3.zero;
-        Vector3 deltaQuaternion = new Vector3();
+        Vector3 flyPos = new Vector3();
         int afterTrainIndex = 0;
         _lastGhostIndex = -1;
 
@@ -930,7 +930,7 @@ public class SerialEatUtil {
 
                 switch (_workingData._ghostLocationType) {
                 case SerialEatWorkingData.GhostLocationType.LINE:
-                    deltaQuaternion = Vector3.Lerp(_firstPos, _endPos, time);
+                    flyPos = Vector3.Lerp(_firstPos, _endPos, time);
                     break;
                 case SerialEatWorkingData.GhostLocationType.SIGN_CURVE:
                     // 時間にそって
@@ -941,18 +941,18 @@ public class SerialEatUtil {
                     Vector3 diff = Vector3.zero;
                     diff.y = Mathf.Sin(angleSum) * _workingData._signCurveAmplitude;
 
-                    deltaQuaternion = Vector3.Lerp(_firstPos, _endPos, time);
+                    flyPos = Vector3.Lerp(_firstPos, _endPos, time);
 
                     diff = curveQuaternion * diff;
 
-                    deltaQuaternion += diff;
+                    flyPos += diff;
 
                     break;
                 default:
                     break;
                 }
 
-                Vector3 inputPos = deltaQuaternion;
+                Vector3 inputPos = flyPos;
 
 
                 switch (_workingData._ghostSpreadType) {
@@ -973,7 +973,7 @@ public class SerialEatUtil {
                         quaternion2 = quaternion;
                     }
                     else {
-                        quaternion2.SetFromToRotation(Vector3.forward, afterPos - deltaQuaternion);
+                        quaternion2.SetFromToRotation(Vector3.forward, afterPos - flyPos);
                     }
 
                     Vector3 angle3 = Vector3.zero;
@@ -983,7 +983,7 @@ public class SerialEatUtil {
 
                     circlePos = quaternion2 * circlePos;
 
-                    deltaQuaternion += circlePos;
+                    flyPos += circlePos;
                     break;
                 case SerialEatWorkingData.GhostSpreadType.ZIGZAG:
                     Vector3 circlePos2 = Vector3.zero;
@@ -1004,7 +1004,7 @@ public class SerialEatUtil {
                         quaternion3 = quaternion;
                     }
                     else {
-                        quaternion3.SetFromToRotation(Vector3.forward, afterPos - deltaQuaternion);
+                        quaternion3.SetFromToRotation(Vector3.forward, afterPos - flyPos);
                     }
 
                     Vector3 angle4 = Vector3.zero;
@@ -1014,28 +1014,28 @@ public class SerialEatUtil {
 
                     circlePos2 = quaternion3 * circlePos2;
 
-                    deltaQuaternion += circlePos2;
+                    flyPos += circlePos2;
                     break;
                 default:
                     break;
                 }
 
                 if (ghostSpread != 0.0f) {
-                    deltaQuaternion += GetPositionGap(chara, ghostSpread);
+                    flyPos += GetPositionGap(chara, ghostSpread);
                 }
 
                 {
                     GhostPos ghostPos = _ghostPosList[trainIndex];
                     ghostPos._isValid = true;
-                    ghostPos._pos = deltaQuaternion;
+                    ghostPos._pos = flyPos;
                     // _diffVec keeps only the spread offset added after the path point was worked
                     // out.
-                    ghostPos._diffVec = deltaQuaternion - inputPos;
+                    ghostPos._diffVec = flyPos - inputPos;
                 }
 
                 // The first ghost processed has no previous ghost, so it never gets a warp type or
                 // a distance.
-                if (isFirstGhost) {
+                if (hasPrevGhost) {
 
                     // ワープがあるかチェック
                     {
@@ -1067,13 +1067,13 @@ public class SerialEatUtil {
 
                         if (warpType == GhostPos.WarpType.NONE) {
                             // ワープしてない時のみ、長さを足す
-                            _distance += (deltaQuaternion - prevPos).magnitude;
+                            _distance += (flyPos - prevPos).magnitude;
                         }
                     }
                 }
 
-                isFirstGhost = true;
-                prevPos = deltaQuaternion;
+                hasPrevGhost = true;
+                prevPos = flyPos;
                 afterPos = inputPos;
                 prevChaPos = chara.Pos;
                 afterTrainIndex = trainIndex;

@@ -72,15 +72,15 @@ public class StateAdventurePlaying : StateGamePlaying
         // ゲームルールによるクリア判定より、ミスフラグが立たないように時間切れでの終了を優先させる
         if (_gamePlayInfo.GetTimer().GetTime() == 0)
         {
-            bool isSkipNotify = false;
+            bool isNotify = false;
 
             // ミスフラグが立っていないか
             if (GameFramework.Instance.IsMoveMapState() == false)
             {
-                isSkipNotify = true;
+                isNotify = true;
             }
 
-            if (isSkipNotify)
+            if (isNotify)
             {
                 // 残機数がなくなっていない状態なら時間切れ
                 if (Singleton<Property>.Instance.GameSetting.Rule == Property.GameSettingParam.GameRule.BOSS)

@@ -79,16 +79,16 @@ public class StateGhostNestLoop : StateGhostBase
 			_modeCnt.Update(1);
 		}
 
-		// 電車に繋がれているオバケかどうか
-		bool isNotTrain = true;
+		// 先頭として動くオバケかどうか
+		bool isHead = true;
 		// A ghost outside any train counts as a head; inside a train only the train head bobs on
 		// its own.
 		if (CharaObj.GetParentTrainObject() != null)
 		{
-			isNotTrain = CharaObj.IsTrainHead();
+			isHead = CharaObj.IsTrainHead();
 		}
 		// 先頭の場合
-		if (isNotTrain == true)
+		if (isHead == true)
 		{
 			UpdateHead();
 		}

@@ -544,17 +544,17 @@ public partial class TrainObject : GameObjectBase
 	/// </summary>
 	public void HitPacman()
 	{
-		int hitCount = Tuning._AngryCountResetTime;
-		int hitCountInter = Tuning._AngryCountIntervalTime;
+		int resetTime = Tuning._AngryCountResetTime;
+		int intervalTime = Tuning._AngryCountIntervalTime;
 		uint time = (uint)(PlayInfo.GetProgressTime());
 		// The subtraction is unsigned. A time earlier than _lastHitTime wraps to a large value and
 		// counts as a reset.
-		if (time - _lastHitTime > hitCount)
+		if (time - _lastHitTime > resetTime)
 		{
 			_hitCount = 1;
 			_hitCountShort = 0;
 		}
-		else if (time - _lastHitTime > hitCountInter)
+		else if (time - _lastHitTime > intervalTime)
 		{
 			_hitCount++;
 			_hitCountShort = 0;

@@ -105,18 +105,18 @@ public class TurnCheck
     static public bool IsEnableTurnPos( Vector3 pos, float speed )
     {
         // 座標からブロック中心を割り出す(ブロック中心が原点になるように+0.5を行って小数点以下を見れるように調整)
-        float PosZ = Mathf.Abs( pos.x );
+        float distX = Mathf.Abs( pos.x );
         // This gives the distance from the nearest block centre on this axis. For example, x = 2.3
         // gives |2.3 - 2| = 0.3, and x = 2.7 gives |2.7 - 3| = 0.3.
-        PosZ = Mathf.Abs( PosZ - Mathf.Floor( PosZ + 0.5f ) );
+        distX = Mathf.Abs( distX - Mathf.Floor( distX + 0.5f ) );
 
-        float PosX = Mathf.Abs( pos.y );
-        PosX = Mathf.Abs( PosX - Mathf.Floor( PosX + 0.5f ) );
+        float distY = Mathf.Abs( pos.y );
+        distY = Mathf.Abs( distY - Mathf.Floor( distY + 0.5f ) );
 
         // A turn is allowed when the position is within one frame's movement of the centre on both
         // axes.
         bool enableTurn = ( (speed <= 0.0f) || // 速度が０以下はあり得ないので保険
-                            (speed > 0.0f && PosZ < speed && PosX < speed) ); // 速度とブロック中心のX座標Z座標の差分で判定
+                            (speed > 0.0f && distX < speed && distY < speed) ); // 速度とブロック中心のX座標Y座標の差分で判定
 
         return enableTurn;
     }

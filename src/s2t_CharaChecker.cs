@@ -33,14 +33,14 @@ public class s2t_CharaChecker : MonoBehaviour {
             }
         } else {
             // チェンジ
-            if (m_IsChangeSkin && !m_IsUnloading && !m_IsLoaded) {
+            if (m_IsChangeSkin && !m_IsUnloading && !m_IsLoading) {
                 Singleton<CharacterModelManager>.Instance.LoadSkin(m_CurrentSkin);
             }
 
             // チェック
-            m_IsLoaded = !Singleton<StaticManager>.Instance.IsLoaded() || !Singleton<CharacterModelManager>.Instance.IsLoaded();
+            m_IsLoading = !Singleton<StaticManager>.Instance.IsLoaded() || !Singleton<CharacterModelManager>.Instance.IsLoaded();
 
-            if (!m_IsLoaded && !m_IsUnloading) {
+            if (!m_IsLoading && !m_IsUnloading) {
                 if (m_IsChangeSkin) {
                     // 更新が終わったらライトを再設定
                     SingletonMonoBehaviour<LightManager>.Instance.SetupGameLight();
@@ -52,7 +52,7 @@ public class s2t_CharaChecker : MonoBehaviour {
     }
 
     private bool m_IsChangeSkin = false;
-    private bool m_IsLoaded = false;
+    private bool m_IsLoading = false;
     private string m_CurrentSkin = "a";
     private bool m_IsUnloading = false;
     private bool m_IsFoldSkin;

@@ -17,7 +17,7 @@ public class s2t_MapChecker : MonoBehaviour
 	string					m_CurrentSkin		= "a";			// スキン識別文字.
 	bool					m_IsChangeSkin		= false;		// スキンチェンジフラグ.
 																
-	bool					m_IsLoaded			= false;		// ロードされてるかどうかのフラグ.
+	bool					m_IsLoading			= false;		// ロード中かどうかのフラグ.
 																
 	bool					m_IsUnloading		= false;		// アンロード中のフラグ.
 																
@@ -93,18 +93,18 @@ public class s2t_MapChecker : MonoBehaviour
 		}
 
 		// スキンチェンジ検知.
-		if(m_IsChangeSkin && !m_IsUnloading && !m_IsLoaded)
+		if(m_IsChangeSkin && !m_IsUnloading && !m_IsLoading)
 		{
 			Singleton<MapModelManager>.Instance.LoadMapSkin(m_CurrentSkin);
 		}
 
 		// ロードされているかどうかをチェック.
-		m_IsLoaded = (!Singleton<StaticManager>.Instance.IsLoaded()
+		m_IsLoading = (!Singleton<StaticManager>.Instance.IsLoaded()
 						|| !Singleton<CharacterModelManager>.Instance.IsLoaded()
 						|| !Singleton<MapModelManager>.Instance.IsLoadedMap());
 
 		// && binds before ||, so this reads as (still loading && skin not unloaded) || unloading.
-		if(m_IsLoaded && !m_IsUnloadSkin || m_IsUnloading)
+		if(m_IsLoading && !m_IsUnloadSkin || m_IsUnloading)
 		{
 			return;
 		}
