@@ -25,7 +25,7 @@ public class ComputeBloom : MonoBehaviour
     private float threshold = -0.5f; //0よりも小さい値なのは、正直必要ですが使いたいとき向け
 
     //ブラーをかける回数
-    [Range(1, 5)]
+    [Range(1, maxIteration)]
     [SerializeField]
     private int iteration = 1;
 

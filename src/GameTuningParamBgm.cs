@@ -10,7 +10,7 @@ public class GameTuningParamBgm
 	public int GetBgmId(PCE2.BgmLengthType lengthType)
 	{
 		BGMTagEnum.BGMTag result = BGMTagEnum.BGMTag.Entrance;
-		if (this.bgmId < 0 || 21 <= this.bgmId)
+		if (this.bgmId < 0 || (int)PCE2.BgmType.Max <= this.bgmId)
 		{
 			return (int)result;
 		}

@@ -1665,8 +1665,7 @@ public class MapModel : MonoBehaviour
 			jump.transform.parent = m_Parent.ModelRoot.m_Other.transform;
 			jump.SetActive(false);
 
-			// Effect index 2 is used as the jump base prefab.
-			GameObject base1 = UnityEngine.Object.Instantiate(m_EffectPrefab[2], iPos, Quaternion.identity) as GameObject;
+			GameObject base1 = UnityEngine.Object.Instantiate(m_EffectPrefab[(int)MapConstans.MapEffectType.JumpBase], iPos, Quaternion.identity) as GameObject;
 			base1.name = "JumpBase(" + iID + ")";
 			base1.transform.parent = m_Parent.ModelRoot.m_Other.transform;
 

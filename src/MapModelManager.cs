@@ -386,18 +386,16 @@ public class MapModelManager : Singleton<MapModelManager>
                 };
 
         m_MapAsset      = null;
-        // The slot order is fixed. The getters below read by index: 0 parts, 1 block patterns, 2
-        // effects, 3 lights, 4 damage effects, 5 color setting, 6 mask floor, 7 break parts.
-        // Reordering requires changing them too.
-        m_MapAsset      = new LoadAssetDefine[ 8 ];
-        m_MapAsset[ 0 ] = new LoadAssetDefine( AssetBundleConstans.MapAssetBundleName + m_NowSkinName, AssetBundleConstans.MapPartsAssetList );
-        m_MapAsset[ 1 ] = new LoadAssetDefine( AssetBundleConstans.MapAssetBundleName + m_NowSkinName, MapBlockTypeUtility.GetBlockTypeList() );
-        m_MapAsset[ 2 ] = new LoadAssetDefine( AssetBundleConstans.MapEffectAssetBundleName, AssetBundleConstans.MapEffectAssetList );
-        m_MapAsset[ 3 ] = new LoadAssetDefine( AssetBundleConstans.MapAssetBundleName + m_NowSkinName, AssetBundleConstans.MapLightPrefabList );
-        m_MapAsset[ 4 ] = new LoadAssetDefine( AssetBundleConstans.MapAssetBundleName + m_NowSkinName, AssetBundleConstans.MapDmgFxAssetList );
-        m_MapAsset[ 5 ] = new LoadAssetDefine( callback, AssetBundleConstans.MapAssetBundleName + m_NowSkinName, AssetBundleConstans.MapColorSetting );
-        m_MapAsset[ 6 ] = new LoadAssetDefine( AssetBundleConstans.MapAssetBundleName + m_NowSkinName, AssetBundleConstans.MaskFloor );
-        m_MapAsset[ 7 ] = new LoadAssetDefine( AssetBundleConstans.MapAssetBundleName + m_NowSkinName, AssetBundleConstans.MapBreakAssetList );
+        // The slots are the MapAssetDefine values, which the getters below read.
+        m_MapAsset      = new LoadAssetDefine[ (int)PCE2.MapModel.MapAssetDefine.MaxDefine ];
+        m_MapAsset[ (int)PCE2.MapModel.MapAssetDefine.Parts ] = new LoadAssetDefine( AssetBundleConstans.MapAssetBundleName + m_NowSkinName, AssetBundleConstans.MapPartsAssetList );
+        m_MapAsset[ (int)PCE2.MapModel.MapAssetDefine.Pattern ] = new LoadAssetDefine( AssetBundleConstans.MapAssetBundleName + m_NowSkinName, MapBlockTypeUtility.GetBlockTypeList() );
+        m_MapAsset[ (int)PCE2.MapModel.MapAssetDefine.Effect ] = new LoadAssetDefine( AssetBundleConstans.MapEffectAssetBundleName, AssetBundleConstans.MapEffectAssetList );
+        m_MapAsset[ (int)PCE2.MapModel.MapAssetDefine.Light ] = new LoadAssetDefine( AssetBundleConstans.MapAssetBundleName + m_NowSkinName, AssetBundleConstans.MapLightPrefabList );
+        m_MapAsset[ (int)PCE2.MapModel.MapAssetDefine.DmgFx ] = new LoadAssetDefine( AssetBundleConstans.MapAssetBundleName + m_NowSkinName, AssetBundleConstans.MapDmgFxAssetList );
+        m_MapAsset[ (int)PCE2.MapModel.MapAssetDefine.Setting ] = new LoadAssetDefine( callback, AssetBundleConstans.MapAssetBundleName + m_NowSkinName, AssetBundleConstans.MapColorSetting );
+        m_MapAsset[ (int)PCE2.MapModel.MapAssetDefine.Mask ] = new LoadAssetDefine( AssetBundleConstans.MapAssetBundleName + m_NowSkinName, AssetBundleConstans.MaskFloor );
+        m_MapAsset[ (int)PCE2.MapModel.MapAssetDefine.Break ] = new LoadAssetDefine( AssetBundleConstans.MapAssetBundleName + m_NowSkinName, AssetBundleConstans.MapBreakAssetList );
         ResourcesManager.Instance.LoadAssetAsync( m_MapAsset );
     }
 
@@ -576,8 +574,7 @@ public class MapModelManager : Singleton<MapModelManager>
     /// </summary>
     public GameObject[] GetParsList()
     {
-        int index = 0;
-        // The index follows the slot order set in _LoadMapAsset.
+        int index = (int)PCE2.MapModel.MapAssetDefine.Parts;
         return m_MapAsset[ index ].AssetData.GetAssets< GameObject >();
     }
 
@@ -586,7 +583,7 @@ public class MapModelManager : Singleton<MapModelManager>
     /// </summary>
     public GameObject[] GetBreakParsList()
     {
-        return m_MapAsset[ 7 ].AssetData.GetAssets< GameObject >();
+        return m_MapAsset[ (int)PCE2.MapModel.MapAssetDefine.Break ].AssetData.GetAssets< GameObject >();
     }
 
     /// <summary>
@@ -594,7 +591,7 @@ public class MapModelManager : Singleton<MapModelManager>
     /// </summary>
     public GameObject[] GetMaskList()
     {
-        return m_MapAsset[ 6 ].AssetData.GetAssets< GameObject >();
+        return m_MapAsset[ (int)PCE2.MapModel.MapAssetDefine.Mask ].AssetData.GetAssets< GameObject >();
     }
 
     /// <summary>
@@ -602,7 +599,7 @@ public class MapModelManager : Singleton<MapModelManager>
     /// </summary>
     public GameObject[] GetPatternList()
     {
-        int index = 1;
+        int index = (int)PCE2.MapModel.MapAssetDefine.Pattern;
         return m_MapAsset[ index ].AssetData.GetAssets< GameObject >();
     }
 
@@ -611,7 +608,7 @@ public class MapModelManager : Singleton<MapModelManager>
     /// </summary>
     public GameObject[] GetEffectList()
     {
-        int index = 2;
+        int index = (int)PCE2.MapModel.MapAssetDefine.Effect;
         return m_MapAsset[ index ].AssetData.GetAssets< GameObject >();
     }
 
@@ -620,7 +617,7 @@ public class MapModelManager : Singleton<MapModelManager>
     /// </summary>
     public PCE2Light[] GetLightList()
     {
-        int index = 3;
+        int index = (int)PCE2.MapModel.MapAssetDefine.Light;
         // Only this getter checks for an unloaded skin, and it returns null in that case. Prefabs
         // without a PCE2Light are left out of the result.
         if( m_MapAsset != null )
@@ -639,7 +636,7 @@ public class MapModelManager : Singleton<MapModelManager>
     /// </summary>
     public GameObject[] GetDmgFxList()
     {
-        int index = 4;
+        int index = (int)PCE2.MapModel.MapAssetDefine.DmgFx;
         return m_MapAsset[ index ].AssetData.GetAssets< GameObject >();
     }
 
@@ -648,7 +645,7 @@ public class MapModelManager : Singleton<MapModelManager>
     /// </summary>
     public MapColorSetting GetColorSetting()
     {
-        int index = 5;
+        int index = (int)PCE2.MapModel.MapAssetDefine.Setting;
         return m_MapAsset[ index ].AssetData.GetAsset< MapColorSetting >( AssetBundleConstans.MapColorSetting );
     }
 

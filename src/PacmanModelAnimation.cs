@@ -66,7 +66,7 @@ public class PacmanModelAnimation : ModelAnimationBase
 	{
 		// Layers rank Walk < Action < MoveMap. A request is refused while a higher layer is
 		// playing, and a request at the same level replaces it (MoveMap up to level 2).
-		if( (int)m_CurLayerLevel > 0 ) { return; }
+		if( (int)m_CurLayerLevel > (int)AnimationLayer.Walk ) { return; }
 		
 		m_CurLayerLevel = AnimationLayer.Walk;
 		
@@ -76,7 +76,7 @@ public class PacmanModelAnimation : ModelAnimationBase
 	
 	public void SetAction( PacmanActionList iAction )
 	{
-		if( (int)m_CurLayerLevel > 1 ) { return; }
+		if( (int)m_CurLayerLevel > (int)AnimationLayer.Action ) { return; }
 		
 		m_CurLayerLevel = AnimationLayer.Action;
 		
@@ -86,7 +86,7 @@ public class PacmanModelAnimation : ModelAnimationBase
 	
 	public void SetCommonAction( PacmanCommonActionList iAction )
 	{
-		if( (int)m_CurLayerLevel > 1 ) { return; }
+		if( (int)m_CurLayerLevel > (int)AnimationLayer.Action ) { return; }
 		
 		m_CurLayerLevel = AnimationLayer.Action;
 		
@@ -96,7 +96,7 @@ public class PacmanModelAnimation : ModelAnimationBase
 	
 	public void SetGeneralAction( GeneralActionList iState )
 	{
-		if( (int)m_CurLayerLevel > 1 )	{ return; }
+		if( (int)m_CurLayerLevel > (int)AnimationLayer.Action )	{ return; }
 		
 		m_CurLayerLevel = AnimationLayer.Action;
 		
@@ -108,7 +108,7 @@ public class PacmanModelAnimation : ModelAnimationBase
 	
 	public void SetMoveMapAction( MoveMapActionList iState )
 	{
-		if( (int)m_CurLayerLevel > 2 )	{ return; }
+		if( (int)m_CurLayerLevel > (int)AnimationLayer.MoveMap )	{ return; }
 		
 		m_CurLayerLevel = AnimationLayer.MoveMap;
 		

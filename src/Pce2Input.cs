@@ -189,8 +189,8 @@ public class Pce2Input : Singleton<Pce2Input>
     {
         // Both input sets advance by a fixed 1/60 s per call, not by the real frame time, so key
         // timing assumes this runs 60 times per second.
-        SystemInput.UpdateKeyData(1.0f / 60.0f);
-        PlayerInput.UpdateKeyData(1.0f / 60.0f);
+        SystemInput.UpdateKeyData(PCE2.Define.GameConstants.TimePerFrame);
+        PlayerInput.UpdateKeyData(PCE2.Define.GameConstants.TimePerFrame);
 
         // Only vibration needs Framework, because GetControllerManager goes through its instance;
         // key data still updates without it.

@@ -149,9 +149,8 @@ public class RenderTextureManager : SingletonMonoBehaviour<RenderTextureManager>
             if(cmcBoss != null &&
                cmcBoss.gameObject.activeSelf)
             {
-                // Indices 0, 1 and 2 are BOSS, FLOOR and MAZE; these are only created when one
-                // bloom texture is not used.
-                Graphics.Blit(_rtList[0],mat);
+                // BOSS, FLOOR and MAZE are only created when one bloom texture is not used.
+                Graphics.Blit(_rtList[(int)TypeLabel.BOSS],mat);
             }
             
             // 床撮影Cameraが有効なら床の透明度を合成処理に渡す
@@ -163,7 +162,7 @@ public class RenderTextureManager : SingletonMonoBehaviour<RenderTextureManager>
                 blendMat.SetFloat(RenderOffScreenRT.GetNameIdAlpha(),
                                   RenderOffScreenRT.FloorAlpha);
                 
-                Graphics.Blit(_rtList[1],blendMat);
+                Graphics.Blit(_rtList[(int)TypeLabel.FLOOR],blendMat);
             }
 
             // 深度バッファのみクリアする
@@ -174,7 +173,7 @@ public class RenderTextureManager : SingletonMonoBehaviour<RenderTextureManager>
             if(cmcMaze != null &&
                cmcMaze.gameObject.activeSelf)
             {
-                Graphics.Blit(_rtList[2],mat);
+                Graphics.Blit(_rtList[(int)TypeLabel.MAZE],mat);
             }
         }
         

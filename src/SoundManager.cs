@@ -62,7 +62,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
         }
     }
 
-    private static readonly float _oneFrameSec = (1.0f / 60.0f);
+    private static readonly float _oneFrameSec = GameConstants.TimePerFrame;
     private static readonly float _hastenKickSec = _oneFrameSec * 6.0f;
 
     private int _key;

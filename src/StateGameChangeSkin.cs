@@ -374,7 +374,7 @@ public class StateGameChangeSkin : StateGameBase
 			{
 				int targetIdx = newId;
 				// Ids of 10 or more fall back to index 0.
-				if(targetIdx >= 10)
+				if(targetIdx >= AssetBundleSkinName.Map.MaxSkinIndex)
 				{
 					targetIdx = 0;
 				}
@@ -392,7 +392,7 @@ public class StateGameChangeSkin : StateGameBase
 		case Phase.BEGIN_LOAD2:
 			{
 				int targetIdx = newId;
-				if(targetIdx >= 10)
+				if(targetIdx >= AssetBundleSkinName.UI_InGame_MapDependent.MaxSkinIndex)
 				{
 					targetIdx = 0;
 				}
@@ -451,7 +451,7 @@ public class StateGameChangeSkin : StateGameBase
 			{
 				int targetIdx = newId;
 				// Ids of 13 or more fall back to skybox 0.
-				if(targetIdx >= 13)
+				if(targetIdx >= AssetBundleSkinName.Skybox.MaxSkinIndex)
 				{
 					targetIdx = 0;
 				}
@@ -528,7 +528,7 @@ public class StateGameChangeSkin : StateGameBase
 				int targetIdx = newId;
 
 				// Ids of 9 or more fall back to index 0, for both the character and the UI tables.
-				if(targetIdx >= 9)
+				if(targetIdx >= AssetBundleSkinName.Character.MaxSkinIndex)
 				{
 					targetIdx = 0;
 				}
@@ -547,7 +547,7 @@ public class StateGameChangeSkin : StateGameBase
 		case Phase.BEGIN_LOAD2:
 			{
 				int targetIdx = newId;
-				if(targetIdx >= 9)
+				if(targetIdx >= AssetBundleSkinName.UI_InGame_CharaDependent.MaxSkinIndex)
 				{
 					targetIdx = 0;
 				}
@@ -626,7 +626,7 @@ public class StateGameChangeSkin : StateGameBase
 			{
 				int targetIdx = newId;
 				// Ids of 5 or more fall back to index 0.
-				if(targetIdx >= 5)
+				if(targetIdx >= AssetBundleSkinName.Boss.MaxSkinIndex)
 				{
 					targetIdx = 0;
 				}
@@ -707,7 +707,7 @@ public class StateGameChangeSkin : StateGameBase
 			{
 				int targetIdx = newId;
 				// Only one sound table entry is used; any id maps to 0.
-				if(targetIdx >= 1)
+				if(targetIdx >= AssetBundleSkinName.Sound.MaxSkinIndex)
 				{
 					targetIdx = 0;
 				}
@@ -767,7 +767,7 @@ public class StateGameChangeSkin : StateGameBase
 			{
 				int targetIdx = newId;
 				// Ids of 12 or more fall back to index 0.
-				if(targetIdx >= 12)
+				if(targetIdx >= AssetBundleSkinName.Tunnel.MaxSkinIndex)
 				{
 					targetIdx = 0;
 				}

@@ -169,7 +169,7 @@ public class StateGhostMoveOtherMap : StateGhostBase {
 				//滑り台パラメータ取得
 				SlantData slantData = GameFramework.Instance.GetSlantData();
 				//滑り台パラメータ価格行
-				if ( slantData._id == 1 ) {
+				if ( slantData._id == (int)GameFramework.SlantType.SLANT1 ) {
 					//田舎院前のモンスターハウスに侵入した時、飛ぶ高さ調節
 					py += _flyHeight * animPos * 0.35f;
 				} else if( slantData._isDisablePerspectiveCamera ) {

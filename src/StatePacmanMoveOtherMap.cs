@@ -169,7 +169,7 @@ public class StatePacmanMoveOtherMap : StatePacmanBase
 
 				// 移動
 				SlantData slantData = GameFramework.Instance.GetSlantData();
-				if(slantData._id == 1)
+				if(slantData._id == (int)GameFramework.SlantType.SLANT1)
 				{
 					direction += _flyHeight * animRate * 0.35f;
 				}else if(slantData._isDisablePerspectiveCamera)

@@ -122,7 +122,7 @@ public class StatePacmanMoveSameMap : StatePacmanBase
 
 				// 移動
 				SlantData slantData = GameFramework.Instance.GetSlantData();
-				if(slantData._id == 1)
+				if(slantData._id == (int)GameFramework.SlantType.SLANT1)
 				{
 					// On slant layout 1 part of the height is added to y so the arc is visible
 					// from that camera.

@@ -138,15 +138,15 @@ namespace UI
             // 座標の補間
             if (iPosition == ButtonDisplayPosition.BOTTOM_LEFT)
             {
-                ButtonInfo lCenterInfo = this.mButtonInfoList[3];
-                // Index 3 is LeftCenter, placed 94 units past the left text's width; a width of
+                ButtonInfo lCenterInfo = this.mButtonInfoList[(int)ButtonDisplayPosition.BOTTOM_LEFT_CENTER];
+                // LeftCenter is placed 94 units past the left text's width; a width of
                 // 100 puts it at x = 194.
                 lCenterInfo.DisplayGUI.SetPositionX(lInfo.DisplayGUI.Components.Text.preferredWidth + 94.0f);
             }
             else if (iPosition == ButtonDisplayPosition.BOTTOM_RIGHT)
             {
-                ButtonInfo lCenterInfo = this.mButtonInfoList[5];
-                // Index 5 is RightCenter, mirrored to the left of the right text.
+                ButtonInfo lCenterInfo = this.mButtonInfoList[(int)ButtonDisplayPosition.BOTTOM_RIGHT_CENTER];
+                // RightCenter is mirrored to the left of the right text.
                 lCenterInfo.DisplayGUI.SetPositionX(-lInfo.DisplayGUI.Components.Text.preferredWidth - 94.0f);
             }
         }

@@ -53,8 +53,8 @@ namespace UI
 
 			yield return StartCoroutine(_FadeInFilter(0f));
 
-			// Region 0 gets the rights notice screen before the logos.
-			if ((int)Singleton<Property>.Instance.SystemSetting.GetRegion() == 0)
+			// The JP region gets the rights notice screen before the logos.
+			if (Singleton<Property>.Instance.SystemSetting.GetRegion() == Property.SystemSettingParamBase.Region.JP)
 			{
 				yield return StartCoroutine(_ShowRight());
 			}

@@ -141,7 +141,7 @@ namespace UI {
             float init_pos = -company_gui.GetParent().GetHeight();
             // One frame at 60 fps; dividing deltaTime by it keeps the scroll speed per second the
             // same at any frame rate, e.g. 3 units per 60 fps frame is 180 units a second.
-            float frame = 0.016666668f;
+            float frame = PCE2.Define.GameConstants.TimePerFrame;
             foreach(var iCompanyInfo in mCompanyList) {
                 // トップテキスト
                 company_name_gui.SetText(iCompanyInfo.Name);

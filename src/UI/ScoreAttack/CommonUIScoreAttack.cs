@@ -349,10 +349,10 @@ namespace UI.ScoreAttack
 			MultiLanguageTextManager lang = SingletonMonoBehaviour<MultiLanguageTextManager>.Instance;
 
             // ローカライズテキストの添え字
-            const int courseStartIndex  = 309;
-            const int modeStartIndex    = 305;
-            const int infoStartIndex    = 319;
-            const int infoModeStartIndex = 329;
+            const int courseStartIndex  = (int)MultiLanguageTextManager.TextID.SCATK_Course0;
+            const int modeStartIndex    = (int)MultiLanguageTextManager.TextID.SCATK_Mode0;
+            const int infoStartIndex    = (int)MultiLanguageTextManager.TextID.SCATK_Course0_Info1;
+            const int infoModeStartIndex = (int)MultiLanguageTextManager.TextID.SCATK_Mode0_Info1;
 
 			GameRecords gm_rec = Singleton<QuestController>.Instance.GetGameRecords();
 
