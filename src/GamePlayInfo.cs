@@ -1449,11 +1449,9 @@ public class GamePlayInfo
 
         GameRecords rec = Singleton<QuestController>.Instance.GetGameRecords();
         GameRecords.SAParam saParam  = null;
-        GameRecords.AdvParam advParam = null;
         if (rec != null)
         {
             saParam = rec.GetSaParam(courceId);
-            advParam = rec.GetAdvParam(courceId);
         }
 
         bool isAchieved = false;

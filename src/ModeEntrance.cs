@@ -577,7 +577,6 @@ public class ModeEntrance : UI.ModeDLBase
     {
         SingletonMonoBehaviour<UI.UIUtility>.Instance.SetShowWait(false);
         bool isSaveData = this._phase == Phase.LOAD_SAVEDATA;
-        SelectionDialogWindow.SelectionDialogSettingInfo settingInfo = new SelectionDialogWindow.SelectionDialogSettingInfo();
         MultiLanguageTextManager.TextID textId = isSaveData ? 
             MultiLanguageTextManager.TextID.Common_Error03_DamageD : 
             MultiLanguageTextManager.TextID.Common_Error03_DamageDRP;

@@ -115,9 +115,7 @@ namespace UI
                 SoundManager.Instance.Play(CommonSETagEnum.CommonSETag.MissionSuccess);
 
 				mMarkGroupGUI.DeleteAllAnim();
-				Vector2 defScale = mMarkGroupGUI.GetScale();
 				// The mark starts at 2.5 times its size and shrinks to 1 with a back easing.
-				// defScale is not used.
 				mMarkGroupGUI.SetScale( Vector2.one * 2.5f );
 				DLGUI.AnimationInfoArg arg = new DLGUI.AnimationInfoArg( iAnimationTime, 0 );
 				arg.Type = DLEasing.Type.EASING_TYPE_BACK;
@@ -157,7 +155,6 @@ namespace UI
                 // サウンドの再生
                 SoundManager.Instance.Play(CommonSETagEnum.CommonSETag.MissionFailed);
 				mMarkGroupGUI.DeleteAllAnim();
-				Vector2 defScale = mMarkGroupGUI.GetScale();
 				mMarkGroupGUI.SetScale( Vector2.one * 2.5f );
 
 				DLGUI.AnimationInfoArg arg = new DLGUI.AnimationInfoArg( iAnimationTime, 0 );

@@ -87,9 +87,6 @@ namespace UI
 			// shown.
 			if ( ( mClearBossCourseID != -1 ) && mBossMap.ContainsKey( mCourseSelectSystem.SelectAreaIndex ) && ( mBossMap[mCourseSelectSystem.SelectAreaIndex].Key == mClearBossCourseID ) )
 			{
-				// ゲームチューニング取得
-				GameTuningParam tuning	= SingletonMonoBehaviour<Framework>.Instance.GetGameTuningParam();
-
 				// ゲームレコード取得
 				GameRecords.AdvParam	param	= Singleton<QuestController>.Instance.GetGameRecords().GetAdvParam( mClearBossCourseID );
 

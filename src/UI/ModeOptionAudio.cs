@@ -324,8 +324,6 @@ namespace UI {
 
 		//--------------------------------------------------------------
 		protected override IEnumerator _Initialize() {
-			var option = Framework.Instance.currentUserProfile.saveProperty.GetOptionRecords().AudioOption;
-
 			foreach(int iIndex in Enumerable.Range(0, mDetailsVolumeList.Length)) {
 				var param_slider   = new OptionParamSlider();
 				var group_obj      = mModeDef.GameObjectList[iIndex];

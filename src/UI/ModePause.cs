@@ -254,8 +254,6 @@ namespace UI {
 			{
 				// あそびかた
 				param.SelectList.Add(new PCE2DialogParam.SelectInfo() { Enable = true, Text = manager.GetText("PD_HowToPlay"), IsForceNorthRiver = true });
-				// プラクティスの場合
-				bool is_practice = Singleton<Property>.Instance.GameSetting.GetGameModeSetting().IsPractice();
 			}
 			param.SelectList.Add(new PCE2DialogParam.SelectInfo() { Enable = true, Text = manager.GetText("PD_ExitGame"), IsForceNorthRiver = true });
 			param.OnClickSelectEvent = _CheckExitGame;

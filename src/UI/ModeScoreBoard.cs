@@ -1301,8 +1301,6 @@ namespace UI
         private IEnumerator _GetFriendDataAdditive(int startIndex)
         {
             _ChangeProcessingStatus(true);
-            
-            BaseRanking ranking = Framework.Instance.currentUserProfile.Ranking;
 
             bool bError = false;
             BaseRanking.gotFriendList gotFriendList = (MisaRel.RankInfo[] infoList) =>
