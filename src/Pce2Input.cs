@@ -262,21 +262,21 @@ public class Pce2Input : Singleton<Pce2Input>
             else
             {
                 // ジャンプ
-                PlayerInput.MapDigitalKey(PlayerInputLabel.JUMP, 32u, i);
-                PlayerInput.MapDigitalKey(PlayerInputLabel.STOP, 64u, i);
-                PlayerInput.MapDigitalKey(PlayerInputLabel.UP, 1048576u, i);
-                PlayerInput.MapDigitalKey(PlayerInputLabel.DOWN, 2097152u, i);
-                PlayerInput.MapDigitalKey(PlayerInputLabel.LEFT, 4194304u, i);
-                PlayerInput.MapDigitalKey(PlayerInputLabel.RIGHT, 8388608u, i);
-                // Mask 1024u is bound to both SHIFT and JUMP in this layout, so that one input
+                PlayerInput.MapDigitalKey(PlayerInputLabel.JUMP, (uint)GaDualShockBit.GA_DS_R_DOWN, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.STOP, (uint)GaDualShockBit.GA_DS_R_LEFT, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.UP, (uint)GaDualShockBit.GA_DS_L_UP2, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.DOWN, (uint)GaDualShockBit.GA_DS_L_DOWN2, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.LEFT, (uint)GaDualShockBit.GA_DS_L_LEFT2, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.RIGHT, (uint)GaDualShockBit.GA_DS_L_RIGHT2, i);
+                // GA_DS_R1 is bound to both SHIFT and JUMP in this layout, so that one input
                 // raises both labels.
-                PlayerInput.MapDigitalKey(PlayerInputLabel.SHIFT, 1024u, i);
-                PlayerInput.MapDigitalKey(PlayerInputLabel.JUMP, 128u, i);
-                PlayerInput.MapDigitalKey(PlayerInputLabel.JUMP, 1024u, i);
-                PlayerInput.MapDigitalKey(PlayerInputLabel.JUMP, 2048u, i);
-                PlayerInput.MapDigitalKey(PlayerInputLabel.STOP, 16u, i);
-                PlayerInput.MapDigitalKey(PlayerInputLabel.STOP, 256u, i);
-                PlayerInput.MapDigitalKey(PlayerInputLabel.STOP, 512u, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.SHIFT, (uint)GaDualShockBit.GA_DS_R1, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.JUMP, (uint)GaDualShockBit.GA_DS_R_RIGHT, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.JUMP, (uint)GaDualShockBit.GA_DS_R1, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.JUMP, (uint)GaDualShockBit.GA_DS_R2, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.STOP, (uint)GaDualShockBit.GA_DS_R_UP, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.STOP, (uint)GaDualShockBit.GA_DS_L1, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.STOP, (uint)GaDualShockBit.GA_DS_L2, i);
             }
         }
     }
@@ -298,46 +298,46 @@ public class Pce2Input : Singleton<Pce2Input>
             else
             {
                 // ジャンプ
-                PlayerInput.MapDigitalKey(PlayerInputLabel.JUMP, 64u, i);
-                PlayerInput.MapDigitalKey(PlayerInputLabel.STOP, 32u, i);
-                PlayerInput.MapDigitalKey(PlayerInputLabel.UP, 1048576u, i);
-                PlayerInput.MapDigitalKey(PlayerInputLabel.DOWN, 2097152u, i);
-                PlayerInput.MapDigitalKey(PlayerInputLabel.LEFT, 4194304u, i);
-                PlayerInput.MapDigitalKey(PlayerInputLabel.RIGHT, 8388608u, i);
-                PlayerInput.MapDigitalKey(PlayerInputLabel.SHIFT, 1024u, i);
-                PlayerInput.MapDigitalKey(PlayerInputLabel.JUMP, 16u, i);
-                PlayerInput.MapDigitalKey(PlayerInputLabel.JUMP, 256u, i);
-                PlayerInput.MapDigitalKey(PlayerInputLabel.JUMP, 512u, i);
-                PlayerInput.MapDigitalKey(PlayerInputLabel.STOP, 128u, i);
-                // Here 1024u is bound to both SHIFT and STOP.
-                PlayerInput.MapDigitalKey(PlayerInputLabel.STOP, 1024u, i);
-                PlayerInput.MapDigitalKey(PlayerInputLabel.STOP, 2048u, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.JUMP, (uint)GaDualShockBit.GA_DS_R_LEFT, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.STOP, (uint)GaDualShockBit.GA_DS_R_DOWN, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.UP, (uint)GaDualShockBit.GA_DS_L_UP2, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.DOWN, (uint)GaDualShockBit.GA_DS_L_DOWN2, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.LEFT, (uint)GaDualShockBit.GA_DS_L_LEFT2, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.RIGHT, (uint)GaDualShockBit.GA_DS_L_RIGHT2, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.SHIFT, (uint)GaDualShockBit.GA_DS_R1, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.JUMP, (uint)GaDualShockBit.GA_DS_R_UP, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.JUMP, (uint)GaDualShockBit.GA_DS_L1, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.JUMP, (uint)GaDualShockBit.GA_DS_L2, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.STOP, (uint)GaDualShockBit.GA_DS_R_RIGHT, i);
+                // Here GA_DS_R1 is bound to both SHIFT and STOP.
+                PlayerInput.MapDigitalKey(PlayerInputLabel.STOP, (uint)GaDualShockBit.GA_DS_R1, i);
+                PlayerInput.MapDigitalKey(PlayerInputLabel.STOP, (uint)GaDualShockBit.GA_DS_R2, i);
             }
         }
     }
     /// <summary>
-    /// Keyboard masks use their own direction values (8192u to 65536u) and are identical under both
-    /// player layouts.
+    /// Keyboard masks use their own direction bits (GA_KB_L_UP2 to GA_KB_L_RIGHT2) and are identical
+    /// under both player layouts.
     /// </summary>
     static void MapKey_PlayerInput_Keyboard( int i )
     {
-        PlayerInput.MapDigitalKey(PlayerInputLabel.JUMP, 32u, i);
-        PlayerInput.MapDigitalKey(PlayerInputLabel.JUMP, 16u, i);
-        PlayerInput.MapDigitalKey(PlayerInputLabel.STOP, 64u, i);
-        PlayerInput.MapDigitalKey(PlayerInputLabel.STOP, 128u, i);
-        PlayerInput.MapDigitalKey(PlayerInputLabel.UP, 8192u, i);
-        PlayerInput.MapDigitalKey(PlayerInputLabel.DOWN, 16384u, i);
-        PlayerInput.MapDigitalKey(PlayerInputLabel.LEFT, 32768u, i);
-        PlayerInput.MapDigitalKey(PlayerInputLabel.RIGHT, 65536u, i);
+        PlayerInput.MapDigitalKey(PlayerInputLabel.JUMP, (uint)GaKeyboardBit.GA_KB_SPACE, i);
+        PlayerInput.MapDigitalKey(PlayerInputLabel.JUMP, (uint)GaKeyboardBit.GA_KB_ENTER, i);
+        PlayerInput.MapDigitalKey(PlayerInputLabel.STOP, (uint)GaKeyboardBit.GA_KB_ALT, i);
+        PlayerInput.MapDigitalKey(PlayerInputLabel.STOP, (uint)GaKeyboardBit.GA_KB_CTRL, i);
+        PlayerInput.MapDigitalKey(PlayerInputLabel.UP, (uint)GaKeyboardBit.GA_KB_L_UP2, i);
+        PlayerInput.MapDigitalKey(PlayerInputLabel.DOWN, (uint)GaKeyboardBit.GA_KB_L_DOWN2, i);
+        PlayerInput.MapDigitalKey(PlayerInputLabel.LEFT, (uint)GaKeyboardBit.GA_KB_L_LEFT2, i);
+        PlayerInput.MapDigitalKey(PlayerInputLabel.RIGHT, (uint)GaKeyboardBit.GA_KB_L_RIGHT2, i);
     }
     static void MapKey_PlayerInput_SteamController(int i)
     {
-        PlayerInput.MapDigitalKey(PlayerInputLabel.JUMP, 16u, i);
-        PlayerInput.MapDigitalKey(PlayerInputLabel.STOP, 128u, i);
-        PlayerInput.MapDigitalKey(PlayerInputLabel.UP, 1u, i);
-        PlayerInput.MapDigitalKey(PlayerInputLabel.DOWN, 2u, i);
-        PlayerInput.MapDigitalKey(PlayerInputLabel.LEFT, 4u, i);
-        PlayerInput.MapDigitalKey(PlayerInputLabel.RIGHT, 8u, i);
+        PlayerInput.MapDigitalKey(PlayerInputLabel.JUMP, (uint)GaSteamControllerBit.GA_SC_R_BTN1, i);
+        PlayerInput.MapDigitalKey(PlayerInputLabel.STOP, (uint)GaSteamControllerBit.GA_SC_R_BTN4, i);
+        PlayerInput.MapDigitalKey(PlayerInputLabel.UP, (uint)GaSteamControllerBit.GA_SC_L_UP, i);
+        PlayerInput.MapDigitalKey(PlayerInputLabel.DOWN, (uint)GaSteamControllerBit.GA_SC_L_DOWN, i);
+        PlayerInput.MapDigitalKey(PlayerInputLabel.LEFT, (uint)GaSteamControllerBit.GA_SC_L_LEFT, i);
+        PlayerInput.MapDigitalKey(PlayerInputLabel.RIGHT, (uint)GaSteamControllerBit.GA_SC_L_RIGHT, i);
     }
 
     static void MapKey_UiInput()
@@ -357,44 +357,44 @@ public class Pce2Input : Singleton<Pce2Input>
             }
             else
             {
-                SystemInput.MapDigitalKey(SystemInputLabel.OK, GaUserInput<SystemInputLabel>.GetKeyOK(32u), i);
-                SystemInput.MapDigitalKey(SystemInputLabel.CANCEL, GaUserInput<SystemInputLabel>.GetKeyCANCEL(128u), i);
-                SystemInput.MapDigitalKey(SystemInputLabel.RU, 16u, i);
-                SystemInput.MapDigitalKey(SystemInputLabel.RL, 64u, i);
-                SystemInput.MapDigitalKey(SystemInputLabel.PAUSE, 4096u, i);
-                SystemInput.MapDigitalKey(SystemInputLabel.SELECT, 8192u, i);
+                SystemInput.MapDigitalKey(SystemInputLabel.OK, GaUserInput<SystemInputLabel>.GetKeyOK((uint)GaDualShockBit.GA_DS_R_DOWN), i);
+                SystemInput.MapDigitalKey(SystemInputLabel.CANCEL, GaUserInput<SystemInputLabel>.GetKeyCANCEL((uint)GaDualShockBit.GA_DS_R_RIGHT), i);
+                SystemInput.MapDigitalKey(SystemInputLabel.RU, (uint)GaDualShockBit.GA_DS_R_UP, i);
+                SystemInput.MapDigitalKey(SystemInputLabel.RL, (uint)GaDualShockBit.GA_DS_R_LEFT, i);
+                SystemInput.MapDigitalKey(SystemInputLabel.PAUSE, (uint)GaDualShockBit.GA_DS_START, i);
+                SystemInput.MapDigitalKey(SystemInputLabel.SELECT, (uint)GaDualShockBit.GA_DS_SELECT, i);
                 // UP, DOWN, LEFT and RIGHT also get analog bindings below, so either source raises
                 // the same label.
-                SystemInput.MapDigitalKey(SystemInputLabel.UP, 1u, i);
-                SystemInput.MapDigitalKey(SystemInputLabel.DOWN, 2u, i);
-                SystemInput.MapDigitalKey(SystemInputLabel.LEFT, 4u, i);
-                SystemInput.MapDigitalKey(SystemInputLabel.RIGHT, 8u, i);
-                SystemInput.MapDigitalKey(SystemInputLabel.L1, 256u, i);
-                SystemInput.MapDigitalKey(SystemInputLabel.R1, 1024u, i);
-                SystemInput.MapDigitalKey(SystemInputLabel.L2, 512u, i);
-                SystemInput.MapDigitalKey(SystemInputLabel.R2, 2048u, i);
-                SystemInput.MapDigitalKey(SystemInputLabel.L3, 16384u, i);
-                SystemInput.MapDigitalKey(SystemInputLabel.R3, 32768u, i);
+                SystemInput.MapDigitalKey(SystemInputLabel.UP, (uint)GaDualShockBit.GA_DS_L_UP, i);
+                SystemInput.MapDigitalKey(SystemInputLabel.DOWN, (uint)GaDualShockBit.GA_DS_L_DOWN, i);
+                SystemInput.MapDigitalKey(SystemInputLabel.LEFT, (uint)GaDualShockBit.GA_DS_L_LEFT, i);
+                SystemInput.MapDigitalKey(SystemInputLabel.RIGHT, (uint)GaDualShockBit.GA_DS_L_RIGHT, i);
+                SystemInput.MapDigitalKey(SystemInputLabel.L1, (uint)GaDualShockBit.GA_DS_L1, i);
+                SystemInput.MapDigitalKey(SystemInputLabel.R1, (uint)GaDualShockBit.GA_DS_R1, i);
+                SystemInput.MapDigitalKey(SystemInputLabel.L2, (uint)GaDualShockBit.GA_DS_L2, i);
+                SystemInput.MapDigitalKey(SystemInputLabel.R2, (uint)GaDualShockBit.GA_DS_R2, i);
+                SystemInput.MapDigitalKey(SystemInputLabel.L3, (uint)GaDualShockBit.GA_DS_L3, i);
+                SystemInput.MapDigitalKey(SystemInputLabel.R3, (uint)GaDualShockBit.GA_DS_R3, i);
                 // One analog mask feeds two opposite labels, each enabled for one sign only, so a
-                // single axis splits into two directions. The same pattern repeats for 65536u,
-                // 524288u and 262144u.
-                SystemInput.MapAnalogKey(SystemInputLabel.UP, 131072u, i);
+                // single axis splits into two directions. The same pattern repeats for
+                // GA_DS_LS_MX, GA_DS_RS_MY and GA_DS_RS_MX.
+                SystemInput.MapAnalogKey(SystemInputLabel.UP, (uint)GaDualShockBit.GA_DS_LS_MY, i);
                 SystemInput.EnableAnalogPositive(SystemInputLabel.UP, i);
-                SystemInput.MapAnalogKey(SystemInputLabel.DOWN, 131072u, i);
+                SystemInput.MapAnalogKey(SystemInputLabel.DOWN, (uint)GaDualShockBit.GA_DS_LS_MY, i);
                 SystemInput.EnableAnalogNegative(SystemInputLabel.DOWN, i);
-                SystemInput.MapAnalogKey(SystemInputLabel.LEFT, 65536u, i);
+                SystemInput.MapAnalogKey(SystemInputLabel.LEFT, (uint)GaDualShockBit.GA_DS_LS_MX, i);
                 SystemInput.EnableAnalogNegative(SystemInputLabel.LEFT, i);
-                SystemInput.MapAnalogKey(SystemInputLabel.RIGHT, 65536u, i);
+                SystemInput.MapAnalogKey(SystemInputLabel.RIGHT, (uint)GaDualShockBit.GA_DS_LS_MX, i);
                 SystemInput.EnableAnalogPositive(SystemInputLabel.RIGHT, i);
-                SystemInput.MapAnalogKey(SystemInputLabel.RSU, 524288u, i);
+                SystemInput.MapAnalogKey(SystemInputLabel.RSU, (uint)GaDualShockBit.GA_DS_RS_MY, i);
                 SystemInput.EnableAnalogPositive(SystemInputLabel.RSU, i);
-                SystemInput.MapAnalogKey(SystemInputLabel.RSD, 524288u, i);
+                SystemInput.MapAnalogKey(SystemInputLabel.RSD, (uint)GaDualShockBit.GA_DS_RS_MY, i);
                 SystemInput.EnableAnalogNegative(SystemInputLabel.RSD, i);
-                SystemInput.MapAnalogKey(SystemInputLabel.RSL, 262144u, i);
+                SystemInput.MapAnalogKey(SystemInputLabel.RSL, (uint)GaDualShockBit.GA_DS_RS_MX, i);
                 SystemInput.EnableAnalogNegative(SystemInputLabel.RSL, i);
-                SystemInput.MapAnalogKey(SystemInputLabel.RSR, 262144u, i);
+                SystemInput.MapAnalogKey(SystemInputLabel.RSR, (uint)GaDualShockBit.GA_DS_RS_MX, i);
                 SystemInput.EnableAnalogPositive(SystemInputLabel.RSR, i);
-                SystemInput.MapDigitalKey(SystemInputLabel.SHIFT, 1024u, i);
+                SystemInput.MapDigitalKey(SystemInputLabel.SHIFT, (uint)GaDualShockBit.GA_DS_R1, i);
             }
         }
 
@@ -409,39 +409,39 @@ public class Pce2Input : Singleton<Pce2Input>
     /// </summary>
     static void MapKey_SystemInput_Keyboard( int i )
     {
-        SystemInput.MapDigitalKey(SystemInputLabel.OK, 16u, i);
-        SystemInput.MapDigitalKey(SystemInputLabel.CANCEL, 256u, i);
-        SystemInput.MapDigitalKey(SystemInputLabel.RU, 2048u, i);
-        SystemInput.MapDigitalKey(SystemInputLabel.RL, 4096u, i);
-        SystemInput.MapDigitalKey(SystemInputLabel.PAUSE, 512u, i);
-        SystemInput.MapDigitalKey(SystemInputLabel.UP, 8192u, i);
-        SystemInput.MapDigitalKey(SystemInputLabel.DOWN, 16384u, i);
-        SystemInput.MapDigitalKey(SystemInputLabel.LEFT, 32768u, i);
-        SystemInput.MapDigitalKey(SystemInputLabel.RIGHT, 65536u, i);
-        SystemInput.MapDigitalKey(SystemInputLabel.R1, 8u, i);
-        SystemInput.MapDigitalKey(SystemInputLabel.L1, 4u, i);
-        SystemInput.MapAnalogKey(SystemInputLabel.RSU, 1u, i);
+        SystemInput.MapDigitalKey(SystemInputLabel.OK, (uint)GaKeyboardBit.GA_KB_ENTER, i);
+        SystemInput.MapDigitalKey(SystemInputLabel.CANCEL, (uint)GaKeyboardBit.GA_KB_BS, i);
+        SystemInput.MapDigitalKey(SystemInputLabel.RU, (uint)GaKeyboardBit.GA_KB_R_UP, i);
+        SystemInput.MapDigitalKey(SystemInputLabel.RL, (uint)GaKeyboardBit.GA_KB_R_LEFT, i);
+        SystemInput.MapDigitalKey(SystemInputLabel.PAUSE, (uint)GaKeyboardBit.GA_KB_ESC, i);
+        SystemInput.MapDigitalKey(SystemInputLabel.UP, (uint)GaKeyboardBit.GA_KB_L_UP2, i);
+        SystemInput.MapDigitalKey(SystemInputLabel.DOWN, (uint)GaKeyboardBit.GA_KB_L_DOWN2, i);
+        SystemInput.MapDigitalKey(SystemInputLabel.LEFT, (uint)GaKeyboardBit.GA_KB_L_LEFT2, i);
+        SystemInput.MapDigitalKey(SystemInputLabel.RIGHT, (uint)GaKeyboardBit.GA_KB_L_RIGHT2, i);
+        SystemInput.MapDigitalKey(SystemInputLabel.R1, (uint)GaKeyboardBit.GA_KB_L_RIGHT, i);
+        SystemInput.MapDigitalKey(SystemInputLabel.L1, (uint)GaKeyboardBit.GA_KB_L_LEFT, i);
+        SystemInput.MapAnalogKey(SystemInputLabel.RSU, (uint)GaKeyboardBit.GA_KB_L_UP, i);
         SystemInput.EnableAnalogPositive(SystemInputLabel.RSU, i);
-        SystemInput.MapAnalogKey(SystemInputLabel.RSD, 2u, i);
+        SystemInput.MapAnalogKey(SystemInputLabel.RSD, (uint)GaKeyboardBit.GA_KB_L_DOWN, i);
         SystemInput.EnableAnalogNegative(SystemInputLabel.RSD, i);
-        SystemInput.MapAnalogKey(SystemInputLabel.RSL, 4u, i);
+        SystemInput.MapAnalogKey(SystemInputLabel.RSL, (uint)GaKeyboardBit.GA_KB_L_LEFT, i);
         SystemInput.EnableAnalogNegative(SystemInputLabel.RSL, i);
-        SystemInput.MapAnalogKey(SystemInputLabel.RSR, 8u, i);
+        SystemInput.MapAnalogKey(SystemInputLabel.RSR, (uint)GaKeyboardBit.GA_KB_L_RIGHT, i);
         SystemInput.EnableAnalogPositive(SystemInputLabel.RSR, i);
-        SystemInput.MapDigitalKey(SystemInputLabel.SHIFT, 1024u, i);
+        SystemInput.MapDigitalKey(SystemInputLabel.SHIFT, (uint)GaKeyboardBit.GA_KB_SHIFT, i);
     }
     static void MapKey_SystemInput_SteamController(int i)
     {
-        SystemInput.MapDigitalKey(SystemInputLabel.OK, 64u, i);
-        SystemInput.MapDigitalKey(SystemInputLabel.CANCEL, 32u, i);
-        SystemInput.MapDigitalKey(SystemInputLabel.RU, 16u, i);
-        SystemInput.MapDigitalKey(SystemInputLabel.RL, 128u, i);
-        SystemInput.MapDigitalKey(SystemInputLabel.PAUSE, 256u, i);
-        SystemInput.MapDigitalKey(SystemInputLabel.SELECT, 512u, i);
-        SystemInput.MapDigitalKey(SystemInputLabel.UP, 1u, i);
-        SystemInput.MapDigitalKey(SystemInputLabel.DOWN, 2u, i);
-        SystemInput.MapDigitalKey(SystemInputLabel.LEFT, 4u, i);
-        SystemInput.MapDigitalKey(SystemInputLabel.RIGHT, 8u, i);
+        SystemInput.MapDigitalKey(SystemInputLabel.OK, (uint)GaSteamControllerBit.GA_SC_R_BTN3, i);
+        SystemInput.MapDigitalKey(SystemInputLabel.CANCEL, (uint)GaSteamControllerBit.GA_SC_R_BTN2, i);
+        SystemInput.MapDigitalKey(SystemInputLabel.RU, (uint)GaSteamControllerBit.GA_SC_R_BTN1, i);
+        SystemInput.MapDigitalKey(SystemInputLabel.RL, (uint)GaSteamControllerBit.GA_SC_R_BTN4, i);
+        SystemInput.MapDigitalKey(SystemInputLabel.PAUSE, (uint)GaSteamControllerBit.GA_SC_R_BTN5, i);
+        SystemInput.MapDigitalKey(SystemInputLabel.SELECT, (uint)GaSteamControllerBit.GA_SC_R_BTN6, i);
+        SystemInput.MapDigitalKey(SystemInputLabel.UP, (uint)GaSteamControllerBit.GA_SC_L_UP, i);
+        SystemInput.MapDigitalKey(SystemInputLabel.DOWN, (uint)GaSteamControllerBit.GA_SC_L_DOWN, i);
+        SystemInput.MapDigitalKey(SystemInputLabel.LEFT, (uint)GaSteamControllerBit.GA_SC_L_LEFT, i);
+        SystemInput.MapDigitalKey(SystemInputLabel.RIGHT, (uint)GaSteamControllerBit.GA_SC_L_RIGHT, i);
     }
 
     //------------------------------
