@@ -43,15 +43,15 @@ public class StarGrid : MonoBehaviour
 		// takes its height and a vertical grid takes its width.
 		mHorizontalGrid = iHorizontalGrid;
 
-		// OuterGameLabelオブジェクトの取得
+		// StarListオブジェクトの取得
 		DLGUI gui = this.GetGUI("StarList");
 		mGridLayoutGroup = gui.GameObject.GetComponent<GridLayoutGroup>();
 
-		// OuterGameLabelオブジェクトのサイズから、引数の情報をもとにスターのサイズ取得
+		// StarListオブジェクトのサイズから、引数の情報をもとにスターのサイズ取得
 		Vector2 starListGuiSize = gui.GetSize();
 		mStarSize = iHorizontalGrid ? starListGuiSize.y : starListGuiSize.x;
 
-		// OuterGameLabelオブジェクトのGridLayoutGroupから、引数の情報をもとにスター間の間隔を取得
+		// StarListオブジェクトのGridLayoutGroupから、引数の情報をもとにスター間の間隔を取得
 		Vector2 spacing = mGridLayoutGroup.spacing;
 		// Spacing is read along the axis the stars run on. Refresh writes Padding back onto that
 		// axis, so setting Padding changes the gap.

@@ -100,7 +100,8 @@ public class CountTimer
 
 		float ret = (float)GetTime() / (float)GetTargetTime();
 		ret = Mathf.Clamp(ret, 0.0f, 1.0f);
-		// Countdowns report the remaining share, so the rate falls from 1 to 0.
+		// Countdowns report the elapsed share too, so the rate rises from 0 to 1 as the time runs
+		// down.
 		return IsCountUp() ? ret : (1-ret);
 	}
 	
