@@ -174,7 +174,7 @@ public class StageTests : IDisposable
     }
 
     // Score-attack setting, which ModeGame.OnSetting opens once the skins are loaded (SKIN_LOAD_END): on its start
-    // row OK starts play (SettingAction 0). (Moving to the skin rows throws at SkinSettingSystem.cs:715: the skin tables
+    // row OK starts play (SettingAction 0). (Moving to the skin rows throws at SkinSettingSystem.cs:713: the skin tables
     // are empty.)
     [Fact]
     public void ScoreAttackSettingStartsPlay()
