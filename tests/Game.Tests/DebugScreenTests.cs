@@ -34,6 +34,14 @@ public class DebugScreenTests : IDisposable
         Assert.Contains("load success", output);
     }
 
+    // RIGHT (the Horizontal axis) four times walks the menu to test1, and Submit runs it.
+    [Fact]
+    public void BriririaButtonTestWalksItsMenuWithTheArrowKeys()
+    {
+        string output = Run("--scene", "BriririaButtonTest", "--frames", "100", "--keys", "20:RightArrow 40:RightArrow 60:RightArrow 80:RightArrow 90:Return");
+        Assert.Contains("{\n  \"intValue\": 112\n}", output);
+    }
+
     [Fact]
     public void EventTestChecksAMissionGoalAndSavesTheXml()
     {
